@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AgeRestrictionCircleLayout : MonoBehaviour {
+
+	public UILabel[] circleLabels;
+
+}

@@ -1,0 +1,9 @@
+namespace Elvator.Business.Domain.Model
+{
+	public class QuestionFormat
+	{
+		public QuestionFormat ()
+		{
+		}
+	}
+}

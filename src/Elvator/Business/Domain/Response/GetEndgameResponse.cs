@@ -1,0 +1,9 @@
+namespace Elvator.Business.Domain.Response
+{
+	public class GetEndgameResponse : BaseResponse
+	{
+		public GetEndgameResponse ()
+		{
+		}
+	}
+}

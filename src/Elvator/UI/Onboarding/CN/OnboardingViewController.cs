@@ -1,0 +1,127 @@
+using System;
+using UnityEngine;
+using MisaTro;
+using MisaTro.Models;
+using MisaTro.Services;
+using JaldaTor.Control;
+using TaldeVex.Domain.Dao;
+using MisaTro.Services.Local;
+using JaldaTor.Control.Transition;
+using TaldeVex.Core.Controller;
+using MisaTro.Services.Rest;
+using TaldeVex.Backend.Model;
+using TaldeVex.Backend.Backend;
+using TaldeVex.Backend.Com;
+using Elvator.UI.CinemaList;
+using Elvator.UI.Directions;
+using Elvator.UI.LegalTextList;
+using Elvator.UI.LegalText;
+using Elvator.UI.MainDashboard;
+using TaldeVex.Backend.Dao;
+using Elvator.UI.Menu;
+using Elvator.UI.Searching;
+using Elvator.UI.Settings;
+using Elvator.UI.Home;
+using Elvator.UI.VisitSite;
+using TaldeVex.Domain.Model;
+using Elvator.UI.Master;
+using Elvator.Backend.Com;
+using Elvator.UI.CinemaDetails;
+using TaldeVex.Core.Native.NativeView;
+using Elvator.UI.Shared;
+using Elvator.UI.Games.PathFollowing;
+using Elvator.UI.MovieDetails;
+using Elvator.UI.CoreAnimations;
+using Elvator.UI.CityPicker;
+using Elvator.UI.UnityWebView;
+using Elvator.UI.VenueMenus;
+using Elvator.UI.Geolocation;
+using Elvator.UI.VenueMenues.Displays;
+using Elvator.UI.Popup;
+using Elvator.UI.Advertisement;
+using Elvator.UI.Cinemode;
+
+namespace Elvator.UI.Onboarding.CN
+{
+	public class OnboardingViewController : UIViewControllerDynamic
+	{
+
+		[UIOutlet("TitleText")]
+		public UILabel TitleText 
+		{ 
+			get;
+			set;
+		}
+
+		[UIOutlet("BodyText")]
+		public UILabel BodyText 
+		{
+			get;
+			set;
+		}
+
+		[UIOutlet("MainImage")]
+		public UITexture MainImage 
+		{
+			get;
+			set;
+		}
+
+		[UIOutlet("ButtonText")]
+		public UILabel ButtonText 
+		{
+			get;
+			set;
+		}
+
+		[UIOutlet("ButtonSprite")]
+		public UISprite ButtonSprite 
+		{
+			get;
+			set;
+		}
+		[UIOutlet("ButtonImage")]
+		public UIButton ButtonImage 
+		{
+			get;
+			set;
+		}
+
+		public System.Action OnContinueButtonPressed
+		{
+			get;
+			set;
+		}
+		[UIAction("ContinueButtonPressed")]
+		public void ContinueButtonPressed() {
+
+			if( OnContinueButtonPressed != null ) { OnContinueButtonPressed(); } 
+		}
+
+		public bool useSkipButtonFormat;
+
+		protected override void OnAppReskin(UIPalette basePalette) {
+
+			ElvatorPalette palette = (ElvatorPalette)basePalette;
+
+			if( TitleText != null )
+				TitleText.color = palette.keyHue;
+
+			if( BodyText != null )
+				BodyText.color = palette.walkthroughCopy;
+
+			if( !useSkipButtonFormat )
+			{
+				ElvatorColors.TintLabelledButton( ButtonImage, palette.keyHue, ButtonText, palette.deepBackground, ButtonSprite, palette.deepBackground );
+            } 
+			else  
+			{
+				ElvatorColors.TintLabelledButton( ButtonImage, palette.shallowBackground, ButtonText, palette.keyHue,
+					ButtonSprite, palette.keyHue);
+			}
+
+		}
+		
+	}
+
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using MisaTro.Services;
+using JaldaTor.Control;
+using Elvator.UI.Shared;
+
+namespace Elvator.UI.Onboarding.EN
+{
+	public class OnboardingWelcomeViewController : OnboardingViewController
+	{
+		protected override void OnAppReskin( UIPalette basePalette )
+		{
+			ElvatorPalette palette = basePalette as ElvatorPalette;
+			
+			base.OnAppReskin( palette );
+		}
+	}
+}

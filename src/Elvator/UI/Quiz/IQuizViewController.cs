@@ -1,0 +1,9 @@
+namespace Elvator.UI.Quiz
+{
+	public interface IQuizViewController
+	{
+		void ShowQuiz();
+		void HideQuiz();
+		void ShowTimerBar(bool show);
+	}
+}

@@ -1,0 +1,8 @@
+namespace JaldaTor.Control
+{
+	public interface IPaginate
+	{
+		int PageIndex { get; set; }
+		int TotalPages { get; set; }
+	}
+}

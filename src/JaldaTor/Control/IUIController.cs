@@ -1,0 +1,7 @@
+namespace JaldaTor.Control
+{
+    public interface IUIController
+    {
+        void Init();
+    }
+}

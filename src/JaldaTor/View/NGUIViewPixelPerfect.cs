@@ -1,0 +1,72 @@
+/*
+ * NGUI view that attaches under the pixel-perfect root at unit scale. Hide saves every child
+ * panel's depth, sets each depth to -1 and deactivates the view. Show reactivates it and restores
+ * the saved depths.
+ */
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace JaldaTor.View {
+[RequireComponent(typeof(UIPanel))]
+public class NGUIViewPixelPerfect : UIView {
+	Dictionary<UIPanel, int> panelDepths;
+
+	public override bool IsShowing {
+		get {
+			UIPanel _panel = this.GetComponent<UIPanel>() as UIPanel;
+			
+			if( _panel == null ) {
+				return false;
+			}
+			// Showing depends only on the panel's enabled flag, not on whether the GameObject is
+			// active.
+			return _panel.enabled;
+		}
+	}
+	
+	public override void Show(){
+		
+		if( !this.IsActivated() ) {
+			this.Activate();
+		}
+		
+		if((panelDepths == null) || (panelDepths.Count == 0)) {
+			return;
+		}
+		
+		foreach ( KeyValuePair< UIPanel, int > _pair in panelDepths ) {
+			_pair.Key.depth = _pair.Value;
+		}
+	}
+	
+	public override void Hide() {
+		
+		UIPanel[] _panels = this.GetComponentsInChildren<UIPanel>();
+
+		if(_panels == null) {
+			return;
+		}
+		
+		// A new dictionary is made on every Hide, so Show restores only the depths from the latest
+		// Hide.
+		panelDepths = new Dictionary<UIPanel, int>();
+		
+		for( int i = 0; i < _panels.Length; i++ ) {
+			
+			UIPanel _panel = _panels[i];
+			
+			panelDepths.Add( _panel, _panel.depth);
+			_panels[i].depth = -1;
+		}
+		
+		this.Deactivate();
+	}
+	
+	public override void Add(){
+		
+		this.transform.parent = JaldaTor.Control.RootViewHolder.Instance.UIRootPxielPerfect.transform;
+		this.transform.localScale = Vector3.one;
+	}
+}
+
+}

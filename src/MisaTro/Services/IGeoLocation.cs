@@ -1,0 +1,9 @@
+using System;
+
+namespace MisaTro.Services
+{
+    public interface IGeoLocation
+    {
+        void GetGeoLocation(Action<GPSResponse> onGeoLocationDone);
+    }
+}

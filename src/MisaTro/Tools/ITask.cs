@@ -1,0 +1,7 @@
+namespace MisaTro.Tools
+{
+    public interface ITask
+    {
+        bool Execute();
+    }
+}

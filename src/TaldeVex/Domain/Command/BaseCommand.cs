@@ -1,0 +1,9 @@
+namespace TaldeVex.Domain.Command
+{
+    public abstract class BaseCommand
+    {
+        protected BaseCommand ()
+        {
+        }
+    }
+}

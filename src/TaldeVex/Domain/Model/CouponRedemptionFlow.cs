@@ -1,0 +1,11 @@
+using System;
+
+namespace TaldeVex.Domain.Model
+{
+    [Serializable]
+    public enum CouponRedemptionFlow
+    {
+        SCANNED,
+        KEYED
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace TaldeVex.Domain.Model
+{
+    [Serializable]
+    public enum SynchStatus
+    {
+        NOTSYNCHED, SYNCHED, SYNCHING
+    }
+}

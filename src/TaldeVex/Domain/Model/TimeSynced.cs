@@ -1,0 +1,11 @@
+using System;
+
+namespace TaldeVex.Domain.Model
+{
+    [Serializable]
+    public enum TimeSynced
+    {
+        FALSE,
+        TRUE
+    }
+}
