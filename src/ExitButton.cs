@@ -16,11 +16,11 @@ public class ExitButton : MonoBehaviour
 	{
 		if( Input.GetKeyUp( KeyCode.Escape ) )
 		{
-			if( UIControllerLibrary.Instance.Menu.Controller.IsVisible )
+			if( ((MenuViewController)UIControllerLibrary.Instance.Menu.Controller).IsVisible )
 			{
-				UIControllerLibrary.Instance.Menu.Controller.HideView();
+				((MenuViewController)UIControllerLibrary.Instance.Menu.Controller).HideView();
 			}
-			else if(!UIControllerLibrary.Instance.PopupNative.Controller.IsViewActivated())
+			else if(!((JaldaTor.Control.UIViewController)UIControllerLibrary.Instance.PopupNative.Controller).IsViewActivated())
 			{
 				UIMasterController.Instance.ShowPopup( "#General_ExitConfirmTitle", "#General_ExitConfirmBody",
 					YesAction, "#General_PopupButtonYes", null, "#General_PopupButtonNo" );

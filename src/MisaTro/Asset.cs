@@ -162,7 +162,7 @@ namespace Model
 		public string AsString() {
 			// Only these three kinds hold text. Every other kind, and null bytes, reach the throw
 			// below.
-			if(type == AssetType.XYML ||
+			if(type == AssetType.TEXT ||
 				type == AssetType.LINK || 
 				type == AssetType.COLOR) {
 				if (data != null) {
@@ -244,7 +244,7 @@ namespace Model
 		private void OnChangedViewStatedHandler(TextureReference textureReference, TextureReference.TextureState state) {
 			// On HIDDEN the local copy is dropped, so the next LoadTexture looks in the cache or
 			// converts again.
-			if(state == TextureReference.TextureState.HIDDEN) {
+			if(state == TextureReference.TextureState.unloaded) {
 				texture = null;
 				Debug.Log("**************** OnUnloadTexture ******************** " + this.Name);
 			} else {

@@ -9,8 +9,7 @@ namespace Elvator.Core
     using Elvator.UI.NavBar;
     using Elvator.UI.Master;
     using TaldeVex.Backend.Com;
-    using TaldeVex.Domain.Response;
-    using Elvator.Services.ElvatorNotification;
+    using static Elvator.Services.ElvatorNotification;
 
 
     public class ARPermissionScriptableObject : ScriptableObject

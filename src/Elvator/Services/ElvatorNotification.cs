@@ -4,11 +4,8 @@ using MisaTro.Services;
 using TaldeVex.Domain.Model;
 using MisaTro.Model;
 using TaldeVex.Domain.Command;
-using Spinner.UI.Models;
-using TaldeVex.UI.Models;
 using MisaTro.Tools;
 using Elvator.Business.Domain.Model.PathFollowingGame;
-using MisaTro.UI.Controls.Popup;
 using Elvator.UI.Games.PathFollowing;
 
 namespace Elvator.Services
@@ -194,7 +191,7 @@ namespace Elvator.Services
         public class PathFollowingGameWasTriggered : Notification
         {
             public IPathFollowingGameDef gameDefinition;
-            public GameMode mode;
+            public Elvator.UI.Games.PathFollowing.GameMode mode;
             public string playbackPath = null;
             public object context = null;
         }

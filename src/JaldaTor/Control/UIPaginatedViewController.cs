@@ -1,5 +1,6 @@
 using UnityEngine;
 using MisaTro.Services;
+using Debug = MisaTro.Services.Debug;
 
 namespace JaldaTor.Control
 {

@@ -78,7 +78,7 @@ namespace MisaTro.Unity
                 yield break;
             }
 
-            LocationInfo locationInfo = Input.location.lastData;
+            UnityEngine.LocationInfo locationInfo = Input.location.lastData;
             _locked = false;
             _onGeoLocationDone(GPSResponse.CreateResponse(GPSResponse.ReturnCode.LOCATION_FOUND, locationInfo.latitude, locationInfo.longitude, locationInfo.altitude));
 

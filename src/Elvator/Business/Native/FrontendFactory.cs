@@ -1,5 +1,4 @@
 using Elvator.Business.Control.Interface;
-using MisaTro.Services.Native;
 using TaldeVex.Backend.Unity;
 using TaldeVex.Core.Controller;
 using TaldeVex.Core.Native;
@@ -39,9 +38,9 @@ namespace Elvator.Business.Native
          return new WechatManagerAndroid();
       }
       
-      public CalendarAlert.ICalendarAlertManager ConstructAlertManager()
+      public ICalendarAlertManager ConstructAlertManager()
       {
-         CalendarAlert.ICalendarAlertManager nm = null;
+         ICalendarAlertManager nm = null;
          // Pointless Native Coupling for now...
          nm = new CalendarAlertManagerAndroid();
          return nm;

@@ -3,13 +3,10 @@ using JaldaTor.Control;
 using TaldeVex.Core.Controller;
 using Elvator.UI.Master;
 using Elvator.UI.Shared;
-using JaldaTor.Core;
 using MisaTro.Tools;
-using MisaTro.Commands;
 using MisaTro.Services;
-using MisaTro.Event;
 using TaldeVex.Backend.Com;
-using Elvator.Services.ElvatorNotification;
+using static Elvator.Services.ElvatorNotification;
 
 namespace Elvator.UI.AboutElvator
 {

@@ -1,6 +1,6 @@
 using TaldeVex.Backend.Com;
-using TaldeVex.Domain.Request.BaseRequest;
-using TaldeVex.Domain.Response;
+using TaldeVex.Domain.Request;
+using ServerResponseStatus = TaldeVex.Domain.Request.ChangePassword.RequestStatus;
 using JaldaTor.Control;
 using Elvator.UI.Master;
 using Elvator.UI.Shared;

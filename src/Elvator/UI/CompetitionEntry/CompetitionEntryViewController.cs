@@ -3,7 +3,6 @@ using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Request;
 using Elvator.UI.Master;
-using Elvator.UI.MyBasket;
 using Elvator.UI.Shared;
 using MisaTro.Unity;
 using JaldaTor.Control;

@@ -5,19 +5,15 @@ using JaldaTor.Control;
 
 using TaldeVex.Core;
 using TaldeVex.Core.Controller;
-using TaldeVex.Core.Ports;
 using TaldeVex.Domain.Model;
 using TaldeVex.Backend.Com;
 
 using Elvator.Services;
-using Elvator.Services.ContentClickActions;
 
-using MisaTro.IO;
 using MisaTro.Model;
 using MisaTro.Services;
 using MisaTro.Unity;
 
-using E = TaldeVex.Domain.Model.CongaEvent.EventKey;
 
 using UnityEngine;
 

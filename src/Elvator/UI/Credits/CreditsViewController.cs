@@ -4,9 +4,6 @@ using UnityEngine;
 using MisaTro.Services;
 using JaldaTor.Control;
 using TaldeVex.Core.Controller;
-using TaldeVex.Domain.Entity;
-using TaldeVex.Domain.Repository;
-using TaldeVex.Domain.Service;
 
 using TaldeVex.Backend.Com;
 

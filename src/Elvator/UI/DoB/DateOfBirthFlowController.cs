@@ -1,8 +1,6 @@
 using UnityEngine;
 
 using TaldeVex.Core.Controller;
-using TaldeVex.Domain.Entity;
-using TaldeVex.Domain.Repository;
 using TaldeVex.Domain.Request;
 
 using Elvator.UI.NavBar;

@@ -4,8 +4,6 @@ using System.Globalization;
 using UnityEngine;
 using TaldeVex.Backend.Com;
 using TaldeVex.Core.Controller;
-using TaldeVex.Domain.Entity;
-using TaldeVex.Domain.Repository;
 using TaldeVex.Domain.Request;
 
 using MisaTro.Services;
@@ -18,7 +16,7 @@ using Elvator.UI.Shared;
 
 namespace Elvator.UI.DoB
 {
-	public class DateOfBirthViewController : UIPaginatedViewController, IUpdatePersonalInformationView
+	public class DateOfBirthViewController : UIPaginatedViewController, IUpdatePersonalInformationView, INavBarStackable
 	{
 		private float timer = 0;
 		private Color highlightedLabel;

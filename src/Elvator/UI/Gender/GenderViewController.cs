@@ -2,13 +2,11 @@ using System;
 using Elvator.UI.Shared;
 using Elvator.UI.UpdatePersonalInfo;
 using TaldeVex.Backend.Com;
-using TaldeVex.Domain.Model.Player;
+using static TaldeVex.Domain.Model.Player;
 using TaldeVex.Domain.Request;
 using UnityEngine;
 using MisaTro.Services;
 using JaldaTor.Control;
-using JaldaTor.Ext;
-using Elvator.Video;
 
 namespace Elvator.UI.Gender
 {

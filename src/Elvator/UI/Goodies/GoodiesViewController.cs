@@ -5,13 +5,10 @@ using System.Text;
 using UnityEngine;
 
 using JaldaTor.Control;
-using JaldaTor.Core;
 using JaldaTor.Helpers;
-using JaldaTor.Tween;
 
 using TaldeVex.Backend.Com;
 using TaldeVex.Domain.Model;
-using TaldeVex.Domain.Controller;
 using MisaTro.Services;
 using MisaTro.Model;
 using MisaTro.Unity;

@@ -3,7 +3,6 @@ using UnityEngine;
 using JaldaTor.Control;
 
 using Elvator.Services;
-using Elvator.UI.AR;
 using Elvator.UI.Master;
 
 namespace Elvator.UI.Goodies
@@ -119,7 +118,7 @@ namespace Elvator.UI.Goodies
                 this.currentSwipe = null;
             }
 
-            this.action.ExecuteWithArgs(swipeDirection);
+            this.action.ExecuteWithArgs(new object[] { swipeDirection });
         }
     }
 }

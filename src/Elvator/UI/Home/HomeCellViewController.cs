@@ -7,17 +7,13 @@ using JaldaTor.Helpers;
 
 
 using MisaTro.Services;
-using MisaTro.Timing;
 
-using DG.Tweening;
-using UnityEngine.Analytics;
 
 using System;
 
 using TaldeVex.Backend.Com;
 using TaldeVex.Domain.Model;
 
-using CT.Types;
 
 using TaldeVex.Core.Controller;
 
@@ -153,7 +149,7 @@ namespace Elvator.UI.Home
                     ((TabMenuController)UIControllerLibrary.Instance.TabMenu.Controller).GoToSection(TabMenuController.ButtonsName.Scan);
                     break;
                 case CallToActionType.SCREEN:
-                    vc.NavController.Push(UIControllerLibrary.Instance.Cinemode.Controller);
+                    vc.NavController.Push((INavBarStackable)UIControllerLibrary.Instance.Cinemode.Controller);
                     break;
                 case CallToActionType.ADD_TO_CAL:
                     string identifier = string.Empty;

@@ -7,7 +7,6 @@ using Elvator.UI.Shared;
 using Elvator.UI.TabMenu;
 
 using TaldeVex.Backend.Com;
-using TaldeVex.Core.Collections;
 using TaldeVex.Domain.Model;
 
 
@@ -21,12 +20,9 @@ using JaldaTor.Control;
 using JaldaTor.Helpers;
 
 using MisaTro.Services;
-using MisaTro.Timing;
 
-using UnityEngine.SocialPlatforms;
 using Elvator.UI.UnityWebView;
 
-using DG.Tweening;
 
 using Debug = MisaTro.Services.Debug;
 

@@ -2,8 +2,6 @@
 
 using JaldaTor.Control;
 using MisaTro.Services;
-using MisaTro.AppState;
-using TaldeVex.Core.Service.Cloud;
 
 
 #endregion

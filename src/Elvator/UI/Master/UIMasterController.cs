@@ -12,7 +12,6 @@ using Elvator.UI.Gender;
 using Elvator.UI.Loader;
 using Elvator.UI.NavBar;
 using Elvator.UI.Popup;
-using Elvator.UI.PopupNative;
 using Elvator.UI.Shared;
 using Elvator.UI.Spinner;
 using Elvator.UI.TabMenu;
@@ -20,8 +19,6 @@ using Elvator.UI.TermsAndConditions;
 using Elvator.UI.UnityWebView;
 using Elvator.UI.UpdatePersonalInfo;
 using Elvator.UI.VisitSite;
-using TaldeVex.Core.Manager.DownloadEngine.Record;
-using TaldeVex.Core.Service;
 using UnityEngine;
 using MisaTro.Services;
 using MisaTro.Utilities;
@@ -30,7 +27,6 @@ using JaldaTor.Control.Flow;
 using JaldaTor.Control.Transition;
 using MisaTro.Model;
 using Elvator.UI.CityPicker.CN;
-using Elvator.UI.LocationAccess;
 using Elvator.UI.HTMLGames;
 using Elvator.UI.CompetitionEntry;
 using Elvator.UI.Scan;
@@ -163,6 +159,16 @@ namespace Elvator.UI.Master
 		}
 
 
+
+		public void ShowPopup(string title, string body)
+		{
+			ShowPopup(title, body, null);
+		}
+
+		public void ShowPopup(string title, string body, System.Action onButtonPressed)
+		{
+			ShowPopup(title, body, onButtonPressed, "#PopupGenericOkButton");
+		}
 
 		public void ShowPopup(string title, string body, System.Action onButtonPressed, string buttonLabel)
 		{
@@ -320,6 +326,11 @@ namespace Elvator.UI.Master
 
 			org.Stack.Push((INavBarStackable)Library.ContentDetail.Controller);
 			ctrl.UpdateViewFromData(true);
+		}
+
+		public void GoToGame()
+		{
+			((UIFlowController)Library.QuizFlow.Controller).BeginFlow();
 		}
 
 		public void GoToButtonPatternsGameScreen()
@@ -567,7 +578,7 @@ namespace Elvator.UI.Master
 			
 			ctrl.SetScoreFormat(c.ScoringFormat);
 			
-			if(content.PlayBackType == PlayBackType.DOWNLOAD_THEN_PLAY){
+			if(content.PlayBackType == PlayBackType.CACHED){
 				
 				Asset bundle = content.HtmlBundle;
 				

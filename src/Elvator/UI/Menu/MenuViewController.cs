@@ -185,7 +185,7 @@ namespace Elvator.UI.Menu
 			
 			ResourceAvailability urlAvailable = ComRepository.GetUtilityCOMInstance().GetResourceAvailability(visitSiteURL);
 			
-			if (urlAvailable == ResourceAvailability.Available)
+			if (urlAvailable == ResourceAvailability.AVAILABLE)
 			{
 				UIMasterController.Instance.GoToSimpleWebView(visitSiteURL);
 			}

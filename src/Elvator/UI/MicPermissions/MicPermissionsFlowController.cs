@@ -1,4 +1,4 @@
-using Elvator.Services.ElvatorNotification;
+using static Elvator.Services.ElvatorNotification;
 using UnityEngine;
 using JaldaTor.Control;
 using Debug = MisaTro.Services.Debug;

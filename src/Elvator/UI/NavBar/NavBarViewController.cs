@@ -2,46 +2,23 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using MisaTro;
-using MisaTro.Models;
 using MisaTro.Services;
 using JaldaTor;
 using JaldaTor.Control;
-using TaldeVex.Domain.Dao;
-using MisaTro.Services.Local;
 using JaldaTor.Control.Transition;
 using TaldeVex.Core.Controller;
-using MisaTro.Services.Rest;
-using TaldeVex.Backend.Model;
-using TaldeVex.Backend.Backend;
 using TaldeVex.Backend.Com;
-using Elvator.UI.CinemaList;
-using Elvator.UI.Directions;
-using Elvator.UI.LegalTextList;
-using Elvator.UI.LegalText;
-using Elvator.UI.MainDashboard;
-using TaldeVex.Backend.Dao;
 using Elvator.UI.Menu;
-using Elvator.UI.Searching;
-using Elvator.UI.Settings;
 using Elvator.UI.Home;
 using Elvator.UI.VisitSite;
 using TaldeVex.Domain.Model;
 using Elvator.UI.Master;
-using Elvator.Backend.Com;
-using Elvator.UI.CinemaDetails;
-using TaldeVex.Core.Native.NativeView;
 using Elvator.UI.Shared;
 using Elvator.UI.Games.PathFollowing;
-using Elvator.UI.MovieDetails;
 using Elvator.UI.CoreAnimations;
 using Elvator.UI.CityPicker;
 using Elvator.UI.UnityWebView;
-using Elvator.UI.VenueMenus;
-using Elvator.UI.Geolocation;
-using Elvator.UI.VenueMenues.Displays;
 using Elvator.UI.Popup;
-using Elvator.UI.Advertisement;
-using Elvator.UI.Cinemode;
 
 namespace Elvator.UI.NavBar
 {
@@ -174,7 +151,7 @@ namespace Elvator.UI.NavBar
 		[UIAction("BurgerButtonPressed")]
 		public void BurgerButtonPressed()
 		{
-			UIControllerLibrary.Instance.Home.Controller.ShouldRollTimerTick = false;
+			((HomeViewController)UIControllerLibrary.Instance.Home.Controller).ShouldRollTimerTick = false;
 			MenuViewController to = (MenuViewController)UIControllerLibrary.Instance.Menu.Controller;
 
 			FrameDelaySnapTransition ft = FrameDelaySnapTransition.CreateTransition();
@@ -196,7 +173,7 @@ namespace Elvator.UI.NavBar
 			if( UIMasterController.Instance.IsSpinnerActive() )
 				return;
 
-			if( UIControllerLibrary.Instance.PathFollowingGameFlow.Controller.IsGameRunning)
+			if( ((FlowController)UIControllerLibrary.Instance.PathFollowingGameFlow.Controller).IsGameRunning)
 				return;
 
 			if( UIMasterController.Instance.IsWebViewActive() )

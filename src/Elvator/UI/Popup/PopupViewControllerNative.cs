@@ -2,6 +2,7 @@ using UnityEngine;
 using MisaTro.Services;
 using Elvator.UI.Shared;
 using Elvator.UI;
+using JaldaTor.Control;
 
 namespace Elvator.UI.Popup
 {	

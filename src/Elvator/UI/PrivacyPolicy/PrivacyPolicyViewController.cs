@@ -4,7 +4,6 @@ using JaldaTor.Control;
 using Elvator.UI.Master;
 using Elvator.UI.Shared;
 using Elvator.UI.UnityWebView;
-using Elvator.Services.ElvatorNotification;
 
 namespace Elvator.UI.PrivacyPolicy
 {

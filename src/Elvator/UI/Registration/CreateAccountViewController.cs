@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using MisaTro.Observables;
 using JaldaTor.Control;
 using MisaTro.Utilities;
 using TaldeVex.Backend.Com;

@@ -4,14 +4,10 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MisaTro.Models;
 using MisaTro.Services;
 using JaldaTor.Control;
-using JaldaTor.Widget;
-using MisaTro.Utils;
 using Elvator.Core;
 using Elvator.UI.Master;
-using Elvator.Interfaces;
 using Elvator.Services;
 using Elvator.UI.NavBar;
 using Debug = MisaTro.Services.Debug;

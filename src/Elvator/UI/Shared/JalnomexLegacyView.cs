@@ -2,17 +2,12 @@
  * A UIView that reports itself as showing while its GameObject is active in the hierarchy. Show
  * and Hide do nothing, and the script name fields are never read here.
  */
-using Elvator.UI.Shared.Events;
 using UnityEngine;
 
-using MisaTro.UI.Common;
-using MisaTro.DoubleDispatchEventing;
 
 
 using JaldaTor.View;
 using MisaTro.Services;
-using JaldaTor.View.Format;
-using JaldaTor.Core;
 
 namespace Elvator.UI.Shared
 {
@@ -32,5 +27,7 @@ namespace Elvator.UI.Shared
         {
 
         }
+
+        public override void Add() {}
 	}
 }

@@ -13,7 +13,7 @@ using Debug = UnityEngine.Debug;
 
 using Elvator.UI.Master;
 
-using Elvator.Services.ElvatorNotification;
+using static Elvator.Services.ElvatorNotification;
 
 using Elvator.UI.NavBar;
 using Elvator.UI.TabMenu;

@@ -1,4 +1,3 @@
-using UnityEngine;
 using TaldeVex.Core.Controller;
 using MisaTro.Services;
 using Elvator.Services;

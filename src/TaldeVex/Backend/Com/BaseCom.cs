@@ -1,7 +1,6 @@
 using UnityEngine;
 using TaldeVex.Core.Controller;
 using MisaTro.Services;
-using P31.RestKit;
 
 namespace TaldeVex.Backend.Com
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using MisaTro.Services;
 
-using TaldeVex.Core.Service;
 using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Request;
@@ -157,7 +156,7 @@ namespace TaldeVex.Backend.Com
         /// <param name="coordinateInfo">The location info</param>
         public GetGPSBasedLink RequestGPSBasedLink(BaseRequest.RequestStatusChangedEventHandler handler,
                                                       BasketItemCacheId basketItemId,
-                                                      LocationInfo coordinateInfo)
+                                                      MisaTro.Services.LocationInfo coordinateInfo)
         {
             GetGPSBasedLink request = new GetGPSBasedLink(basketItemId, coordinateInfo, "WAITING_FOR_SERVER");
             request.Execute(handler);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MisaTro.Services;
 using MisaTro.Unity;
 
-using TaldeVex.Core.Service;
 using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Request;

@@ -7,11 +7,10 @@ using Elvator.Services;
 using Elvator.UI.Master;
 using Elvator.UI.NavBar;
 
-using TaldeVex.Core.Service;
 using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Request;
-using Elvator.Services.ElvatorNotification;
+using static Elvator.Services.ElvatorNotification;
 
 namespace TaldeVex.Backend.Com
 {
@@ -48,7 +47,7 @@ namespace TaldeVex.Backend.Com
         /// Get the City for the given location
         /// </summary>
         /// <returns>City for location, null if not found</returns>
-        public Domain.Model.City GetCityForLocationInfo(LocationInfo locationInfo)
+        public Domain.Model.City GetCityForLocationInfo(MisaTro.Services.LocationInfo locationInfo)
         {
             return cityPickerController.GetCityForLocationInfo(locationInfo);
         }

@@ -1,7 +1,6 @@
 using TaldeVex.Core.Controller;
 using Elvator.UI;
 using Elvator.Business.Com;
-using Elvator.Business.Controller;
 
 namespace TaldeVex.Backend.Com
 {

@@ -1,7 +1,6 @@
 using System;
 
 using MisaTro.Services;
-using MisaTro.Serialization;
 using MisaTro.Unity;
 using Elvator.Core;
 using Elvator.UI;
@@ -9,11 +8,10 @@ using Elvator.UI.Master;
 using Elvator.UI.Menu;
 using UnityEngine;
 
-using TaldeVex.Core.Service;
 using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Request;
-using Elvator.Services.ElvatorNotification;
+using static Elvator.Services.ElvatorNotification;
 
 namespace TaldeVex.Backend.Com
 {

@@ -2,7 +2,6 @@ using System;
 
 using MisaTro.Services;
 
-using TaldeVex.Core.Service;
 using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Request;

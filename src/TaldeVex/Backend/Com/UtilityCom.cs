@@ -4,7 +4,6 @@ using MisaTro.Services;
 using TaldeVex.Core.Native.Utils;
 using TaldeVex.Domain.Request;
 using TaldeVex.Core.Native.SoundCue.Intrasonics;
-using TaldeVex.Core.Native.UI;
 
 namespace TaldeVex.Backend.Com
 {

@@ -5,7 +5,6 @@ using Elvator.Business.Control.Controller;
 using TaldeVex.Core.Controller;
 using MisaTro.Services;
 using TaldeVex.Backend.Com;
-using TaldeVex.Core.Native.UI;
 
 using UnityEngine;
 
@@ -82,6 +81,11 @@ namespace TaldeVex.Backend.Unity
 		public override bool IsSystemTweetComposerSupported()
 		{
 			return false;
+		}
+
+		public override void TweetWithSystemTweetComposer(string tweetText, Action onSucceed, Action<string> onFailWithReason)
+		{
+			onFailWithReason("System tweet composer not supported");
 		}
 
 		string ReplaceString(string srcString, string oldValue, string newValue)

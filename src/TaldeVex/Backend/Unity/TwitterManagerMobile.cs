@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using Elvator.Business.Control.Interface;
-using com.ootii.Messages;
 using TaldeVex.Wrappers.Twitter;
 using UnityEngine;
-using MisaTro.Plugins;
 using MisaTro.Services;
 
 

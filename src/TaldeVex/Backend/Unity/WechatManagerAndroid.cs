@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using Elvator.Business.Control.Interface;
-using MisaTro.Executor;
-using MisaTro.Utilities.Unity;
 using MisaTro.Services;
 using MisaTro.Utilities;
 

@@ -23,6 +23,7 @@ using MisaTro.Services;
 using MisaTro.Utilities;
 using MisaTro.Tools;
 using Debug = MisaTro.Services.Debug;
+using Range = TaldeVex.Domain.Model.Range;
 
 namespace TaldeVex.Core.Controller
 {

@@ -7,7 +7,6 @@ using TaldeVex.Domain.Command;
 using TaldeVex.Domain.Exception;
 
 using MisaTro.Services;
-using MisaTro.Core;
 using MisaTro.Tools;
 
 using Elvator.Services;

@@ -1,6 +1,5 @@
 using System;
 
-using MisaTro.Core;
 using MisaTro.Tools;
 using MisaTro.Services;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using TaldeVex.Core.Model;
-using MisaTro.Core;
 using MisaTro.Services;
 
 using Elvator.Services;

@@ -15,7 +15,6 @@ using TaldeVex.Domain;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Exception;
 using MisaTro.Services;
-using TaldeVex.Services.Data;
 using TaldeVex.Utilities;
 using MisaTro.Utilities;
 using MisaTro.Tools;

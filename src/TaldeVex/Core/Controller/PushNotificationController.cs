@@ -2,7 +2,6 @@ using System;
 using MisaTro.Services;
 using MisaTro.Tools;
 using Elvator.Services;
-using Elvator.Services.Data;
 using Debug = MisaTro.Services.Debug;
 using TaldeVex.Domain.Model;
 using TaldeVex.Core.Native.PushNotification;

@@ -14,7 +14,6 @@ using MisaTro.Tools;
 using MisaTro.Services;
 using MisaTro.Model;
 using TaldeVex.Domain.Model;
-using Elvator.Domain.Model;
 
 namespace TaldeVex.Core.Controller
 {

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Threading;
 using MisaTro.Tools;
 using MisaTro.Services;
-using Elvator.Domain.Model;
 using Elvator.Core;
 
 namespace TaldeVex.Core.Controller

@@ -2,7 +2,6 @@ using UnityEngine;
 using MisaTro.Services;
 using TaldeVex.Core.Native.Utils;
 using TaldeVex.Core.Controller;
-using TaldeVex.Core.Native.StorageManagement;
 using MisaTro.Utilities;
 using System;
 

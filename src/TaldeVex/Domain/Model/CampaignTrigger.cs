@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using TaldeVex.Common;
-using MisaTro.Model.Event;
 using MisaTro.Services;
 
 namespace TaldeVex.Domain.Model
@@ -242,7 +240,7 @@ namespace TaldeVex.Domain.Model
 			return triggerType.GetHashCode() ^ ((triggerCueId != null) ? triggerCueId.GetHashCode() : 0);
 		}
 
-		[System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.LinkDemand, Flags = System.Security.Permissions.SecurityPermissionFlags.SerializationFormatter)]
+		[System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.LinkDemand, Flags = System.Security.Permissions.SecurityPermissionFlag.SerializationFormatter)]
 		public void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			//Important: REMEMBER to keep this method up to date with all new attributes.

@@ -68,7 +68,7 @@ namespace TaldeVex.Domain.Model {
                 if (!string.IsNullOrEmpty(couponCode) && barcode == null) {
                     try {
 						Barcode = Core.Barcode.BarcodeManager.GetInstance(ConvertToBarcodeType(representationFormat)).GetBarcode(couponCode);										
-                    } catch (Exception) {
+                    } catch (System.Exception) {
 						// invalid barcode, clear all outstanding states
 						couponCode = null;
 						redeemStatus = RedeemStatus.ABSENT;

@@ -6,16 +6,16 @@ namespace TaldeVex.Domain.Model {
     public class GameFormat : ISerializable {
 
         private static readonly GameFormat _Default = new GameFormat(GameType.SCHEDULED, GameMode.None, null);
-        private static readonly GameFormat _SymmetricPracticeGame = new GameFormat(GameType.ONDEMAND, GameMode.Static, GameCategory.SymmetricPracticeGame);
-        private static readonly GameFormat _AsymmetricPracticeGame = new GameFormat(GameType.ONDEMAND, GameMode.Static, GameCategory.AsymmetricPracticeGame);
+        private static readonly GameFormat _SymmetricPracticeGame = new GameFormat(GameType.ONDEMAND, GameMode.Static, Model.GameCategory.SymmetricPracticeGame);
+        private static readonly GameFormat _AsymmetricPracticeGame = new GameFormat(GameType.ONDEMAND, GameMode.Static, Model.GameCategory.AsymmetricPracticeGame);
         private static readonly GameFormat _Revolution = new GameFormat(GameType.ORCHESTRATED, GameMode.PreRecorded, null);
 
         private static readonly GameFormat _CSLive = new GameFormat(GameType.ORCHESTRATED, GameMode.PreRecorded, null);
-        private static readonly GameFormat _CSChallenge = new GameFormat(GameType.ONDEMAND, GameMode.Dynamic, GameCategory.CSChallenge);
-        private static readonly GameFormat _CSCompetition = new GameFormat(GameType.ONDEMAND, GameMode.Static, GameCategory.CSCompetition);
+        private static readonly GameFormat _CSChallenge = new GameFormat(GameType.ONDEMAND, GameMode.Dynamic, Model.GameCategory.CSChallenge);
+        private static readonly GameFormat _CSCompetition = new GameFormat(GameType.ONDEMAND, GameMode.Static, Model.GameCategory.CSCompetition);
         
-        private static readonly GameFormat _ElvatorCompetition = new GameFormat(GameType.ONDEMAND, GameMode.Static, GameCategory.ElvatorCompetition);
-        private static readonly GameFormat _ElvatorOndemand = new GameFormat(GameType.ONDEMAND, GameMode.Static, GameCategory.ElvatorOndemand);
+        private static readonly GameFormat _ElvatorCompetition = new GameFormat(GameType.ONDEMAND, GameMode.Static, Model.GameCategory.ElvatorCompetition);
+        private static readonly GameFormat _ElvatorOndemand = new GameFormat(GameType.ONDEMAND, GameMode.Static, Model.GameCategory.ElvatorOndemand);
 
         public static GameFormat Default { get { return GameFormat._Default; } }
         
@@ -32,12 +32,12 @@ namespace TaldeVex.Domain.Model {
 
         public static GameFormat GetGameFormat(GameCategory gameCategory) {
             switch (gameCategory) {
-                case GameCategory.CSChallenge: return GameFormat._CSChallenge;
-                case GameCategory.CSCompetition: return GameFormat._CSCompetition;
-                case GameCategory.ElvatorOndemand: return GameFormat._ElvatorOndemand;
-                case GameCategory.ElvatorCompetition: return GameFormat._ElvatorCompetition;
-                case GameCategory.SymmetricPracticeGame: return GameFormat._SymmetricPracticeGame;
-                case GameCategory.AsymmetricPracticeGame: return GameFormat._AsymmetricPracticeGame;
+                case Model.GameCategory.CSChallenge: return GameFormat._CSChallenge;
+                case Model.GameCategory.CSCompetition: return GameFormat._CSCompetition;
+                case Model.GameCategory.ElvatorOndemand: return GameFormat._ElvatorOndemand;
+                case Model.GameCategory.ElvatorCompetition: return GameFormat._ElvatorCompetition;
+                case Model.GameCategory.SymmetricPracticeGame: return GameFormat._SymmetricPracticeGame;
+                case Model.GameCategory.AsymmetricPracticeGame: return GameFormat._AsymmetricPracticeGame;
                 default: return null;
             }
         }

@@ -1,5 +1,4 @@
 using System;
-using TaldeVex.Utility;
 
 namespace TaldeVex.Domain.Model
 {

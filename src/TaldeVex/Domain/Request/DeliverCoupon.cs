@@ -34,7 +34,7 @@ namespace TaldeVex.Domain.Request
                     Status = DeliverCoupon.RequestStatus.LOGIC_FAILURE;
                     return false;
                 }
-                if(redeemStatus == RedeemStatus.DELIVERED_LOCALLY) {
+                if(redeemStatus == RedeemStatus.DELIVERED) {
                     Status = DeliverCoupon.RequestStatus.ALREADY_DELIVERED;
                     return false;
                 }

@@ -2,13 +2,10 @@ using System;
 
 using MisaTro.Model;
 using MisaTro.Services;
-using MisaTro.Control.Controller;
-using MisaTro.Control.Request;
 
 using TaldeVex.Domain.Model;
 using TaldeVex.Core.Controller;
 
-using Elvator.Business.Domain.BusinessException;
 
 namespace TaldeVex.Domain.Request
 {
@@ -76,7 +73,7 @@ namespace TaldeVex.Domain.Request
 						break;
 						case GetGPSBasedLink.ReturnCodes.ServerError: //Fallthrough
 						case GetGPSBasedLink.ReturnCodes.Retry: //Fallthrough
-						case GetGPSBasedLink.ReturnCodes.UnknownServerResponse:
+						case GetGPSBasedLink.ReturnCodes.Unknown:
 						this.Status = RequestStatus.CONNECTION_FAILURE;
 						return;
 						case GetGPSBasedLink.ReturnCodes.ApplicationIdNotFound: 	 //Fallthrough

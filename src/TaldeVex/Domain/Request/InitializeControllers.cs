@@ -2,13 +2,10 @@ using System;
 
 using MisaTro.Model;
 using MisaTro.Services;
-using MisaTro.Control.Controller;
-using MisaTro.Control.Request;
 
 using TaldeVex.Domain.Model;
 using TaldeVex.Core.Controller;
 
-using Elvator.Business.Domain.BusinessException;
 
 namespace TaldeVex.Domain.Request
 {

@@ -1,11 +1,8 @@
 using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
-using Elvator.Business.Domain.BusinessException;
 
 
 
-using MisaTro.Control.Request;
-using MisaTro.Control.Controller;
 
 namespace TaldeVex.Domain.Request
 {

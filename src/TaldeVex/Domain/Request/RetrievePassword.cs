@@ -1,10 +1,8 @@
 using System;
 
 using MisaTro.Services;
-using MisaTro.Control.Request;
 
 using TaldeVex.Core.Controller;
-using TaldeVex.Domain.Service.Util;
 using TaldeVex.Domain.Exception;
 using TaldeVex.Domain.Model;
 

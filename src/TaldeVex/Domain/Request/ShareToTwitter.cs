@@ -2,8 +2,6 @@ using System;
 using MisaTro.Model;
 using MisaTro.Services;
 
-using MisaTro.Control.Controller;
-using MisaTro.Control.Request;
 
 using TaldeVex.Domain.Model;
 

@@ -3,8 +3,6 @@ using System;
 using MisaTro.Model;
 using MisaTro.Services;
 
-using MisaTro.Control.Controller;
-using MisaTro.Control.Request;
 
 using TaldeVex.Domain.Model;
 
@@ -87,7 +85,7 @@ namespace TaldeVex.Domain.Request
         }
 
         private void ShareSucceeded(TaldeVex.Backend.Unity.WechatResponse response) {
-            if (response.ResponseState == TaldeVex.Backend.Unity.WechatResponse.ResponseCode.OK) {
+            if (response.ResponseState == TaldeVex.Backend.Unity.WechatResponse.ResponseCode.SUCCESS) {
                 this.Status = RequestStatus.SHARE_SUCCEEDED;
             } else if (response.ResponseState == TaldeVex.Backend.Unity.WechatResponse.ResponseCode.USER_CANCEL) {
                 this.Status = RequestStatus.SHARE_CANCELLED;

@@ -3,8 +3,6 @@ using System;
 using MisaTro.Model;
 using MisaTro.Services;
 
-using MisaTro.Control.Controller;
-using MisaTro.Control.Request;
 
 using TaldeVex.Domain.Model;
 

@@ -1,6 +1,5 @@
 using System;
 
-using MisaTro.Control.Request;
 using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Exception;
 

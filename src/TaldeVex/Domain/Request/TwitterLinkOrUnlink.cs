@@ -4,8 +4,6 @@ using System.Collections;
 using MisaTro.Model;
 using MisaTro.Services;
 
-using MisaTro.Control.Controller;
-using MisaTro.Control.Request;
 
 using TaldeVex.Domain.Model;
 

@@ -1,4 +1,3 @@
-using P31RestKit.Iface;
 
 namespace Elvator.Business.Domain.Response
 {

@@ -4,7 +4,6 @@ using Elvator.UI.Master;
 using Elvator.UI.Shared;
 using TaldeVex.Backend.Com;
 using TaldeVex.Domain.Request;
-using MisaTro.MonoInstance;
 using MisaTro.Services;
 using JaldaTor.Control;
 using TaldeVex.Domain.Model;
@@ -172,7 +171,7 @@ namespace Elvator.UI.CityPicker.CN
         
             Debug.LogInfo("OnGeoLocationDone Status:" + response.ToString(), Debug.LogTag.Untagged);
             UIMasterController.Instance.HideSpinner();
-            if(response.ReturnStatus == GPSResponse.ReturnCode.SUCCESS)
+            if(response.ReturnStatus == GPSResponse.ReturnCode.LOCATION_FOUND)
                 OnLocateSucceeded(response.Coordinates);
             else
                 OnLocateFailed(response.ReturnStatus);

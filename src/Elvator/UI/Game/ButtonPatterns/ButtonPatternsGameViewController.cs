@@ -131,7 +131,7 @@ namespace Elvator.UI.Game.ButtonPatterns
             countdownCount = 2;
         }
 
-        public void SetView(float score, bool buttonPressed, float pressAccuracy)
+        public void SetView(float score, bool buttonPressed = false, float pressAccuracy = -1f)
         {
             ScoreText.text = string.Format("Score:\n{0:000000.}", score);
 

@@ -1,7 +1,5 @@
 using UnityEngine;
-using MisaTro.Models;
 using MisaTro.Services;
-using MisaTro.Services.DynamicAssetLoader;
 using JaldaTor.Control;
 using Elvator.Business.Domain.Model;
 

@@ -1,17 +1,13 @@
 using UnityEngine;
 using System;
-using TaldeVex.Domain.Dao;
 using TaldeVex.Domain.Model;
 using TaldeVex.Core.Controller;
 using JaldaTor.Control;
-using TaldeVex.Backend.Model;
-using TaldeVex.Backend.Extensions.WebSocketExtension;
 using JaldaTor.Control.Flow;
 using JaldaTor.Control.Transition;
 using Elvator.UI.MicPermissions;
 using MisaTro.Services;
-using TaldeVex.Backend.Model.Listener;
-using Elvator.Services.ElvatorNotification;
+using static Elvator.Services.ElvatorNotification;
 using Elvator.UI.CityPicker.CN;
 
 namespace Elvator.UI.Onboarding.CN

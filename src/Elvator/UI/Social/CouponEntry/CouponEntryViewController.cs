@@ -1,6 +1,5 @@
 using TaldeVex.Backend.Com;
 using TaldeVex.Domain.Model;
-using TaldeVex.Domain.Persistable.Item;
 using TaldeVex.Domain.Request;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,6 @@
-using TaldeVex.Domain.BasketServices;
 using TaldeVex.Domain.Model;
-using JaldaTor.Instance;
 using JaldaTor.Control;
-using JaldaTor.Manager;
 using MisaTro.Services;
-using JaldaTor.Utils;
-using ElvatorData.Control;
 using Elvator.UI.Shared;
 using Elvator.UI.Master;
 using TaldeVex.Backend;

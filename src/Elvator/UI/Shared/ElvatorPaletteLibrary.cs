@@ -1,0 +1,40 @@
+using UnityEngine;
+
+using JaldaTor.Control;
+using MisaTro.Services;
+using Elvator.Services;
+using Elvator.UI.Master;
+
+namespace Elvator.UI.Shared
+{
+    /// <summary>
+    /// The palettes the app skins with: the default one, and the cinemode one used while
+    /// UIMasterController.CinemodeActive. A theme change reskins with the palette that applies.
+    /// </summary>
+    public class ElvatorPaletteLibrary : MonoBehaviour, IPaletteLibrary
+    {
+        public ElvatorPalette defaultPalette = new ElvatorPalette();
+        public ElvatorPalette cinemodePalette = new ElvatorPalette();
+
+        public UIPaletteController Controller { get; private set; }
+
+        public UIPalette DefaultPalette { get { return defaultPalette; } }
+
+        public void InitWithController(UIPaletteController controller)
+        {
+            Controller = controller;
+            NotificationCenter.AddObserver(OnAppThemeChanged, typeof(ElvatorNotification.AppThemeChanged));
+        }
+
+        void OnDestroy()
+        {
+            NotificationCenter.RemoveObserver(OnAppThemeChanged, typeof(ElvatorNotification.AppThemeChanged));
+        }
+
+        void OnAppThemeChanged(Notification note)
+        {
+            bool cinemode = UIMasterController.Instance != null && UIMasterController.Instance.CinemodeActive;
+            Controller.Reskin(cinemode ? cinemodePalette : defaultPalette);
+        }
+    }
+}

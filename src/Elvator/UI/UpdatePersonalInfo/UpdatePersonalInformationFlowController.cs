@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+
+using JaldaTor.Control;
+using JaldaTor.Control.Flow;
+using MisaTro.Services;
+using TaldeVex.Backend.Com;
+using TaldeVex.Domain.Request;
+
+namespace Elvator.UI.UpdatePersonalInfo
+{
+    /// <summary>
+    /// Runs its sub-flows (date of birth, gender) in turn on one UpdatePersonalInformation request,
+    /// each starting from the view the previous one ended on, then sends the collected request.
+    /// </summary>
+    public class UpdatePersonalInformationFlowController : FrameDelaySnapFlowController
+    {
+        readonly List<IUpdatePersonalInformationFlow> _subFlows = new List<IUpdatePersonalInformationFlow>();
+        UpdatePersonalInformation _request;
+        int _next;
+
+        public override void Init()
+        {
+        }
+
+        protected override void OnDestroy()
+        {
+        }
+
+        public void ClearSubFlows()
+        {
+            _subFlows.Clear();
+        }
+
+        public void AddSubFlow(IUpdatePersonalInformationFlow flow)
+        {
+            _subFlows.Add(flow);
+        }
+
+        protected override void Run()
+        {
+            _request = ComRepository.GetPlayerComInstance().RequestUpdatePersonalData();
+            _next = 0;
+            RunNextSubFlow(_current);
+        }
+
+        void RunNextSubFlow(UIViewController last)
+        {
+            _current = last;
+            if (_next < _subFlows.Count)
+            {
+                IUpdatePersonalInformationFlow flow = _subFlows[_next++];
+                flow.Request = _request;
+                flow.OnFlowDone = RunNextSubFlow;
+                flow.BeginFlow(last);
+                return;
+            }
+
+            _request.Execute(OnRequestStatusChanged);
+            Transition(null);
+        }
+
+        void OnRequestStatusChanged(object sender, BaseRequest.RequestStatusChangedEventArgs e)
+        {
+            Debug.LogInfo("UpdatePersonalInformation: " + e.NewStatus, Debug.LogTag.Untagged);
+        }
+    }
+}

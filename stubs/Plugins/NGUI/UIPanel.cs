@@ -1,0 +1,58 @@
+// Stand-in for NGUI's UIPanel, UIDrawCall (its Clipping enum) and UIRoot.
+// Headless: a panel keeps its depth, alpha and clip region (centre x/y, size z/w, plus clipOffset, which scrolling
+// moves against the panel's position); there are no draw calls to build.
+using UnityEngine;
+
+public class UIDrawCall
+{
+	public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
+}
+
+public class UIPanel : UIRect
+{
+	[SerializeField] int mDepth;
+	[SerializeField] float mAlpha = 1f;
+	[SerializeField] UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
+	[SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
+	[SerializeField] Vector2 mClipOffset = Vector2.zero;
+
+	public int depth { get { return mDepth; } set { mDepth = value; } }
+	public override float alpha { get { return mAlpha; } set { mAlpha = value < 0f ? 0f : (value > 1f ? 1f : value); } }
+	public UIDrawCall.Clipping clipping { get { return mClipping; } set { mClipping = value; } }
+	public Vector4 baseClipRegion { get { return mClipRange; } set { mClipRange = value; } }
+	public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
+	public float width { get { return mClipping != UIDrawCall.Clipping.None ? mClipRange.z : Screen.width; } }
+	public float height { get { return mClipping != UIDrawCall.Clipping.None ? mClipRange.w : Screen.height; } }
+
+	public void SetRect(float x, float y, float width, float height)
+	{
+		mClipRange = new Vector4(x + width * 0.5f, y + height * 0.5f, width, height);
+	}
+
+	// Nothing is drawn headless, so there are no draw calls to invalidate or rebuild.
+	public void Invalidate(bool includeChildren) { }
+	public void Refresh() { }
+	public void RebuildAllDrawCalls() { }
+}
+
+public class UIRoot : MonoBehaviour
+{
+	public int minimumHeight = 320;
+	public int maximumHeight = 1536;
+
+	// The virtual screen height: the real one kept within minimumHeight..maximumHeight.
+	public int activeHeight
+	{
+		get { return System.Math.Min(maximumHeight, System.Math.Max(minimumHeight, System.Math.Max(2, Screen.height))); }
+	}
+
+	public float pixelSizeAdjustment { get { return GetPixelSizeAdjustment(Screen.height); } }
+
+	public float GetPixelSizeAdjustment(int height)
+	{
+		height = System.Math.Max(2, height);
+		if (height < minimumHeight) return (float)minimumHeight / height;
+		if (height > maximumHeight) return (float)maximumHeight / height;
+		return 1f;
+	}
+}
