@@ -5,12 +5,8 @@ using System.IO;
 
 using JaldaTor.Control;
 
-using MisaTro.Listenables;
 using MisaTro.Services;
-using MisaTro.Observers;
-using CIUnity.UI;
 using Elvator.UI.Shared;
-using JalnomexAudio;
 using Elvator.UI.Master;
 
 public class ButtonPatternsData

@@ -2,7 +2,6 @@ using Elvator.UI.Shared;
 using UnityEngine;
 using JaldaTor;
 using JaldaTor.Control;
-using JaldaTor.Ext;
 
 /// <summary>
 /// Script to pulse the colour of a widget by fading between two different colours over a specified period

@@ -127,7 +127,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new(), down = new(), up = new(), pendingDown = new(), pendingUp = new();
-        static readonly List<Touch> touches = new(), pendingTouches = new();
+        static readonly List<Touch> active = new(), pendingTouches = new();
         public static LocationService location { get; private set; } = new LocationService();
         public static bool multiTouchEnabled { get; set; } = true;
 
@@ -144,16 +144,16 @@ namespace UnityEngine
                 foreach (var k in held.ToList()) if (pendingUp.Contains(k) && !pendingDown.Contains(k)) { held.Remove(k); up.Add(k); pendingUp.Remove(k); }
                 foreach (var k in pendingDown) { held.Add(k); down.Add(k); }
                 pendingDown.Clear();
-                for (int i = touches.Count - 1; i >= 0; i--)
-                    if (touches[i].phase == TouchPhase.Ended) touches.RemoveAt(i);
-                    else { var t = touches[i]; t.phase = TouchPhase.Ended; touches[i] = t; }
-                touches.AddRange(pendingTouches);
+                for (int i = active.Count - 1; i >= 0; i--)
+                    if (active[i].phase == TouchPhase.Ended) active.RemoveAt(i);
+                    else { var t = active[i]; t.phase = TouchPhase.Ended; active[i] = t; }
+                active.AddRange(pendingTouches);
                 pendingTouches.Clear();
             }
         }
         internal static void ResetAll()
         {
-            lock (held) { held.Clear(); down.Clear(); up.Clear(); pendingDown.Clear(); pendingUp.Clear(); touches.Clear(); pendingTouches.Clear(); }
+            lock (held) { held.Clear(); down.Clear(); up.Clear(); pendingDown.Clear(); pendingUp.Clear(); active.Clear(); pendingTouches.Clear(); }
             location = new LocationService();
         }
 
@@ -162,13 +162,13 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => down.Count > 0;
-        public static int touchCount => touches.Count;
-        public static Touch GetTouch(int index) => touches[index];
-        public static Touch[] touches_ => touches.ToArray();
-        public static bool GetMouseButton(int button) => touches.Count > 0 && button == 0;
-        public static bool GetMouseButtonDown(int button) => button == 0 && touches.Any(t => t.phase == TouchPhase.Began);
-        public static bool GetMouseButtonUp(int button) => button == 0 && touches.Any(t => t.phase == TouchPhase.Ended);
-        public static Vector3 mousePosition => touches.Count > 0 ? (Vector3)touches[0].position : Vector3.zero;
+        public static int touchCount => active.Count;
+        public static Touch GetTouch(int index) => active[index];
+        public static Touch[] touches => active.ToArray();
+        public static bool GetMouseButton(int button) => active.Count > 0 && button == 0;
+        public static bool GetMouseButtonDown(int button) => button == 0 && active.Any(t => t.phase == TouchPhase.Began);
+        public static bool GetMouseButtonUp(int button) => button == 0 && active.Any(t => t.phase == TouchPhase.Ended);
+        public static Vector3 mousePosition => active.Count > 0 ? (Vector3)active[0].position : Vector3.zero;
     }
 
     public enum KeyCode
@@ -212,7 +212,7 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, (double)value + 0.0 == Math.Floor(value) ? new Dictionary<string, float> { ["f"] = value } : new Dictionary<string, float> { ["f"] = value });
+        public static void SetFloat(string key, float value) => Set(key, new Dictionary<string, float> { ["f"] = value });
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => TryGet(key, JsonValueKind.Number, out var e) && e.TryGetInt32(out var i) ? i : defaultValue;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
-using MisaTro.Utils;
 
 namespace MisaTro.Services
 {

@@ -31,7 +31,7 @@ namespace MisaTro.Services
 			return Instance.Adapter.Localize(key); 
  		}
 
-		public static string LocalizeNormalized(string key, string[] otherKeys) { 
+		public static string LocalizeNormalized(string key, params string[] otherKeys) { 
 			if(Instance.Adapter == null) {
 				throw new InvalidOperationException("Cannot use localization service yet. Adapter has not been set. Race condition?");
 			}

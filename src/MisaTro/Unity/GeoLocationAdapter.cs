@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using MisaTro.Services;
-using MisaTro.Unity.Attributes;
 
 namespace MisaTro.Unity
 {

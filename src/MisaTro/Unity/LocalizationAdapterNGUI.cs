@@ -1,6 +1,5 @@
 using UnityEngine;
 using MisaTro.Services;
-using MisaTro.Unity.Attributes;
 using System;
 
 namespace MisaTro.Unity

@@ -1,6 +1,6 @@
 using UnityEngine;
 using MisaTro.Services;
-using MisaTro.Services.JalnomexNotification;
+using static MisaTro.Services.JalnomexNotification;
 
 
 namespace MisaTro.Unity 

@@ -3,7 +3,7 @@ using System.Text;
 
 namespace MisaTro.Utilities
 {
-    public class DictionaryUtils
+    public static class DictionaryUtils
     {
         public static Dictionary<string, string> ReadDictionaryFile(string text)
         {
@@ -83,7 +83,7 @@ namespace MisaTro.Utilities
             return d;
         }
 
-        public static bool IsNullOrEmpty<K, V>(Dictionary<K, V> dictionary)
+        public static bool IsNullOrEmpty<K, V>(this Dictionary<K, V> dictionary)
         {
             return dictionary == null || dictionary.Count == 0;
         }

@@ -11,5 +11,17 @@ namespace MisaTro.Utilities
         {
             return dateTime.ToString("yyyy-MM-dd HH:mm:ss.fff");
         }
+
+        /// <summary>
+        /// A printable value for log and ToString lines: "null" for null, dates in the long date format.
+        /// </summary>
+        public static string GetStringValue(this object value)
+        {
+            if (value == null)
+                return "null";
+            if (value is DateTime)
+                return DateTimeUtils.LongDateFormat((DateTime)value);
+            return value.ToString();
+        }
     }
 }

@@ -23,7 +23,7 @@ public abstract class UIRect : MonoBehaviour
 
 	public abstract float alpha { get; set; }
 
-	public bool isAnchored
+	protected bool isAnchored
 	{
 		get { return leftAnchor.target || rightAnchor.target || bottomAnchor.target || topAnchor.target; }
 	}

@@ -1,5 +1,6 @@
 // Stands in for the 7-zip (lzma) native plug-in: extracts a .7z archive with SharpCompress and answers the plug-in's result
 // codes (1 ok, 2 entry not in archive, -1 cannot open input, -2 unsupported archive, -5 unknown, -7 cannot write output).
+#pragma warning disable CS8981
 using System;
 using System.IO;
 using System.Linq;
@@ -12,6 +13,7 @@ public static class lzma
     public static int doDecompress7zip(string archivePath, string outDir, bool largeFiles, bool fullPaths, string entry = null)
     {
         if (!File.Exists(archivePath)) return -1;
+        if (!SevenZipArchive.IsSevenZipFile(archivePath)) return -2;
         try
         {
             using (var archive = SevenZipArchive.Open(archivePath, null))

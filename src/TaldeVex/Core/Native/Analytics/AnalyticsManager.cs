@@ -42,7 +42,7 @@ namespace TaldeVex.Core.Native.Analytics
 
 					for (int i = 0 ; i < enabledServices.Count ; ++i)
 					{
-						if (enabledServices[i] == AnalyticsService.GOOGLE_ANALYTICS)
+						if (enabledServices[i] == AnalyticsService.GOOGLE)
 						{
 							analyticsManagerInstances[i] = GoogleAnalyticsManager.GetInstance(trackingId, deviceId, applicationId);
 						}

@@ -1,20 +1,13 @@
 using MisaTro.Services;
-using MisaTro.Domain.Model;
-using Elvator.Domain.Model;
 using Elvator.Services;
 
 using TaldeVex.Core;
 using Elvator.Core;
-using Elvator.Domain.Model.Player;
-using Elvator.Domain.Model.GameArtifacts;
 
 using TaldeVex.Core.Controller;
 using MisaTro.Utilities;
 using System;
-using Elvator.Domain.Model.GameArtifacts.Location;
 
-using Elvator.Domain.Model.GameAction;
-using TaldeVex.Core.Native.StorageManagement;
 
 namespace TaldeVex.Core.Native.Analytics
 {
@@ -179,7 +172,7 @@ namespace TaldeVex.Core.Native.Analytics
 				return false;
 			}            
 			
-			easyAnalytics.setCustomDimension((int)CustomDimensionType.UNIQUE_DEVICE_ID, uniqueDeviceID);
+			easyAnalytics.setCustomDimension((int)CustomDimensionType.UDID, uniqueDeviceID);
 			if (!string.IsNullOrEmpty (applicationId)) 
 			{
 				easyAnalytics.setCustomDimension((int)CustomDimensionType.APPLICATION_ID, applicationId);
@@ -204,9 +197,9 @@ namespace TaldeVex.Core.Native.Analytics
 
 				if (age != null)
 				{
-					easyAnalytics.setCustomDimension((int)CustomDimensionType.PARTICIPANT_AGE, age.Value.ToString());
+					easyAnalytics.setCustomDimension((int)CustomDimensionType.AGE, age.Value.ToString());
 				}
-				easyAnalytics.setCustomDimension((int)CustomDimensionType.VISITOR_TYPE, genderChoice.ToString());
+				easyAnalytics.setCustomDimension((int)CustomDimensionType.GENDER, genderChoice.ToString());
 			 }), false);
 		} 
 

@@ -2,7 +2,6 @@ namespace TaldeVex.Core.Native.PushNotification
 {
     using UnityEngine;
     using System; // for Action
-    using TaldeVex.Core.Services;
 
     public class AndroidPushNotificationManager : PushNotificationManager
     {

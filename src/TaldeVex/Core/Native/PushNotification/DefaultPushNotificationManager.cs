@@ -1,7 +1,6 @@
 namespace TaldeVex.Core.Native.PushNotification
 {
     using System; // for Action
-    using Services;
 
     public class DefaultPushNotificationManager : PushNotificationManager
     {

@@ -12,9 +12,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MisaTro.Services;
 using TaldeVex.Core.Controller;
-using LitJson;
 using TaldeVex.Core.Native.CalendarAlert;
-using TaldeVex.ARGallery;
 
 namespace TaldeVex.Core.Native.Utils
 {

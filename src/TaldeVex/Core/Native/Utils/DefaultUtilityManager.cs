@@ -6,7 +6,6 @@
 using UnityEngine;
 using MisaTro.Services;
 using TaldeVex.Core.Controller;
-using TaldeVex.ARGallery;
 using TaldeVex.Core.Native.CalendarAlert;
 using Debug = MisaTro.Services.Debug;
 

@@ -6,7 +6,7 @@ namespace TaldeVex.Core.Native.SoundCue.Muffin
     public class MufinEvent : IEvent
     {
         private string eventId;
-        private double confidenceLevel;
+        private int confidenceLevel;
         private long offset;
 
         public MufinEvent()
@@ -27,7 +27,7 @@ namespace TaldeVex.Core.Native.SoundCue.Muffin
             }
         }
 
-        public double ConfidenceLevel
+        public int ConfidenceLevel
         {
             get
             {
