@@ -71,11 +71,11 @@ namespace UnityEngine
         {
             var dir = Path.Combine(EngineHost.ResourcesPath, path ?? "");
             var result = new List<Object>();
-            if (Directory.Exists(dir))
-                foreach (var f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal))
-                    if (Fits(f, systemTypeInstance) && As(LoadFile(f), systemTypeInstance) is Object o) result.Add(o);
-            else if (File.Exists(dir) || Candidates(path).Any())
-                foreach (var f in Candidates(path)) if (Fits(f, systemTypeInstance) && As(LoadFile(f), systemTypeInstance) is Object o) result.Add(o);
+            var files = Directory.Exists(dir)
+                ? Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal)
+                : Candidates(path ?? "");
+            foreach (var f in files)
+                if (Fits(f, systemTypeInstance) && As(LoadFile(f), systemTypeInstance) is Object o) result.Add(o);
             var arr = Array.CreateInstance(systemTypeInstance ?? typeof(Object), result.Count);
             for (int i = 0; i < result.Count; i++) arr.SetValue(result[i], i);
             return (Object[])arr;

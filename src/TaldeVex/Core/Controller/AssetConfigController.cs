@@ -1,0 +1,42 @@
+using System.Threading;
+using Elvator.Services;
+using MisaTro.Model;
+using MisaTro.Services;
+
+namespace TaldeVex.Core.Controller
+{
+    /// <summary>
+    /// The images the config names (the credits image, Credits.ImageURL): downloaded in the
+    /// background at start, then OnConfigAssetsLoaded is posted.
+    /// </summary>
+    public class AssetConfigController : IBaseController
+    {
+        private Asset creditsTextureAsset;
+
+        public AssetConfigController()
+        {
+        }
+
+        public void Initialize()
+        {
+            Debug.LogInfo(this, "Initializing");
+            string url = ControllerRepository.GetConfigControllerInstance().CreditsURL;
+            creditsTextureAsset = new Asset(url, AssetType.IMAGE, null);
+            if (string.IsNullOrEmpty(url))
+                return;
+            new Thread(() =>
+            {
+                byte[] bytes = ControllerRepository.GetAssetCacheControllerInstance().GetAsset(url);
+                if (bytes == null)
+                    return;
+                creditsTextureAsset = new Asset(url, AssetType.IMAGE, bytes);
+                NotificationCenter.PostNotification(new ElvatorNotification.OnConfigAssetsLoaded { sender = this });
+            }) { IsBackground = true, Name = "ConfigAssets" }.Start();
+        }
+
+        public Asset GetCreditsTextureAsset()
+        {
+            return creditsTextureAsset;
+        }
+    }
+}
