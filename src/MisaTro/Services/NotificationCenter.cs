@@ -42,7 +42,7 @@ namespace MisaTro.Services
 				//no one listens
 				return;
 			}
-			List<NotificationHandler> _listeners = _dispatchTable [note.GetType ()];
+			List<NotificationHandler> _listeners = new List<NotificationHandler> (_dispatchTable [note.GetType ()]);
 			for (int i = 0; i < _listeners.Count; i++) {
 				NotificationHandler _theHandler = _listeners [i];
 				if (_theHandler != null) {

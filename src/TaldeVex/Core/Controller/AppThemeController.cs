@@ -35,7 +35,7 @@ namespace TaldeVex.Core.Controller
 
         public bool IsMultiThemingSupported()
         {
-            return ControllerRepository.GetConfigControllerInstance().useThemeSelector;
+            return ControllerRepository.GetConfigControllerInstance().IsThemeSelectRequired;
         }
 
         public bool ShowAboutMenu()
