@@ -139,11 +139,10 @@ namespace UnityEngine
                 var path = name.TrimStart('/');
                 int i = path.IndexOf('/');
                 string first = i < 0 ? path : path.Substring(0, i);
-                foreach (var r in EngineHost.RootObjects)
-                    if (r.name == first && r.activeInHierarchy)
+                foreach (var g in name.StartsWith("/") ? EngineHost.RootObjects : EngineHost.LiveObjects())
+                    if (g.name == first && g.activeInHierarchy)
                     {
-                        if (i < 0) return r;
-                        var t = r.transform.Find(path.Substring(i + 1));
+                        var t = i < 0 ? g.transform : g.transform.Find(path.Substring(i + 1));
                         if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                     }
                 return null;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Elvator.Business.Control.Interface;
-using TaldeVex.Wrappers.Twitter;
 using Prime31;
 using UnityEngine;
 using MisaTro.Services;

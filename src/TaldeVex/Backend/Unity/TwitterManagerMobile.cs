@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Elvator.Business.Control.Interface;
-using TaldeVex.Wrappers.Twitter;
 using UnityEngine;
 using MisaTro.Services;
 
