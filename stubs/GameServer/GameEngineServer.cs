@@ -44,6 +44,7 @@ namespace GameServer
         private HttpListener listener;
         private Thread thread;
         private JsonArray campaigns, games;
+        private JsonNode region;
         private readonly Dictionary<string, Device> devices = new Dictionary<string, Device>();
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<Item>> baskets = new Dictionary<string, List<Item>>();
@@ -58,6 +59,7 @@ namespace GameServer
             JsonNode data = JsonNode.Parse(File.ReadAllText(dataFile));
             campaigns = data["campaigns"]?.AsArray() ?? new JsonArray();
             games = data["games"]?.AsArray() ?? new JsonArray();
+            region = data["region"];
             Port = port;
             listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -171,6 +173,7 @@ namespace GameServer
                         device.PushService = Text(args, "service");
                         return Reply(string.IsNullOrEmpty(device.PushToken) ? "INVALID_REQUEST_PARAMETERS" : "SUCCESS");
                     case "campaign/getCampaignsUpdate": return CampaignsUpdate(args);
+                    case "region/getRegion": return region == null ? Reply("SERVER_ERROR") : Reply("SUCCESS", new JsonObject { ["Region"] = region.DeepClone() });
                     case "campaign/sendHTMLGameScore":
                         if (FindCampaign(Long(args, "campaignId")) == null) return Reply("CAMPAIGN_NOT_FOUND");
                         device.Scores[Text(args, "campaignId")] = Text(args, "score");
@@ -220,7 +223,8 @@ namespace GameServer
                 ["Details"] = new JsonObject
                 {
                     ["Activated"] = device.Dob != null, ["Age"] = Age(device), ["Gender"] = device.Gender,
-                    ["ServerTimeOffset"] = Now - Long(args, "clientTime"), ["Update"] = "NONE"
+                    ["ServerTimeOffset"] = Now - Long(args, "clientTime"), ["Update"] = "NONE",
+                    ["regionVersion"] = region?["version"]?.DeepClone()
                 }
             });
         }

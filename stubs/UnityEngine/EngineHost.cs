@@ -49,6 +49,13 @@ namespace UnityEngine
         public static void SendMessage(string objectName, string method, string arg) =>
             Post(() => GameObject.Find(objectName)?.SendMessage(method, arg));
 
+        /// The app goes to the background (true) or comes back (false): OnApplicationPause and OnApplicationFocus, now.
+        public static void Pause(bool paused)
+        {
+            foreach (var b in LiveBehaviours().OfType<MonoBehaviour>()) Messages.Send(b.gameObject, b, "OnApplicationPause", paused);
+            foreach (var b in LiveBehaviours().OfType<MonoBehaviour>()) Messages.Send(b.gameObject, b, "OnApplicationFocus", !paused);
+        }
+
         public static void Frame()
         {
             FrameThreadId = Environment.CurrentManagedThreadId;

@@ -323,11 +323,12 @@ namespace UnityEngine
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
         }
 
-        internal static bool Send(GameObject go, string name, object value)
+        internal static bool Send(GameObject go, string name, object value) => Send(go, null, name, value);
+        internal static bool Send(GameObject go, Component only, string name, object value)
         {
             if (go.destroyed) return false;
             bool any = false;
-            foreach (var c in go.components.ToArray())
+            foreach (var c in only != null ? new[] { only } : go.components.ToArray())
             {
                 if (c.destroyed || c is not MonoBehaviour) continue;
                 var ms = Methods(c.GetType(), name);

@@ -180,6 +180,11 @@ namespace TaldeVex.Core.Controller
 			return ToServerResponse(response.Status.ReturnCode);
 		}
 
+		public GetRegionResponse GetRegion(string appId, string regionVersion)
+		{
+			return Call<GetRegionResponse>(Url("region", "getRegion", appId, "regionVersion", regionVersion), null);
+		}
+
 		public GetBasketSynchResponse GetBasketSynch(string appId, string synchTimeStamp)
 		{
 			return Call<GetBasketSynchResponse>(Url("basket", "getBasketSynch", appId, "synchTimeStamp", synchTimeStamp), null);

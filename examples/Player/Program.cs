@@ -1,0 +1,196 @@
+// The host's part: the phone. Instantiates the App prefab, runs the engine's frame loop, prints the visible
+// screen as text after each command and reads commands (tap, type, back, wait, cue, scan, quit) from stdin.
+// Usage: Player [DATA_DIR] [--server HOST:PORT]   (DATA_DIR: the app's persistent data, default ./playerdata)
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using AndroidPlugins;
+using Elvator.UI.NavBar;
+using UnityEngine;
+using Vuforia;
+
+public static class Program
+{
+	const string Usage = "commands: tap NAME | type NAME TEXT | back | wait SECONDS | cue ID | scan NAME | quit";
+
+	public static int Main(string[] args)
+	{
+		string data = "playerdata", server = null;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--server" && i + 1 < args.Length) server = args[++i];
+			else if (args[i].StartsWith("-")) { Console.Error.WriteLine("usage: Player [DATA_DIR] [--server HOST:PORT]"); return 2; }
+			else data = args[i];
+		}
+		EngineHost.PersistentDataPath = Path.GetFullPath(data);
+		if (server != null) SetServer(server);
+		string log = Path.Combine(EngineHost.PersistentDataPath, "player.log");
+		EngineHost.LogWriter = new StreamWriter(log, true) { AutoFlush = true };
+		Console.WriteLine("persistent data: " + EngineHost.PersistentDataPath + " (log: " + log + ")");
+
+		GameObject app = Resources.Load<GameObject>("App");
+		if (app == null)
+		{
+			Console.Error.WriteLine("The App prefab is missing: no App.prefab in " + EngineHost.ResourcesPath + " (src/Resources/App.prefab).");
+			return 1;
+		}
+		UnityEngine.Object.Instantiate(app);
+		Console.WriteLine(Usage);
+		Settle();
+
+		var input = new BlockingCollection<string>();
+		new Thread(() =>
+		{
+			string l;
+			while ((l = Console.ReadLine()) != null) input.Add(l);
+			input.CompleteAdding();
+		}) { IsBackground = true }.Start();
+
+		while (!EngineHost.QuitRequested)
+		{
+			if (!Console.IsInputRedirected) Console.Write("> ");
+			string line;
+			// The app keeps running while the player waits for a command.
+			while (!input.TryTake(out line, 16))
+			{
+				if (input.IsCompleted || EngineHost.QuitRequested) return 0;
+				EngineHost.Frame();
+			}
+			if (Console.IsInputRedirected) Console.WriteLine("> " + line);
+			string[] parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) continue;
+			string arg = parts.Length > 1 ? parts[1].Trim() : "";
+			try
+			{
+				if (!Run(parts[0].ToLowerInvariant(), arg)) return 0;
+			}
+			catch (Exception ex) { Console.WriteLine("error: " + ex.Message); }
+		}
+		return 0;
+	}
+
+	// The game server address goes in the app-customisation file ConfigController lays over its config.
+	static void SetServer(string server)
+	{
+		const string key = "DataController.GameEngineUrl";
+		string dir = Path.Combine(EngineHost.PersistentDataPath, "Storage");
+		string file = Path.Combine(dir, "config_file_app_customisation.txt");
+		Directory.CreateDirectory(dir);
+		var kept = File.Exists(file) ? File.ReadAllLines(file).Where(l => !l.StartsWith(key + "=")).ToList() : new List<string>();
+		kept.Add(key + "=" + server + "/game-engine");
+		File.WriteAllLines(file, kept);
+	}
+
+	static bool Run(string command, string arg)
+	{
+		switch (command)
+		{
+			case "quit":
+				return false;
+			case "tap":
+			{
+				var visible = Visible();
+				GameObject go = visible.FirstOrDefault(g => g.name == arg && (g.GetComponent<UIButton>() != null || g.GetComponent<Collider>() != null))
+					?? visible.FirstOrDefault(g => g.name == arg);
+				if (go == null) { Console.WriteLine("no visible " + arg); return true; }
+				UICamera.Notify(go, "OnClick", null);
+				break;
+			}
+			case "type":
+			{
+				string[] p = arg.Split(' ', 2);
+				UIInput field = Visible().Where(g => g.name == p[0]).Select(g => g.GetComponent<UIInput>()).FirstOrDefault(i => i != null);
+				if (field == null) { Console.WriteLine("no visible input " + p[0]); return true; }
+				field.value = p.Length > 1 ? p[1] : "";
+				field.Submit();
+				break;
+			}
+			case "back":
+				Input.PressKey(KeyCode.Escape);
+				break;
+			case "wait":
+				EngineHost.RunFor(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+				break;
+			case "cue":
+				if (!SoundCueDevice.Hear(arg)) Console.WriteLine("(the app is not listening)");
+				break;
+			case "scan":
+				VuforiaHost.Scan(arg);
+				break;
+			default:
+				Console.WriteLine(Usage);
+				return true;
+		}
+		Settle();
+		return !EngineHost.QuitRequested;
+	}
+
+	// Runs frames until the screen has not changed for half a second (at most five seconds), then prints it.
+	static void Settle()
+	{
+		var clock = Stopwatch.StartNew();
+		string last = null;
+		double changed = 0;
+		do
+		{
+			EngineHost.Frame();
+			string now = Render();
+			if (now != last) { last = now; changed = clock.Elapsed.TotalSeconds; }
+			Thread.Sleep(16);
+		}
+		while (clock.Elapsed.TotalSeconds - changed < 0.5 && clock.Elapsed.TotalSeconds < 5 && !EngineHost.QuitRequested);
+		Console.Write(last);
+	}
+
+	static List<GameObject> Visible()
+	{
+		var visible = new List<GameObject>();
+		foreach (var root in EngineHost.RootObjects.ToList()) Walk(root, 1f, visible, null, null, null);
+		return visible;
+	}
+
+	static string Render()
+	{
+		var lines = new List<string>();
+		var visible = new List<GameObject>();
+		NavBarViewController nav = UnityEngine.Object.FindObjectOfType<NavBarViewController>();
+		UILabel title = nav != null ? nav.Title : null;
+		foreach (var root in EngineHost.RootObjects.ToList()) Walk(root, 1f, visible, lines, title, new HashSet<UILabel>());
+		bool titled = title != null && title.enabled && visible.Contains(title.gameObject) && title.text != "";
+		var sb = new StringBuilder();
+		sb.AppendLine("----- " + (titled ? title.text + " " : "") + "-----");
+		foreach (var l in lines) sb.AppendLine(l);
+		return sb.ToString();
+	}
+
+	// Tree order; a hidden object (inactive, under a disabled panel, or at alpha 0) hides what is under it.
+	static void Walk(GameObject go, float alpha, List<GameObject> visible, List<string> lines, UILabel title, HashSet<UILabel> shownByInput)
+	{
+		if (!go.activeInHierarchy) return;
+		UIPanel panel = go.GetComponent<UIPanel>();
+		if (panel != null && !panel.enabled) return;
+		if (panel != null) alpha *= panel.alpha;
+		UIWidget widget = go.GetComponent<UIWidget>();
+		if (widget != null && widget.enabled) alpha *= widget.alpha;
+		if (alpha < 0.01f) return;
+		visible.Add(go);
+		if (lines != null)
+		{
+			if (widget is UILabel label && label.enabled && label != title && label.text != "" && !shownByInput.Contains(label)) lines.Add(label.text);
+			UIButton button = go.GetComponent<UIButton>();
+			if (button != null && button.enabled) lines.Add("[button " + go.name + "]");
+			UIInput field = go.GetComponent<UIInput>();
+			if (field != null && field.enabled)
+			{
+				lines.Add("[input " + go.name + ": " + field.value + "]");
+				if (field.value != "" && field.label != null) shownByInput.Add(field.label);
+			}
+		}
+		foreach (Transform child in go.transform) Walk(child.gameObject, alpha, visible, lines, title, shownByInput);
+	}
+}
