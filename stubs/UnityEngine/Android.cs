@@ -35,6 +35,7 @@ namespace UnityEngine
             {
                 if (classes == null || !classes.ContainsKey(className))
                 {
+                    Prefab.LoadBesideAssemblies();
                     classes = new Dictionary<string, Type>();
                     foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
                     {

@@ -142,7 +142,7 @@ namespace UnityEngine
         /// Puts a tree in the scene: Awake/OnEnable now for what is active, Start at the next frame.
         internal static void MakeLive(GameObject root)
         {
-            foreach (var g in root.Descendants(true)) { g.live = true; if (!live.Contains(g)) live.Add(g); }
+            foreach (var g in root.Descendants(true)) if (!g.live) { g.live = true; live.Add(g); }
             if (root.activeInHierarchy) Activate(root);
         }
 

@@ -306,7 +306,7 @@ namespace Elvator.UI.DoB
 				if (outDate.Ticks > DateTime.Now.Ticks) {
 					Elvator.UI.Master.UIMasterController.Instance.ShowPopup ("#DateOfBirthPopupInvalidDateTitle", "#DateOfBirthPopupInvalidDateBody", null, "#PopupGenericOkButton");
 				} else {
-					AnalyticsCOM analytics = ComRepository.GetAnalyticsCOMInstance ();
+					AnalyticsCom analytics = ComRepository.GetAnalyticsCOMInstance ();
 					int age = GetAge ();
 					analytics.SendDefaultOpenPage("AgeSuccess/" + age.ToString());
 					UpdateDateOfBirthInformation (outDate);

@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+
+using MisaTro.Services;
+using MisaTro.Unity;
+using TaldeVex.Core.Controller;
+using TaldeVex.Domain.Model;
+using Elvator.Business.Native;
+using Elvator.Services;
+using Elvator.UI.Master;
+
+using Debug = MisaTro.Services.Debug;
+
+namespace Elvator.Core
+{
+    /// <summary>
+    /// The app's root behaviour, as the scene holds it. Start brings the app up in the order the
+    /// code needs: the service adapters, the core controller, the player and basket, the UI root,
+    /// then the loader and the startup flow, and finally the first page.
+    /// </summary>
+    public class AppController : MonoBehaviour
+    {
+        const string PREFS_KEY_LAUNCHED = "AppController.Launched";
+
+        public static AppController Instance { get; private set; }
+
+        public DebugInfo debugInfo = new DebugInfo();
+
+        public bool IsInited { get; private set; }
+
+        bool _firstLaunch;
+        NetworkMonitor _networkMonitor;
+
+        #region Start
+        void Awake()
+        {
+            Instance = this;
+            _firstLaunch = PlayerPrefs.GetInt(PREFS_KEY_LAUNCHED, 0) == 0;
+        }
+
+        void Start()
+        {
+            Adapter<DebugAdapter>().Init();
+            Adapter<ThreadMarshallAdapterUnity>().Init();
+            Adapter<DelayedActionAdapterUnity>().Init();
+            Adapter<WebAdapter>().Init();
+            _networkMonitor = Adapter<NetworkMonitor>();
+            _networkMonitor.Init();
+            LocalizationAdapterNGUI localization = Adapter<LocalizationAdapterNGUI>();
+            localization.Init();
+            localization.ChangeLocalization(ControllerRepository.GetConfigControllerInstance().languageName);
+
+            FrontendFactory frontendFactory = new FrontendFactory();
+            CoreController coreController = new CoreController(frontendFactory, frontendFactory.GetPersistentDataPath());
+            coreController.Initialize();
+            ControllerRepository.RegisterCoreController(coreController);
+
+            NotificationCenter.AddObserver(OnAppUpdateAvailable, typeof(ElvatorNotification.AppUpdateAvailable));
+
+            ControllerRepository.GetPlayerControllerInstance().InitPlayer();
+            coreController.InitBasketSynch();
+
+            UIMasterController master = GetComponent<UIMasterController>() ?? FindObjectOfType<UIMasterController>();
+            master.Init();
+            IsInited = true;
+
+            master.ShowLoader();
+            master.RunStartupFlow(last =>
+            {
+                PlayerPrefs.SetInt(PREFS_KEY_LAUNCHED, 1);
+                PlayerPrefs.Save();
+                master.HideLoader();
+                master.GoFirstPage();
+            });
+        }
+
+        T Adapter<T>() where T : Component
+        {
+            T adapter = GetComponent<T>();
+            return adapter != null ? adapter : gameObject.AddComponent<T>();
+        }
+
+        void OnDestroy()
+        {
+            NotificationCenter.RemoveObserver(OnAppUpdateAvailable, typeof(ElvatorNotification.AppUpdateAvailable));
+            if (Instance == this) Instance = null;
+        }
+
+        void OnAppUpdateAvailable(Notification notification)
+        {
+            var note = (ElvatorNotification.AppUpdateAvailable)notification;
+            ThreadMarshaller.Instance.CallMethodOnUIThread(new MarshallableAction("AppController.OnAppUpdateAvailable", () =>
+            {
+                if (note.state == ClientUpdateState.FORCE_UPDATE)
+                    UIMasterController.Instance.ShowForcedUpdatePopup(note.message, note.url);
+                else if (note.state == ClientUpdateState.UPDATE)
+                    UIMasterController.Instance.ShowUpdatePopup(note.message, note.url);
+            }), false);
+        }
+        #endregion
+
+        #region Startup questions
+        public bool IsFirstLaunch()
+        {
+            return _firstLaunch;
+        }
+
+        public bool IsOnboardingRequired()
+        {
+            return ControllerRepository.GetConfigControllerInstance().IsOnboardingRequired;
+        }
+
+        public bool IsDateOfBirthRequired()
+        {
+            return ControllerRepository.GetConfigControllerInstance().IsDateOfBirthRequired
+                && ControllerRepository.GetPlayerControllerInstance().PlayerDOB == DateTime.MinValue;
+        }
+
+        public bool IsGenderRequired()
+        {
+            return ControllerRepository.GetConfigControllerInstance().IsGenderRequired
+                && ControllerRepository.GetPlayerControllerInstance().PlayerGender == Player.GenderChoice.UNSET;
+        }
+
+        public bool IsThemeSelectRequired()
+        {
+            return ControllerRepository.GetConfigControllerInstance().IsThemeSelectRequired;
+        }
+        #endregion
+
+        #region Device
+        public bool IsInternetConnected()
+        {
+            return _networkMonitor != null && _networkMonitor.IsInternetConnected();
+        }
+
+        public void Vibrate()
+        {
+            Handheld.Vibrate();
+        }
+
+        /// <summary>Version, device and player id, appended to feedback e-mails.</summary>
+        public string AppInfo
+        {
+            get
+            {
+                return "Version: " + ControllerRepository.GetConfigControllerInstance().ClientVersion
+                    + "\nDevice: " + ControllerRepository.GetDeviceControllerInstance().GetDeviceModel()
+                    + "\nOS: " + SystemInfo.operatingSystem
+                    + "\nId: " + ControllerRepository.GetPlayerControllerInstance().GetApplicationId();
+            }
+        }
+        #endregion
+
+        /// <summary>The worker threads and web requests the app has running, and the requests that failed.</summary>
+        public class DebugInfo
+        {
+            readonly object _lock = new object();
+            readonly List<KeyValuePair<Thread, string>> _threads = new List<KeyValuePair<Thread, string>>();
+            readonly List<string> _wwwRequests = new List<string>();
+            readonly List<string> _errorWWWRequests = new List<string>();
+
+            public void AddThread(Thread thread, string name)
+            {
+                lock (_lock)
+                {
+                    _threads.RemoveAll(t => !t.Key.IsAlive);
+                    _threads.Add(new KeyValuePair<Thread, string>(thread, name));
+                }
+            }
+
+            public void AddWWWRequest(string url)
+            {
+                lock (_lock) _wwwRequests.Add(url);
+            }
+
+            public void RemoveWWWRequest(string url)
+            {
+                lock (_lock) _wwwRequests.Remove(url);
+            }
+
+            public void AddErrorWWWRequest(string url)
+            {
+                lock (_lock) _errorWWWRequests.Add(url);
+            }
+
+            public List<string> RunningThreads
+            {
+                get { lock (_lock) { _threads.RemoveAll(t => !t.Key.IsAlive); return _threads.ConvertAll(t => t.Value); } }
+            }
+
+            public List<string> WWWRequests { get { lock (_lock) return new List<string>(_wwwRequests); } }
+            public List<string> ErrorWWWRequests { get { lock (_lock) return new List<string>(_errorWWWRequests); } }
+        }
+    }
+}
