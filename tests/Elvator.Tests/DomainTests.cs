@@ -106,7 +106,7 @@ namespace Elvator.Tests
             Assert.Equal(new BasketItemCacheId("app-1", 5001, 7, "set-popcorn"), item.BasketItemId);
             Assert.Equal(BasketItemStatus.ACTIVE, item.BasketItemStatus);
             Assert.Equal(1001, item.TriggerId);
-            Assert.Equal(DateTimeUtils.GetDateTimeFromEpoch(1700000000000).AddMinutes(5), item.UnblockDate);
+            Assert.Equal(1700000000000 + 5 * 60000, DateTimeUtils.GetEpochTime(item.UnblockDate));
             Assert.Equal(DateTime.MaxValue, item.ExpiryDate);
             Assert.Equal("POP-0007", item.Coupon.CouponCode);
             Assert.Equal(RedeemStatus.DELIVERED, item.Coupon.RedeemStatus);

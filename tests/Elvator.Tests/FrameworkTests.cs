@@ -129,11 +129,12 @@ namespace Elvator.Tests
             StartAdapters();
             int frameThread = Environment.CurrentManagedThreadId;
 
-            var call = Task.Run(() => (int)ThreadMarshaller.Instance.CallMethodOnUIThreadAndBlockTillReturn(
+            int ranOn = 0;
+            var call = Task.Run(() => ranOn = (int)ThreadMarshaller.Instance.CallMethodOnUIThreadAndBlockTillReturn(
                 new MarshallableFunc("threadId", () => Environment.CurrentManagedThreadId)));
 
             Assert.True(EngineHost.RunUntil(() => call.IsCompleted, 5f));
-            Assert.Equal(frameThread, call.Result);
+            Assert.Equal(frameThread, ranOn);
         }
 
         [Fact]
@@ -163,12 +164,13 @@ namespace Elvator.Tests
             string gotUrl = null;
             byte[] gotAsync = null;
             Web.PerformRequestAsync(server.Url, 0, (url, data) => { gotUrl = url; gotAsync = data; });
-            var blocking = Task.Run(() => Web.PerformRequest(server.Url, 0));
+            byte[] gotBlocking = null;
+            var blocking = Task.Run(() => gotBlocking = Web.PerformRequest(server.Url, 0));
 
             Assert.True(EngineHost.RunUntil(() => gotAsync != null && blocking.IsCompleted, 10f));
             Assert.Equal(server.Url, gotUrl);
             Assert.Equal("hello framework", Encoding.UTF8.GetString(gotAsync));
-            Assert.Equal("hello framework", Encoding.UTF8.GetString(blocking.Result));
+            Assert.Equal("hello framework", Encoding.UTF8.GetString(gotBlocking));
             Assert.Throws<InvalidOperationException>(() => Web.PerformRequest(server.Url, 0));
         }
 
@@ -243,6 +245,31 @@ namespace Elvator.Tests
         public void EmailValidationUtilJudgesAddresses(string email, bool valid)
         {
             Assert.Equal(valid, EmailValidationUtil.IsValidEmail(email));
+        }
+
+        [Fact]
+        public void MiniJsonReadsAndWritesJson()
+        {
+            var obj = (Dictionary<string, object>)MiniJson.Deserialize("{\"id\": 42, \"ratio\": 0.5, \"ok\": true, \"none\": null, \"tags\": [\"a\", \"\\u00e9\\n\"]}");
+
+            Assert.Equal(42L, obj["id"]);
+            Assert.Equal(0.5, obj["ratio"]);
+            Assert.Equal(true, obj["ok"]);
+            Assert.Null(obj["none"]);
+            Assert.Equal(new List<object> { "a", "\u00e9\n" }, obj["tags"]);
+            Assert.Null(MiniJson.Deserialize("{\"id\": }"));
+            Assert.Equal("{\"k\":\"say \\\"hi\\\"\"}", MiniJson.Serialize(new Dictionary<string, string> { { "k", "say \"hi\"" } }));
+        }
+
+        [Fact]
+        public void HttpUtilsSplitsQueryParameters()
+        {
+            var map = HttpUtils.GetQueryParamMap("event=cpopup&eventId=7&buttonIndex=1");
+
+            Assert.Equal("7", map["eventId"]);
+            Assert.Equal("1", map["buttonIndex"]);
+            Assert.Equal("http://x.example/a b", HttpUtils.GetRequestParamForKey("http://s.example/r?u=http%3A%2F%2Fx.example%2Fa%20b&v=1", "u"));
+            Assert.Null(HttpUtils.GetRequestParamForKey("http://s.example/r", "u"));
         }
 
         /// WebAdapter books every request in AppController.Instance.debugInfo; without the whole app, give it one.

@@ -52,7 +52,7 @@ namespace Elvator.Tests
             frameThread.Start();
             ready.Wait();
             if (error != null)
-                throw error;
+                throw new InvalidOperationException("set-up failed", error);
         }
 
         private static DataController SetUp(int port)

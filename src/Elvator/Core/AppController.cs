@@ -10,6 +10,8 @@ using TaldeVex.Domain.Model;
 using Elvator.Business.Native;
 using Elvator.Services;
 using Elvator.UI.Master;
+using Elvator.UI.NavBar;
+using JaldaTor.Control;
 
 using Debug = MisaTro.Services.Debug;
 
@@ -50,12 +52,12 @@ namespace Elvator.Core
             _networkMonitor.Init();
             LocalizationAdapterNGUI localization = Adapter<LocalizationAdapterNGUI>();
             localization.Init();
-            localization.ChangeLocalization(ControllerRepository.GetConfigControllerInstance().languageName);
 
             FrontendFactory frontendFactory = new FrontendFactory();
             CoreController coreController = new CoreController(frontendFactory, frontendFactory.GetPersistentDataPath());
             coreController.Initialize();
             ControllerRepository.RegisterCoreController(coreController);
+            localization.ChangeLocalization(ControllerRepository.GetConfigControllerInstance().languageName);
 
             NotificationCenter.AddObserver(OnAppUpdateAvailable, typeof(ElvatorNotification.AppUpdateAvailable));
 
@@ -67,12 +69,19 @@ namespace Elvator.Core
             IsInited = true;
 
             master.ShowLoader();
-            master.RunStartupFlow(last =>
+            DelayedAction.PerformAfterFrames(1, () =>
             {
-                PlayerPrefs.SetInt(PREFS_KEY_LAUNCHED, 1);
-                PlayerPrefs.Save();
                 master.HideLoader();
-                master.GoFirstPage();
+                master.RunStartupFlow(last =>
+                {
+                    PlayerPrefs.SetInt(PREFS_KEY_LAUNCHED, 1);
+                    PlayerPrefs.Save();
+                    UINavStackController stack = ((NavBarViewController)master.Library.NavBar.Controller).Stack;
+                    if (last != null && (stack.StackCount == 0 || stack.Peek != last as INavBarStackable)) last.HideView();
+                    master.ShowNavBar();
+                    master.ShowTabMenu(true);
+                    master.GoFirstPage();
+                });
             });
         }
 
