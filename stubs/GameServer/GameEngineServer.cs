@@ -213,7 +213,7 @@ namespace GameServer
             if (!DateTime.TryParse(device.Dob, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dob))
                 return -1;
             DateTime today = DateTime.Today;
-            return today.Year - dob.Year - (today.DayOfYear < dob.DayOfYear ? 1 : 0);
+            return today.Year - dob.Year - (today < dob.AddYears(today.Year - dob.Year) ? 1 : 0);
         }
 
         private JsonObject ClientSync(Device device, JsonObject args)

@@ -16,7 +16,7 @@ namespace Elvator.UI.Cinemode
         public UILabel SwitchButtonLabel { get; set; }
 
         #region INavBar Implementation
-        public string NavBarTitle { get { return string.Empty; } }
+        public string NavBarTitle { get { return "#CinemodeScreenTitle"; } }
         public UINavStackController NavController { get; set; }
         public void OnPush() { }
         public void OnPop() { }

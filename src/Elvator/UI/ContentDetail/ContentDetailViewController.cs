@@ -4,8 +4,10 @@ using UnityEngine;
 using JaldaTor.Control;
 using MisaTro.Services;
 using TaldeVex.Backend.Com;
+using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
 
+using Elvator.UI.Coupon;
 using Elvator.UI.Master;
 using Elvator.UI.Social.CouponEntry;
 
@@ -117,6 +119,13 @@ namespace Elvator.UI.ContentDetail
                     master.GoToCompetitionEntry(id);
                     break;
                 case ContentType.COUPON:
+                    if (_data.RedemptionFlow == CouponRedemptionFlow.SCANNED)
+                    {
+                        var couponView = (CouponViewController)UIControllerLibrary.Instance.Coupon.Controller;
+                        couponView.FillWithData(new CouponData { _coupon = ControllerRepository.GetBasketControllerInstance().GetBasketItemCoupon(id) });
+                        NavController.Push(couponView);
+                        break;
+                    }
                     var couponEntry = (CouponEntryViewController)UIControllerLibrary.Instance.CouponEntry.Controller;
                     couponEntry.FillWithData(new CouponEntryData { _itemId = id });
                     NavController.Push(couponEntry);
@@ -129,6 +138,12 @@ namespace Elvator.UI.ContentDetail
                     master.GoToMoviePage(id, content, "ContentDetail/OpenMovie");
                     break;
             }
+        }
+
+        class CouponData : ICouponData
+        {
+            public TaldeVex.Domain.Model.Coupon _coupon { get; set; }
+            public void Dispose() { }
         }
 
         class CouponEntryData : ICouponEntryData

@@ -26,6 +26,17 @@ namespace Elvator.UI.Quiz
 
         public IQuestionFormatting CurrentQuestion { get; private set; }
 
+        /// <summary>The answers the player picked for the current question, and when the last pick was made.</summary>
+        public bool[] SelectedAnswers { get { return _selected; } }
+        public DateTime EntryTime { get; private set; }
+
+        /// <summary>The answer buttons' texts, in button order.</summary>
+        public void SetAnswerTexts(params string[] texts)
+        {
+            for (int i = 0; i < _answers.Length && i < texts.Length; i++)
+                if (_answers[i].label != null) _answers[i].label.text = texts[i];
+        }
+
         public void SetQuizDefaults(Asset gameBackground, IGameFormatting gameFormatting)
         {
             _gameBackground = gameBackground;
@@ -88,6 +99,7 @@ namespace Elvator.UI.Quiz
             if (AnswerLockingEnabled && count >= NumberOfAnswers) return;
             if (NumberOfAnswers <= 1) ResetAnswers();
             _selected[index] = true;
+            EntryTime = DateTime.Now;
             _answers[index].SetState(AnswerStateManager.AnswerState.SELECTED);
         }
 

@@ -75,9 +75,12 @@ namespace Elvator.UI.Registration
             switch (e.NewStatus)
             {
                 case "INVALID_EMAIL_ADDRESS": key = "#PopupCreateAccountInvalidInputEmail"; break;
-                case "INVALID_LOGIN_DETAILS": key = "#PopupCreateAccountInvalidLoginDetails"; break;
+                case "INVALID_LOGIN_DETAILS":
+                case "PLAYER_NOT_FOUND": key = "#PopupCreateAccountInvalidLoginDetails"; break;
                 case "NOT_INITIALIZED":
-                case "LOGIC_FAILURE": key = "#PopupCreateAccountGeneralError"; break;
+                case "LOGIC_FAILURE":
+                case "REQUEST_ERROR":
+                case "SERVER_ERROR": key = "#PopupCreateAccountGeneralError"; break;
                 case "CONNECTION_FAILURE": key = "#PopupCreateAccountConnectionFailure"; break;
                 case "SUCCESS": key = "#PopupSignInSuccess"; break;
                 default: return;

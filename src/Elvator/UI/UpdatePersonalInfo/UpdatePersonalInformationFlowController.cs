@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using JaldaTor.Control;
 using JaldaTor.Control.Flow;
 using MisaTro.Services;
+using Elvator.UI.Master;
 using TaldeVex.Backend.Com;
 using TaldeVex.Domain.Request;
 
@@ -10,7 +11,8 @@ namespace Elvator.UI.UpdatePersonalInfo
 {
     /// <summary>
     /// Runs its sub-flows (date of birth, gender) in turn on one UpdatePersonalInformation request,
-    /// each starting from the view the previous one ended on, then sends the collected request.
+    /// each starting from the view the previous one ended on (an under-age date of birth is refused),
+    /// then sends the collected request through PlayerCom.
     /// </summary>
     public class UpdatePersonalInformationFlowController : FrameDelaySnapFlowController
     {
@@ -40,23 +42,35 @@ namespace Elvator.UI.UpdatePersonalInfo
         {
             _request = ComRepository.GetPlayerComInstance().RequestUpdatePersonalData();
             _next = 0;
-            RunNextSubFlow(_current);
+            RunNextSubFlow();
         }
 
-        void RunNextSubFlow(UIViewController last)
+        void RunNextSubFlow()
         {
-            _current = last;
             if (_next < _subFlows.Count)
             {
                 IUpdatePersonalInformationFlow flow = _subFlows[_next++];
                 flow.Request = _request;
-                flow.OnFlowDone = RunNextSubFlow;
-                flow.BeginFlow(last);
+                flow.OnFlowDone = OnSubFlowDone;
+                flow.BeginFlow(_current);
                 return;
             }
 
             _request.Execute(OnRequestStatusChanged);
             Transition(null);
+        }
+
+        // A date of birth the player may not give is refused where it was picked: the view stays, and
+        // confirming again comes back here.
+        void OnSubFlowDone(UIViewController last)
+        {
+            _current = last;
+            if (!ComRepository.GetPlayerComInstance().ValidateDateOfBirth(_request.Dob))
+            {
+                UIMasterController.Instance.ShowPopup("#DateOfBirthPopupInvalidDateTitle", "#DateOfBirthPopupInvalidDateBody", null, "#PopupGenericOkButton");
+                return;
+            }
+            RunNextSubFlow();
         }
 
         void OnRequestStatusChanged(object sender, BaseRequest.RequestStatusChangedEventArgs e)

@@ -78,7 +78,7 @@ namespace MisaTro.Tests.Integration
 
 	public class WebAdapterTest : BaseTest
 	{
-		static string testUrl = "http://www.google.com";
+		public static string testUrl = "http://www.google.com";
 		static int testRetries = 3;
 
 		protected override IEnumerator Run()

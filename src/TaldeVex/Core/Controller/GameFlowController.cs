@@ -27,7 +27,33 @@ public abstract class GameFlowController : IBaseController {
 		public abstract void Initialize ();
 		
 		public void GetNextGame(long? gameId, GameFormat gameFormat) {
-			ControllerRepository.GetGameControllerInstance ().GetGameInstanceByGameId (gameId, gameFormat);
+			try {
+				ControllerRepository.GetGameControllerInstance ().BeginGame (gameId, gameFormat);
+			}
+			catch (Exception e) {
+				Debug.LogWarning (this, "Could not begin game [gameId=" + gameId + "]: " + e.Message);
+				NotificationCenter.PostNotification (new Elvator.Services.ElvatorNotification.GameFailed () { message = e.Message });
+			}
+		}
+
+		/// <summary>
+		/// Works out the questions' times from the game start, posts one question command per
+		/// question, and schedules the game result for the end of the last question.
+		/// </summary>
+		protected void DispatchQuestions (GameInstance gameInstance) {
+			GameController gameController = ControllerRepository.GetGameControllerInstance ();
+			QuestionController.CalculateQuestionsTimings (gameInstance, gameController.GetGameStartTime (gameInstance.GameInstanceId));
+			int count = gameInstance.GetQuestionsCount ();
+			for (int i = 0; i < count; i++) {
+				NotificationCenter.PostNotification (new Elvator.Services.ElvatorNotification.QuestionCommandReceived () {
+					questionCommand = QuestionCommandFactory.CreateQuestionCommand (gameInstance, i, gameInstance.GameStartTime)
+				});
+			}
+			if (count > 0) {
+				DateTime gameEnd = ControllerRepository.GetQuestionControllerInstance ().GetQuestionEndTime (gameInstance.GameInstanceId, count - 1).Value;
+				ControllerRepository.GetScheduleControllerInstance ().ScheduleTask (new GameResultTask (this, gameInstance), "GameResultTask", gameEnd);
+				Debug.LogDebug (this, "Will post the game result at " + gameEnd);
+			}
 		}
 
         public abstract void InitGameInstance(GameInstance gameInstance);
@@ -119,6 +145,35 @@ public abstract class GameFlowController : IBaseController {
 
             return false;
         }
+
+		/// <summary>
+		/// At the end of the game: the player's answers, won when every question was answered right.
+		/// </summary>
+		protected class GameResultTask : ITask {
+			private readonly GameFlowController gameFlowController;
+			private readonly GameInstance gameInstance;
+
+			public GameResultTask (GameFlowController gameFlowController, GameInstance gameInstance) {
+				this.gameFlowController = gameFlowController;
+				this.gameInstance = gameInstance;
+			}
+
+			public bool Execute () {
+				PlayerController playerController = ControllerRepository.GetPlayerControllerInstance ();
+				System.Collections.Generic.List<Answer> answers = new System.Collections.Generic.List<Answer> ();
+				bool success = true;
+				for (int i = 0; i < gameInstance.GetQuestionsCount (); i++) {
+					Answer answer = playerController.GetPlayerAnswer (gameInstance.GameInstanceId, i, gameInstance.GameStartTime);
+					if (answer != null) {
+						answers.Add (answer);
+					}
+					success &= answer != null && answer.Success == true;
+				}
+				gameFlowController.InitGameResult (gameInstance.GameInstanceId, answers.ToArray (), success, null);
+				playerController.PostPersistedPlayerAnswers ();
+				return true;
+			}
+		}
 
 		protected class PostPersistedAnswersTask: ITask {
 

@@ -59,6 +59,8 @@ namespace TaldeVex.Core.Controller
             NotificationCenter.PostNotification(new Elvator.Services.ElvatorNotification.GameCommandReceived(){
 				gameCommand = gameCommand
 			});
+
+            DispatchQuestions(gameInstance);
         }
 
 
@@ -114,6 +116,7 @@ namespace TaldeVex.Core.Controller
 				success = ControllerRepository.GetGameFlowControllerSymmetricInstance().IsAcceptableAnswer(question,
                                                                                            question.CorrectAnswer,
 																						   playerAnswer);
+				playerAnswer.Success = success;
 			}
 
             if (!gameController.IsPracticeGame(gameInstance.GameInstanceId.GameId))

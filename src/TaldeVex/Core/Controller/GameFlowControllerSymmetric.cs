@@ -40,12 +40,7 @@ namespace TaldeVex.Core.Controller
                 gameCommand = gameCommand
             });
 
-            DateTime gameStartTime = gameController.ConvertToClientTime(gameInstance.GameStartTime);
-            for (int i = 0; gameInstance.Questions != null && i < gameInstance.Questions.Length; i++) {
-                NotificationCenter.PostNotification(new ElvatorNotification.QuestionCommandReceived() {
-                    questionCommand = QuestionCommandFactory.CreateQuestionCommand(gameInstance, i, gameStartTime)
-                });
-            }
+            DispatchQuestions(gameInstance);
         }
 
         public override void CancelGame(GameInstanceId gameInstanceId)

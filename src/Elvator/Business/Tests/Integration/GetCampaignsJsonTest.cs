@@ -20,7 +20,7 @@ namespace Elvator.Business.Tests.Integration
       /// <summary>
       /// URL to request "Get Campaigns JSON" call for testing.
       /// </summary>
-	   static string testUrl = "http://devtest.example/game-engine/campaign/getCampaignsUpdate/" +
+	   public static string testUrl = "http://devtest.example/game-engine/campaign/getCampaignsUpdate/" +
 	   "applicationId=YOUR_APPLICATION_ID?" + "campaignId=52&version=1.4&testMode=DRAFT";
       #endregion
 

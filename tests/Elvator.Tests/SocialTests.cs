@@ -1,0 +1,123 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Elvator.Business.Com;
+using MisaTro.Services;
+using StandIns;
+using TaldeVex.Backend.Com;
+using TaldeVex.Core.Controller;
+using TaldeVex.Core.Native.SoundCue.Intrasonics;
+using TaldeVex.Domain.Model;
+using TaldeVex.Domain.Request;
+using UnityEngine;
+using Xunit;
+using static Elvator.Services.ElvatorNotification;
+
+namespace Elvator.Tests
+{
+    /// <summary>
+    /// Issue 12 through the Com facades against the game server stand-in: link, share and unlink
+    /// with the Facebook, Twitter and WeChat stand-ins.
+    /// </summary>
+    [Collection("GameServer")]
+    public class SocialTests
+    {
+        public SocialTests(GameServerFixture fixture)
+        {
+            TestUser.CancelLogin = false;
+            if (!(EngineHost.LogWriter is System.IO.StreamWriter)) EngineHost.LogWriter = new System.IO.StreamWriter("/tmp/H17/test.log") { AutoFlush = true }; //DBG
+        }
+
+        private static SocialCom Social { get { return ComRepository.GetSocialComInstance(); } }
+
+        private static string Await(Action<BaseRequest.RequestStatusChangedEventHandler> start, params string[] final)
+        {
+            string status = null;
+            var done = new ManualResetEventSlim();
+            start((s, e) => { status = e.NewStatus; if (final.Contains(e.NewStatus)) done.Set(); });
+            done.Wait(TimeSpan.FromSeconds(10));
+            return status;
+        }
+
+        private static string Link(bool link)
+        {
+            return Await(h => Social.RequestLinkToFacebook(h, link), "BINDING_SUCCEEDED", "BINDING_FAILED", "LOGIN_CANCELLED", "LOGIN_FAILED",
+                "FETCH_DETAILS_FAILED", "LOGIC_FAILURE");
+        }
+
+        [Fact]
+        public void LinkingFacebookBindsOnTheServerAndUnlinkingUnbinds()
+        {
+            Assert.Equal("BINDING_SUCCEEDED", Link(true));
+            Assert.True(Social.IsFacebookLinked());
+            Assert.Equal(TestUser.Name, Social.GetFacebookName());
+            // the server answers an unbind of a network it holds no binding for with an error
+            Assert.Equal("BINDING_SUCCEEDED", Link(false));
+            Assert.False(Social.IsFacebookLinked());
+        }
+
+        [Fact]
+        public void ACancelledLoginIsReportedAsCancelled()
+        {
+            ControllerRepository.GetSocialControllerInstance().Facebook.Logout();
+            TestUser.CancelLogin = true;
+            Assert.Equal("LOGIN_CANCELLED", Link(true));
+            Assert.False(Social.IsFacebookLinked());
+        }
+            private static BasketItemCacheId UnlockCoupon()
+        {
+            ContentUnlocked unlocked = null;
+            var heard = new ManualResetEventSlim();
+            NotificationCenter.NotificationHandler handler = n => { unlocked = (ContentUnlocked)n; heard.Set(); };
+            NotificationCenter.AddObserver(handler, typeof(ContentUnlocked));
+            try
+            {
+                if (ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(101) == null)
+                    Assert.True(ControllerRepository.GetCampaignsControllerInstance().UpdateCampaigns());
+                ControllerRepository.GetSoundCueControllerInstance();
+                EngineHost.SendMessage(IntrasonicsEventListener.listenerCallbackRefName, "onIntrasonicsDecoderEvent",
+                    "ID_EVENT:4711:" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+                Assert.True(heard.Wait(TimeSpan.FromSeconds(5)));
+                return unlocked.basketItemCacheId;
+            }
+            finally
+            {
+                NotificationCenter.RemoveObserver(handler, typeof(ContentUnlocked));
+            }
+        }
+
+        [Fact]
+        public void AnUnlockedItemIsSharedToFacebookAndTwitterWithItsPrefilledText()
+        {
+            BasketItemCacheId id = UnlockCoupon();
+            SocialCom.FacebookPrefillData fb = Social.GetFacebookPrefillDataForBasketItem(id);
+            Assert.Equal("SHARE_SUCCEEDED", Await(h => Social.RequestShareToFacebook(fb, h), "SHARE_SUCCEEDED", "SHARE_FAILED", "SHARE_CANCELLED",
+                "LOGIN_CANCELLED", "LOGIN_FAILED", "AUTHORIZE_PUBLISH_FAILED", "AUTHORIZE_PUBLISH_CANCELLED", "LOGIC_FAILURE"));
+            Assert.Equal(fb.Name, (string)FB.Posts.Last()["name"]);
+            Assert.Equal(fb.Link, (string)FB.Posts.Last()["link"]);
+
+            string tweet = Social.GetTwitterPrefillDataForBasketItem(id);
+            Assert.False(string.IsNullOrEmpty(tweet));
+            Assert.Equal("SHARE_SUCCEEDED", Await(h => Social.RequestShareToTwitter(tweet, h), "SHARE_SUCCEEDED", "SHARE_FAILED", "SHARE_CANCELLED",
+                "LOGIN_CANCELLED", "LOGIN_FAILED", "LOGIC_FAILURE"));
+            Assert.Equal(tweet, TwitterManager.Tweets.Last());
+        }
+
+        [Fact]
+        public void TwitterLinksWithTheSignedInUser()
+        {
+            Assert.Equal("BINDING_SUCCEEDED", Await(h => Social.RequestLinkToTwitter(h, true), "BINDING_SUCCEEDED", "BINDING_FAILED",
+                "LOGIN_CANCELLED", "LOGIN_FAILED", "FETCH_DETAILS_FAILED", "LOGIC_FAILURE"));
+            Assert.True(Social.IsTwitterLinked());
+            Assert.Equal(TestUser.ScreenName, Social.GetTwitterScreenName());
+        }
+
+        [Fact]
+        public void ALinkIsSharedToWechat()
+        {
+            Assert.Equal("SHARE_SUCCEEDED", Await(h => Social.RequestShareToWechat("Free popcorn", "Show this coupon", "", "http://example.invalid/p", 0, h),
+                "SHARE_SUCCEEDED", "SHARE_FAILED", "SHARE_CANCELLED", "APP_NOT_INSTALLED", "LOGIN_CANCELLED", "LOGIN_FAILED", "LOGIC_FAILURE"));
+            Assert.Contains("link(Free popcorn http://example.invalid/p, 0)", AndroidPlugins.WechatManager.Shared);
+        }
+    }
+}
