@@ -2,7 +2,10 @@
 // 127.0.0.1 that answers each call in the JSON shapes of Elvator.Business.Domain.Response.
 // Campaigns and games come from the JSON data file given at start; application ids, players,
 // baskets, coupons, competition entries, answers, push tokens and scores are kept in memory.
-// Billing is not served: the client status balance is always 0.
+// Billing is not served: the client status balance is always 0. Besides the game-engine calls it
+// serves the "visit site" page (/site/index.html) and the campaigns' assets (/assets/NAME.png: a
+// 1x1 image; /assets/path.txt?ticks=N: a path-following track, one "tick,angle" line per tick);
+// "http://{server}" in the data file stands for this server's own address.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -56,7 +59,7 @@ namespace GameServer
 
         public void Start(int port, string dataFile)
         {
-            JsonNode data = JsonNode.Parse(File.ReadAllText(dataFile));
+            JsonNode data = JsonNode.Parse(File.ReadAllText(dataFile).Replace("http://{server}", "http://127.0.0.1:" + port));
             campaigns = data["campaigns"]?.AsArray() ?? new JsonArray();
             games = data["games"]?.AsArray() ?? new JsonArray();
             region = data["region"];
@@ -86,10 +89,58 @@ namespace GameServer
             }
         }
 
+        /// <summary>What the device holds for a social network (its bound user id), for tests.</summary>
+        public string SocialBinding(string appId, string registrationType)
+        {
+            lock (sync)
+                return devices.TryGetValue(appId, out Device device) && device.Social.TryGetValue(registrationType, out string id) ? id : null;
+        }
+
+        /// <summary>The device's push token, for tests.</summary>
+        public string PushToken(string appId)
+        {
+            lock (sync)
+                return devices.TryGetValue(appId, out Device device) ? device.PushToken : null;
+        }
+
+        private static readonly byte[] Pixel = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
+
+        /// <summary>The served files: the site page and the campaigns' assets; null for anything else.</summary>
+        private static byte[] ServedFile(HttpListenerRequest request, out string type)
+        {
+            type = "text/plain";
+            if (request.Url.AbsolutePath == "/site/index.html")
+            {
+                type = "text/html";
+                return Encoding.UTF8.GetBytes("<html><head><title>Elvator</title></head><body><h1>Elvator Cinemas</h1><p>What's on this week.</p></body></html>");
+            }
+            if (request.Url.AbsolutePath == "/assets/path.txt")
+            {
+                int.TryParse(request.QueryString["ticks"], out int ticks);
+                var track = new StringBuilder();
+                for (int tick = 0; tick < (ticks > 0 ? ticks : 600); tick++)
+                    track.Append(tick).Append(',').Append((30 * Math.Sin(tick * Math.PI / 100)).ToString("0.##", CultureInfo.InvariantCulture)).Append('\n');
+                return Encoding.UTF8.GetBytes(track.ToString());
+            }
+            if (request.Url.AbsolutePath.StartsWith("/assets/") && request.Url.AbsolutePath.EndsWith(".png"))
+            {
+                type = "image/png";
+                return Pixel;
+            }
+            return null;
+        }
+
         private void Handle(HttpListenerContext context)
         {
             try
             {
+                byte[] file = ServedFile(context.Request, out string type);
+                if (file != null)
+                {
+                    context.Response.ContentType = type;
+                    context.Response.OutputStream.Write(file, 0, file.Length);
+                    return;
+                }
                 string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 JsonObject args = string.IsNullOrWhiteSpace(body) ? new JsonObject() : JsonNode.Parse(body).AsObject();
                 foreach (string key in context.Request.QueryString.AllKeys.Where(k => k != null))

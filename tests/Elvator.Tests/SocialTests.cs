@@ -6,7 +6,6 @@ using MisaTro.Services;
 using StandIns;
 using TaldeVex.Backend.Com;
 using TaldeVex.Core.Controller;
-using TaldeVex.Core.Native.SoundCue.Intrasonics;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Request;
 using UnityEngine;
@@ -25,7 +24,6 @@ namespace Elvator.Tests
         public SocialTests(GameServerFixture fixture)
         {
             TestUser.CancelLogin = false;
-            if (!(EngineHost.LogWriter is System.IO.StreamWriter)) EngineHost.LogWriter = new System.IO.StreamWriter("/tmp/H17/test.log") { AutoFlush = true }; //DBG
         }
 
         private static SocialCom Social { get { return ComRepository.GetSocialComInstance(); } }
@@ -74,9 +72,7 @@ namespace Elvator.Tests
             {
                 if (ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(101) == null)
                     Assert.True(ControllerRepository.GetCampaignsControllerInstance().UpdateCampaigns());
-                ControllerRepository.GetSoundCueControllerInstance();
-                EngineHost.SendMessage(IntrasonicsEventListener.listenerCallbackRefName, "onIntrasonicsDecoderEvent",
-                    "ID_EVENT:4711:" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+                ControllerRepository.GetTriggerServicesControllerInstance().EventTriggered(new TriggerEvent { TriggerType = TriggerType.AUDIOCUE, TriggerCueId = "4711" });
                 Assert.True(heard.Wait(TimeSpan.FromSeconds(5)));
                 return unlocked.basketItemCacheId;
             }
@@ -115,7 +111,7 @@ namespace Elvator.Tests
         [Fact]
         public void ALinkIsSharedToWechat()
         {
-            Assert.Equal("SHARE_SUCCEEDED", Await(h => Social.RequestShareToWechat("Free popcorn", "Show this coupon", "", "http://example.invalid/p", 0, h),
+            Assert.Equal("SHARE_SUCCEEDED", Await(h => Social.RequestShareToWechat("Free popcorn", "Show this coupon", "http://example.invalid/p.png", "http://example.invalid/p", 0, h),
                 "SHARE_SUCCEEDED", "SHARE_FAILED", "SHARE_CANCELLED", "APP_NOT_INSTALLED", "LOGIN_CANCELLED", "LOGIN_FAILED", "LOGIC_FAILURE"));
             Assert.Contains("link(Free popcorn http://example.invalid/p, 0)", AndroidPlugins.WechatManager.Shared);
         }

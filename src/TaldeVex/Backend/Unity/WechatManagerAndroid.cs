@@ -27,6 +27,8 @@ namespace TaldeVex.Backend.Unity
 					WechatEventListener.callBack = OnCallBackMessage;
 					
 					ThreadMarshaller.Instance.CallMethodOnUIThreadAndBlockTillDone(new MarshallableAction("WechatInit",() => {
+						if (WechatEventListener.listenerCallbackRefName == null)
+							new GameObject("_WechatEventListener").AddComponent<WechatEventListener>().Init();
 						wechatNativeManager = new AndroidJavaObject("com.yummimedia.wechat.WechatManager", 
 						                                               "YOUR_WECHAT_APP_ID", 
 						                                               WechatEventListener.listenerCallbackRefName, 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Elvator.Services;
 using MisaTro.Services;
 using TaldeVex.Core.Native.SoundCue.Muffin;
@@ -53,7 +54,8 @@ namespace TaldeVex.Core.Controller
                     DateTime triggerTime = triggerEvent.TriggerTimeStamp == DateTime.MinValue ? now : triggerEvent.TriggerTimeStamp;
                     if (triggerEvent.TriggerType != TriggerType.AUDIOCUE_MUFIN)
                         triggerTime = triggerTime.AddMilliseconds(trigger.TriggerOffset);
-                    HandOn(campaign, trigger, triggerEvent, triggerTime);
+                    // the unlock reaches the server: off the frame thread the cues and taps arrive on
+                    new Thread(() => HandOn(campaign, trigger, triggerEvent, triggerTime)) { IsBackground = true, Name = "TriggerHandOn" }.Start();
                     break;
                 }
             }

@@ -13,6 +13,8 @@ namespace TaldeVex.Core.Native.PushNotification
         {
             this.registerCallback = registerCallback;
             string listenerCallbackRefName = PushNotificationEventListener.ListenerCallbackRefName;
+            if (GameObject.Find(listenerCallbackRefName) == null)
+                new GameObject().AddComponent<PushNotificationEventListener>().Init();
 
             if(pushServiceName.Contains("UMENG"))
             {
