@@ -26,6 +26,7 @@ namespace Elvator.Tests
 
         public PipelineTests(GameServerFixture fixture)
         {
+            fixture.Attach();
             lock (Gate)
             {
                 if (ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(101) == null)

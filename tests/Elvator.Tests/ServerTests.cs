@@ -19,50 +19,85 @@ namespace Elvator.Tests
     /// The game server stand-in on a free port, and the app's controllers pointed at it through the
     /// customisation config file of a fresh persistent-data folder. A frame-loop thread plays the
     /// engine's main thread; test methods call DataController like the app's worker threads do.
+    /// An AppDriver takes the engine over (Detach); Data or Attach sets the controllers up again.
     /// </summary>
     public sealed class GameServerFixture : IDisposable
     {
-        private readonly Thread frameThread;
+        private readonly object gate = new object();
+        private Thread frameThread;
         private volatile bool stop;
+        private DataController data;
 
         public GameEngineServer Server { get; } = new GameEngineServer();
-        public DataController Data { get; private set; }
+        public int Port { get; }
+        public DataController Data { get { Attach(); return data; } }
 
         public GameServerFixture()
+        {
+            Port = FreePort();
+            Server.Start(Port, Path.Combine(AppContext.BaseDirectory, "campaigns.json"));
+        }
+
+        public static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Server.Start(port, Path.Combine(AppContext.BaseDirectory, "campaigns.json"));
+            return port;
+        }
 
-            Exception error = null;
-            var ready = new ManualResetEventSlim();
-            frameThread = new Thread(() =>
+        /// <summary>Writes the app-customisation file that points the app of that folder at the server on port.</summary>
+        public static void PointAt(string dataPath, int port)
+        {
+            Directory.CreateDirectory(Path.Combine(dataPath, "Storage"));
+            File.WriteAllText(Path.Combine(dataPath, "Storage", "config_file_app_customisation.txt"),
+                "DataController.ConnectionProtocol=http://\nDataController.GameEngineUrl=127.0.0.1:" + port + "/game-engine\n");
+        }
+
+        public void Attach()
+        {
+            lock (gate)
             {
-                try { Data = SetUp(port); }
-                catch (Exception e) { error = e; }
-                ready.Set();
-                while (!stop)
+                if (frameThread != null)
+                    return;
+                Exception error = null;
+                var ready = new ManualResetEventSlim();
+                stop = false;
+                frameThread = new Thread(() =>
                 {
-                    EngineHost.Frame();
-                    Thread.Sleep(5);
-                }
-            }) { IsBackground = true, Name = "frames" };
-            frameThread.Start();
-            ready.Wait();
-            if (error != null)
-                throw new InvalidOperationException("set-up failed", error);
+                    try { data = SetUp(Port); }
+                    catch (Exception e) { error = e; }
+                    ready.Set();
+                    while (!stop)
+                    {
+                        EngineHost.Frame();
+                        Thread.Sleep(5);
+                    }
+                }) { IsBackground = true, Name = "frames" };
+                frameThread.Start();
+                ready.Wait();
+                if (error != null)
+                    throw new InvalidOperationException("set-up failed", error);
+            }
+        }
+
+        public void Detach()
+        {
+            lock (gate)
+            {
+                stop = true;
+                frameThread?.Join(2000);
+                frameThread = null;
+            }
         }
 
         private static DataController SetUp(int port)
         {
-            EngineHost.Reset();
+            AppDriver.ResetApp();
             string dataPath = Path.Combine(Path.GetTempPath(), "elvator-server-tests-" + Guid.NewGuid().ToString("N"));
             EngineHost.PersistentDataPath = dataPath;
-            Directory.CreateDirectory(Path.Combine(dataPath, "Storage"));
-            File.WriteAllText(Path.Combine(dataPath, "Storage", "config_file_app_customisation.txt"),
-                "DataController.ConnectionProtocol=http://\nDataController.GameEngineUrl=127.0.0.1:" + port + "/game-engine\n");
+            PointAt(dataPath, port);
 
             var adapters = new GameObject("Adapters");
             adapters.AddComponent<DebugAdapter>().Init();
@@ -78,8 +113,7 @@ namespace Elvator.Tests
 
         public void Dispose()
         {
-            stop = true;
-            frameThread.Join(2000);
+            Detach();
             Server.Stop();
         }
     }
@@ -187,7 +221,7 @@ namespace Elvator.Tests
             Assert.Equal(QuestionType.Multichoice, first.QuestionType);
             Assert.Equal("Platform 3", first.Answer2Text);
             Assert.True(first.CorrectAnswer.Answer2Correct);
-            Assert.Equal(12, game.Questions[1].CorrectAnswer.EliminatorAnswer);
+            Assert.True(game.Questions[1].CorrectAnswer.Answer3Correct);
 
             var right = new Answer { GameInstanceId = game.GameInstanceId, GameGroupId = 1, GameConfigId = 77, QuestionSequenceNumber = 0, Answer2Correct = true };
             Answer serverAnswer;
@@ -196,8 +230,8 @@ namespace Elvator.Tests
             Assert.True(right.Success);
             Assert.True(serverAnswer.Answer2Correct);
 
-            var wrong = new Answer { GameInstanceId = game.GameInstanceId, GameGroupId = 1, GameConfigId = 77, QuestionSequenceNumber = 1, EliminatorAnswer = 20 };
-            Assert.True(Data.TryCheckSuccess(appId, wrong, out serverAnswer, out updated, null, false, QuestionType.Eliminator.ToString()));
+            var wrong = new Answer { GameInstanceId = game.GameInstanceId, GameGroupId = 1, GameConfigId = 77, QuestionSequenceNumber = 1, Answer1Correct = true };
+            Assert.True(Data.TryCheckSuccess(appId, wrong, out serverAnswer, out updated, null, true, QuestionType.Multichoice2.ToString()));
             Assert.False(wrong.Success);
 
             Assert.True(Data.TryPostBulkAnswers(appId, 1, 77, game.GameInstanceId, new[] { right, wrong }));
@@ -209,7 +243,7 @@ namespace Elvator.Tests
         {
             GetCampaignsUpdateResponse response = Data.GetCampaignsUpdate(NewDevice(), null, null, null);
             Assert.Equal("SUCCESS", response.Status.ReturnCode);
-            Assert.Equal(2, response.CampaignsUpdate.CampaignInfo.Count);
+            Assert.Equal(4, response.CampaignsUpdate.CampaignInfo.Count);
             Assert.Equal("AUDIOCUE", response.CampaignsUpdate.CampaignInfo[0].Campaign.triggers[0].details.triggerType);
             Assert.Equal("CAMPAIGN_NOT_FOUND", Data.GetCampaignsUpdate(NewDevice(), 999, "0", null).Status.ReturnCode);
         }

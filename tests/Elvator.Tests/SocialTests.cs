@@ -15,14 +15,18 @@ using static Elvator.Services.ElvatorNotification;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 12 through the Com facades against the game server stand-in: link, share and unlink
-    /// with the Facebook, Twitter and WeChat stand-ins.
+    /// Issue 12 through the Com facades and controllers against the game server stand-in: link, share
+    /// and unlink with the Facebook, Twitter and WeChat stand-ins; push registration and a push
+    /// trigger; calendar reminders through the LocalNotificationsManager stand-in.
     /// </summary>
     [Collection("GameServer")]
     public class SocialTests
     {
+        private readonly GameServerFixture fixture;
+
         public SocialTests(GameServerFixture fixture)
         {
+            this.fixture = fixture;
             TestUser.CancelLogin = false;
         }
 
@@ -114,6 +118,63 @@ namespace Elvator.Tests
             Assert.Equal("SHARE_SUCCEEDED", Await(h => Social.RequestShareToWechat("Free popcorn", "Show this coupon", "http://example.invalid/p.png", "http://example.invalid/p", 0, h),
                 "SHARE_SUCCEEDED", "SHARE_FAILED", "SHARE_CANCELLED", "APP_NOT_INSTALLED", "LOGIN_CANCELLED", "LOGIN_FAILED", "LOGIC_FAILURE"));
             Assert.Contains("link(Free popcorn http://example.invalid/p, 0)", AndroidPlugins.WechatManager.Shared);
+        }
+            private static ContentUnlocked AwaitUnlock(Action cause)
+        {
+            ContentUnlocked unlocked = null;
+            var seen = new ManualResetEventSlim();
+            NotificationCenter.NotificationHandler handler = n => { unlocked = (ContentUnlocked)n; seen.Set(); };
+            NotificationCenter.AddObserver(handler, typeof(ContentUnlocked));
+            try
+            {
+                cause();
+                seen.Wait(TimeSpan.FromSeconds(5));
+                return unlocked;
+            }
+            finally
+            {
+                NotificationCenter.RemoveObserver(handler, typeof(ContentUnlocked));
+            }
+        }
+
+        [Fact]
+        public void PushRegistrationSendsTheTokenAndAPushTriggerUnlocksOnceTheUIIsReady()
+        {
+            if (ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(103) == null)
+                Assert.True(ControllerRepository.GetCampaignsControllerInstance().UpdateCampaigns());
+            string appId = ControllerRepository.GetPlayerControllerInstance().GetApplicationId();
+            ControllerRepository.GetPushNotificationControllerInstance().RegisterForPush();
+            Assert.True(SpinWait.SpinUntil(() => fixture.Server.PushToken(appId) == AndroidPlugins.PushToken.Current, 10000));
+
+            // the app was opened from a push carrying campaign 103's trigger id
+            AndroidPlugins.UnityPlayer.currentActivity.Extras["triggerCueId"] = "films_push";
+            try
+            {
+                NotificationCenter.PostNotification(new CampaignCommandReceived());
+                Assert.Null(AwaitUnlock(() => NotificationCenter.PostNotification(new UIReadyForEventsChanged { readyForEvents = false })));
+                ContentUnlocked unlocked = AwaitUnlock(() => NotificationCenter.PostNotification(new UIReadyForEventsChanged { readyForEvents = true }));
+                Assert.NotNull(unlocked);
+                Assert.Equal(5003, unlocked.content.Id);
+            }
+            finally
+            {
+                AndroidPlugins.UnityPlayer.currentActivity.Extras.Remove("triggerCueId");
+            }
+        }
+
+        [Fact]
+        public void ACampaignReminderIsScheduledOnceAndThenFoundSet()
+        {
+            CampaignCom campaigns = ComRepository.GetCampaignCOMInstance();
+            if (ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(101) == null)
+                Assert.True(ControllerRepository.GetCampaignsControllerInstance().UpdateCampaigns());
+            string reminderId;
+            Assert.False(campaigns.TryGetReminderIdForCampaign(101, out reminderId));
+            int scheduled = AndroidPlugins.LocalNotificationsManager.Scheduled.Count;
+            Assert.True(campaigns.SetReminderForCampaign(101));
+            Assert.Equal(scheduled + 1, AndroidPlugins.LocalNotificationsManager.Scheduled.Count);
+            // the Home cell refuses a second reminder when one is found
+            Assert.True(campaigns.TryGetReminderIdForCampaign(101, out reminderId));
         }
     }
 }
