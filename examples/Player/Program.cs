@@ -1,5 +1,5 @@
 // The host's part: the phone. Instantiates the App prefab, runs the engine's frame loop, prints the visible
-// screen as text after each command and reads commands (tap, type, back, wait, cue, scan, quit) from stdin.
+// screen as text after each command and reads commands (tap, type, touch, back, wait, cue, scan, quit) from stdin.
 // Usage: Player [DATA_DIR] [--server HOST:PORT]   (DATA_DIR: the app's persistent data, default ./playerdata)
 using System;
 using System.Collections.Concurrent;
@@ -16,7 +16,7 @@ using Vuforia;
 
 public static class Program
 {
-	const string Usage = "commands: tap NAME | type NAME TEXT | back | wait SECONDS | cue ID | scan NAME | quit";
+	const string Usage = "commands: tap NAME | type NAME TEXT | touch | back | wait SECONDS | cue ID | scan NAME | quit";
 
 	public static int Main(string[] args)
 	{
@@ -110,6 +110,12 @@ public static class Program
 				field.Submit();
 				break;
 			}
+			case "touch":
+				Input.Tap(new Vector2(Screen.width * 0.5f, Screen.height * 0.5f));
+				break;
+			case "dbg":
+				foreach (var g in Visible().Where(g => g.name == arg || g.transform.parent != null && g.transform.parent.name == arg)) { var pn = g.GetComponentInParent<UIPanel>(); Console.WriteLine(g.name + " pos " + g.transform.position + " local " + g.transform.localPosition + " panel " + (pn ? pn.name + " " + pn.transform.localPosition + " off " + pn.clipOffset + " base " + pn.baseClipRegion : "")); }
+				return true;
 			case "back":
 				Input.PressKey(KeyCode.Escape);
 				break;
@@ -150,7 +156,7 @@ public static class Program
 	static List<GameObject> Visible()
 	{
 		var visible = new List<GameObject>();
-		foreach (var root in EngineHost.RootObjects.ToList()) Walk(root, 1f, visible, null, null, null);
+		foreach (var root in EngineHost.RootObjects.ToList()) Walk(root, 1f, null, visible, null, null, null);
 		return visible;
 	}
 
@@ -160,7 +166,7 @@ public static class Program
 		var visible = new List<GameObject>();
 		NavBarViewController nav = UnityEngine.Object.FindObjectOfType<NavBarViewController>();
 		UILabel title = nav != null ? nav.Title : null;
-		foreach (var root in EngineHost.RootObjects.ToList()) Walk(root, 1f, visible, lines, title, new HashSet<UILabel>());
+		foreach (var root in EngineHost.RootObjects.ToList()) Walk(root, 1f, null, visible, lines, title, new HashSet<UILabel>());
 		bool titled = title != null && title.enabled && visible.Contains(title.gameObject) && title.text != "";
 		var sb = new StringBuilder();
 		sb.AppendLine("----- " + (titled ? title.text + " " : "") + "-----");
@@ -168,18 +174,20 @@ public static class Program
 		return sb.ToString();
 	}
 
-	// Tree order; a hidden object (inactive, under a disabled panel, or at alpha 0) hides what is under it.
-	static void Walk(GameObject go, float alpha, List<GameObject> visible, List<string> lines, UILabel title, HashSet<UILabel> shownByInput)
+	// Tree order; a hidden object (inactive, under a disabled panel, or at alpha 0) hides what is under it. A widget outside
+	// the clip region of its clipping panels is culled, as NGUI does: not seen, not tappable; its children are judged alone.
+	static void Walk(GameObject go, float alpha, UIPanel clip, List<GameObject> visible, List<string> lines, UILabel title, HashSet<UILabel> shownByInput)
 	{
 		if (!go.activeInHierarchy) return;
 		UIPanel panel = go.GetComponent<UIPanel>();
 		if (panel != null && !panel.enabled) return;
-		if (panel != null) alpha *= panel.alpha;
+		if (panel != null) { alpha *= panel.alpha; clip = panel; }
 		UIWidget widget = go.GetComponent<UIWidget>();
 		if (widget != null && widget.enabled) alpha *= widget.alpha;
 		if (alpha < 0.01f) return;
-		visible.Add(go);
-		if (lines != null)
+		bool seen = widget == null || !widget.enabled || clip == null || clip.IsVisible(widget);
+		if (seen) visible.Add(go);
+		if (seen && lines != null)
 		{
 			if (widget is UILabel label && label.enabled && label != title && label.text != "" && !shownByInput.Contains(label)) lines.Add(label.text);
 			UIButton button = go.GetComponent<UIButton>();
@@ -191,6 +199,6 @@ public static class Program
 				if (field.value != "" && field.label != null) shownByInput.Add(field.label);
 			}
 		}
-		foreach (Transform child in go.transform) Walk(child.gameObject, alpha, visible, lines, title, shownByInput);
+		foreach (Transform child in go.transform) Walk(child.gameObject, alpha, clip, visible, lines, title, shownByInput);
 	}
 }

@@ -69,13 +69,9 @@ namespace Elvator.Tests
             Type[] repositories = { typeof(TaldeVex.Core.Controller.ControllerRepository), typeof(TaldeVex.Backend.Com.ComRepository) };
             foreach (Type type in typeof(Elvator.Core.AppController).Assembly.GetTypes())
                 foreach (FieldInfo field in type.GetFields(Statics))
-                {
-                    if (field.IsLiteral || field.IsInitOnly || field.FieldType.IsValueType || field.Name.Contains("k__BackingField") && !field.FieldType.IsAssignableFrom(type))
-                        continue;
-                    if (repositories.Contains(type) && field.FieldType != typeof(object) || field.FieldType.IsAssignableFrom(type) && field.FieldType != typeof(object)
-                        || field.Name == "listenerCallbackRefName")
+                    if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.IsValueType && field.FieldType != typeof(object)
+                        && (repositories.Contains(type) || field.FieldType.IsAssignableFrom(type) || field.Name == "listenerCallbackRefName"))
                         field.SetValue(null, null);
-                }
         }
 
         #region Commands

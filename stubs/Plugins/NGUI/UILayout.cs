@@ -1,4 +1,5 @@
-// Stand-in for NGUI's layout and scrolling: UIGrid, UITable, UIScrollView, UIDragScrollView, UICenterOnChild, SpringPanel.
+// Stand-in for NGUI's layout and scrolling: UIGrid, UITable, UIScrollView, UIDragScrollView, UICenterOnChild,
+// UICenterOnClick, SpringPanel.
 // Headless: Reposition lays the active children out in cells; a scroll view moves its panel (and the panel's
 // clipOffset the other way); SpringPanel eases a panel to a position over real frames.
 using System.Collections.Generic;
@@ -181,13 +182,7 @@ public class UICenterOnChild : MonoBehaviour
 		if (target == null) return;
 		mCenteredObject = target.gameObject;
 		UIPanel panel = ScrollPanel();
-		if (panel == null) return;
-		UIScrollView sv = panel.GetComponent<UIScrollView>();
-		Vector3 offset = target.position - PanelCentre(panel);
-		if (sv != null && !sv.canMoveHorizontally) offset.x = 0f;
-		if (sv != null && !sv.canMoveVertically) offset.y = 0f;
-		offset.z = 0f;
-		SpringPanel.Begin(panel.gameObject, panel.transform.localPosition - offset, springStrength);
+		if (panel != null) SpringTo(panel, target, springStrength);
 	}
 
 	UIPanel ScrollPanel()
@@ -198,8 +193,36 @@ public class UICenterOnChild : MonoBehaviour
 
 	static Vector3 PanelCentre(UIPanel panel)
 	{
-		Vector3 p = panel.transform.position;
-		return new Vector3(p.x + panel.baseClipRegion.x + panel.clipOffset.x, p.y + panel.baseClipRegion.y + panel.clipOffset.y, p.z);
+		return panel.transform.TransformPoint(new Vector3(panel.baseClipRegion.x + panel.clipOffset.x, panel.baseClipRegion.y + panel.clipOffset.y, 0f));
+	}
+
+	// Springs the panel so that target sits at the centre of its clip region, along the axes its scroll view moves.
+	internal static void SpringTo(UIPanel panel, Transform target, float strength)
+	{
+		Transform parent = panel.transform.parent;
+		Vector3 from = parent != null ? parent.InverseTransformPoint(target.position) : target.position;
+		Vector3 to = parent != null ? parent.InverseTransformPoint(PanelCentre(panel)) : PanelCentre(panel);
+		Vector3 offset = from - to;
+		UIScrollView sv = panel.GetComponent<UIScrollView>();
+		if (sv != null && !sv.canMoveHorizontally) offset.x = 0f;
+		if (sv != null && !sv.canMoveVertically) offset.y = 0f;
+		offset.z = 0f;
+		SpringPanel.Begin(panel.gameObject, panel.transform.localPosition - offset, strength);
+	}
+}
+
+public class UICenterOnClick : MonoBehaviour
+{
+	// A tap on an item centres it: through the UICenterOnChild above it, else by springing the clipping panel above it.
+	void OnClick()
+	{
+		UICenterOnChild center = NGUITools.FindInParents<UICenterOnChild>(gameObject);
+		UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
+		if (center != null)
+		{
+			if (center.enabled) center.CenterOn(transform);
+		}
+		else if (panel != null && panel.clipping != UIDrawCall.Clipping.None) UICenterOnChild.SpringTo(panel, transform, 6f);
 	}
 }
 

@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UIPanel, UIDrawCall (its Clipping enum) and UIRoot.
 // Headless: a panel keeps its depth, alpha and clip region (centre x/y, size z/w, plus clipOffset, which scrolling
-// moves against the panel's position); there are no draw calls to build.
+// moves against the panel's position); there are no draw calls to build. IsVisible culls a widget as NGUI does.
 using UnityEngine;
 
 public class UIDrawCall
@@ -23,6 +23,28 @@ public class UIPanel : UIRect
 	public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
 	public float width { get { return mClipping != UIDrawCall.Clipping.None ? mClipRange.z : Screen.width; } }
 	public float height { get { return mClipping != UIDrawCall.Clipping.None ? mClipRange.w : Screen.height; } }
+
+	// A widget is seen when its rectangle (centre pivot) overlaps the clip region of this panel and of every panel
+	// above it that clips (SoftClip, TextureMask; ConstrainButDontClip does not).
+	public bool IsVisible(UIWidget w)
+	{
+		for (Transform t = transform; t != null; t = t.parent)
+		{
+			UIPanel p = t.GetComponent<UIPanel>();
+			if (p == null || (p.mClipping != UIDrawCall.Clipping.SoftClip && p.mClipping != UIDrawCall.Clipping.TextureMask)) continue;
+			float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
+			for (int i = 0; i < 4; i++)
+			{
+				Vector3 corner = new Vector3((i & 1) == 0 ? -0.5f * w.width : 0.5f * w.width, i < 2 ? -0.5f * w.height : 0.5f * w.height, 0f);
+				Vector3 c = t.InverseTransformPoint(w.transform.TransformPoint(corner));
+				minX = System.Math.Min(minX, c.x); maxX = System.Math.Max(maxX, c.x);
+				minY = System.Math.Min(minY, c.y); maxY = System.Math.Max(maxY, c.y);
+			}
+			float cx = p.mClipRange.x + p.mClipOffset.x, cy = p.mClipRange.y + p.mClipOffset.y;
+			if (maxX <= cx - p.mClipRange.z * 0.5f || minX >= cx + p.mClipRange.z * 0.5f || maxY <= cy - p.mClipRange.w * 0.5f || minY >= cy + p.mClipRange.w * 0.5f) return false;
+		}
+		return true;
+	}
 
 	public void SetRect(float x, float y, float width, float height)
 	{
