@@ -1,5 +1,6 @@
 // The host's part: the phone. Instantiates the App prefab, runs the engine's frame loop, prints the visible
-// screen as text after each command and reads commands (tap, type, touch, back, wait, cue, scan, quit) from stdin.
+// screen as text after each command and reads commands (tap, type, touch, tilt, back, wait, cue, scan, quit) from stdin.
+// Over the app it prints what the phone shows on top: a shown web view and a mail composer opened by the last command.
 // Usage: Player [DATA_DIR] [--server HOST:PORT]   (DATA_DIR: the app's persistent data, default ./playerdata)
 using System;
 using System.Collections.Concurrent;
@@ -8,6 +9,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using AndroidPlugins;
 using Elvator.UI.NavBar;
@@ -16,7 +18,7 @@ using Vuforia;
 
 public static class Program
 {
-	const string Usage = "commands: tap NAME | type NAME TEXT | touch | back | wait SECONDS | cue ID | scan NAME | quit";
+	const string Usage = "commands: tap NAME | type NAME TEXT | touch | tilt DEGREES|flat | back | wait SECONDS | cue ID | scan NAME | quit";
 
 	public static int Main(string[] args)
 	{
@@ -86,8 +88,11 @@ public static class Program
 		File.WriteAllLines(file, kept);
 	}
 
+	static int mailShown;
+
 	static bool Run(string command, string arg)
 	{
+		lock (EmailComposer.Opened) mailShown = EmailComposer.Opened.Count;
 		switch (command)
 		{
 			case "quit":
@@ -113,9 +118,13 @@ public static class Program
 			case "touch":
 				Input.Tap(new Vector2(Screen.width * 0.5f, Screen.height * 0.5f));
 				break;
-			case "dbg":
-				foreach (var g in Visible().Where(g => g.name == arg || g.transform.parent != null && g.transform.parent.name == arg)) { var pn = g.GetComponentInParent<UIPanel>(); Console.WriteLine(g.name + " pos " + g.transform.position + " local " + g.transform.localPosition + " panel " + (pn ? pn.name + " " + pn.transform.localPosition + " off " + pn.clipOffset + " base " + pn.baseClipRegion : "")); }
-				return true;
+			case "tilt":
+			{
+				// the phone turned clockwise by DEGREES from upright, or lying flat on its back
+				double a = arg == "flat" ? 0 : double.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) * Math.PI / 180;
+				Input.acceleration = arg == "flat" ? new Vector3(0f, 0f, -1f) : new Vector3((float)Math.Sin(a), -(float)Math.Cos(a), 0f);
+				break;
+			}
 			case "back":
 				Input.PressKey(KeyCode.Escape);
 				break;
@@ -171,6 +180,16 @@ public static class Program
 		var sb = new StringBuilder();
 		sb.AppendLine("----- " + (titled ? title.text + " " : "") + "-----");
 		foreach (var l in lines) sb.AppendLine(l);
+		foreach (var web in UniWebView.Live.Where(w => w.Showing))
+			sb.AppendLine("[web " + web.url + ": " + Regex.Match(web.Html ?? "", "<title>(.*?)</title>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value.Trim() + "]");
+		List<string> mails;
+		lock (EmailComposer.Opened) mails = EmailComposer.Opened.Skip(mailShown).ToList();
+		foreach (var mail in mails)
+		{
+			// recorded as mail(to, subject, text, html|text)
+			string[] m = mail.Substring(5).Split(", ", 3);
+			sb.AppendLine("[mail " + m[0] + ": " + (m.Length > 1 ? m[1] : "") + "]");
+		}
 		return sb.ToString();
 	}
 

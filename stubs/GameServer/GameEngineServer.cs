@@ -3,7 +3,7 @@
 // Campaigns and games come from the JSON data file given at start; application ids, players,
 // baskets, coupons, competition entries, answers, push tokens and scores are kept in memory.
 // Billing is not served: the client status balance is always 0. Besides the game-engine calls it
-// serves the "visit site" page (/site/index.html) and the campaigns' assets (/assets/NAME.png: a
+// serves the "visit site" page (/site/index.html), an HTML game page (/site/game.html, whose link reports a score) and the campaigns' assets (/assets/NAME.png: a
 // 1x1 image; /assets/path.txt?ticks=N: a path-following track, one "tick,angle" line per tick);
 // "http://{server}" in the data file stands for this server's own address.
 using System;
@@ -96,6 +96,13 @@ namespace GameServer
                 return devices.TryGetValue(appId, out Device device) && device.Social.TryGetValue(registrationType, out string id) ? id : null;
         }
 
+        /// <summary>The score an HTML game of the campaign sent for the device, for tests.</summary>
+        public string Score(string appId, string campaignId)
+        {
+            lock (sync)
+                return devices.TryGetValue(appId, out Device device) && device.Scores.TryGetValue(campaignId, out string score) ? score : null;
+        }
+
         /// <summary>The device's push token, for tests.</summary>
         public string PushToken(string appId)
         {
@@ -113,6 +120,12 @@ namespace GameServer
             {
                 type = "text/html";
                 return Encoding.UTF8.GetBytes("<html><head><title>Elvator</title></head><body><h1>Elvator Cinemas</h1><p>What's on this week.</p></body></html>");
+            }
+            if (request.Url.AbsolutePath == "/site/game.html")
+            {
+                type = "text/html";
+                return Encoding.UTF8.GetBytes("<html><head><title>Popcorn Catcher</title></head><body><h1>Popcorn Catcher</h1><p>Campaign "
+                    + WebUtility.HtmlEncode(request.QueryString["campaignId"]) + "</p><a id=\"finish\" href=\"uniwebview://score?score=1200\">Finish: 1200 points</a></body></html>");
             }
             if (request.Url.AbsolutePath == "/assets/path.txt")
             {

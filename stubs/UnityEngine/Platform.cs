@@ -130,6 +130,8 @@ namespace UnityEngine
         static readonly List<Touch> active = new(), pendingTouches = new();
         public static LocationService location { get; private set; } = new LocationService();
         public static bool multiTouchEnabled { get; set; } = true;
+        /// The accelerometer in g; the host sets it. Default: the phone held upright, not tilted.
+        public static Vector3 acceleration { get; set; } = new Vector3(0f, -1f, 0f);
 
         /// Host: the key goes down at the next frame and up the frame after.
         public static void PressKey(KeyCode key) { lock (held) { pendingDown.Add(key); pendingUp.Add(key); } }
@@ -155,6 +157,7 @@ namespace UnityEngine
         {
             lock (held) { held.Clear(); down.Clear(); up.Clear(); pendingDown.Clear(); pendingUp.Clear(); active.Clear(); pendingTouches.Clear(); }
             location = new LocationService();
+            acceleration = new Vector3(0f, -1f, 0f);
         }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);

@@ -1,178 +1,140 @@
 using System;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using GameServer;
-using UnityEngine;
 using Xunit;
-using Assert = Xunit.Assert;
 
 namespace Elvator.Tests
 {
     /// <summary>
     /// Issue 9 tapped through the booted App against the game server stand-in: the menu's settings,
     /// create account, sign in, change and forgotten password, and a setting kept over a restart.
-    /// (Boots the App itself until the shared AppDriver is in.)
     /// </summary>
-    public class AccountTests : IDisposable
+    [Collection("GameServer")]
+    public class AccountTests
     {
-        readonly GameEngineServer server = new GameEngineServer();
-        readonly string root = Path.Combine(Path.GetTempPath(), "elvator-account-" + Guid.NewGuid().ToString("N"));
-        int port;
+        private readonly GameServerFixture fixture;
 
-        public AccountTests()
+        public AccountTests(GameServerFixture fixture)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            server.Start(port, Path.Combine(AppContext.BaseDirectory, "campaigns.json"));
+            this.fixture = fixture;
         }
 
-        public void Dispose()
+        private static string NewEmail()
         {
-            EngineHost.Reset();
-            server.Stop();
+            return "p" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
         }
 
-        // A phone with its own data folder, past the onboarding, with the account items of issue 9.
-        internal static void Boot(string data, int port)
+        // A new phone past its first-launch screens, on the menu's settings.
+        internal static AppDriver OpenSettings(GameServerFixture fixture)
         {
-            EngineHost.Reset();
-            // a new start of the app: the controllers and Com facades are made afresh from the phone's storage
-            foreach (Type repository in new[] { typeof(TaldeVex.Core.Controller.ControllerRepository), typeof(TaldeVex.Backend.Com.ComRepository) })
-                foreach (var field in repository.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
-                    if (!field.IsInitOnly) field.SetValue(null, null);
-            string storage = Path.Combine(data, "Storage");
-            if (!Directory.Exists(storage))
-            {
-                Directory.CreateDirectory(storage);
-                File.WriteAllText(Path.Combine(storage, "config_file_app_customisation.txt"),
-                    "DataController.GameEngineUrl=127.0.0.1:" + port + "/game-engine\nStartup.OnboardingRequired=false\n" +
-                    "Startup.DateOfBirthRequired=false\nStartup.GenderRequired=false\n" +
-                    "Settings.Account.Items=DateOfBirth,Gender,CreateAccount,SignIn,ChangePassword\n");
-            }
-            EngineHost.PersistentDataPath = data;
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("App"));
-            EngineHost.RunFor(2f);
+            var app = new AppDriver(fixture);
+            PastFirstLaunch(app);
+            app.Tap("BurgerButton");
+            app.Tap("SettingsButton");
+            Assert.True(Shows(app, "Application"));
+            return app;
         }
 
-        internal static void Tap(string name)
+        // Taps through the first-launch screens (onboarding, date of birth, gender, theme) to the home.
+        internal static void PastFirstLaunch(AppDriver app)
         {
-            GameObject go = UnityEngine.Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject)
-                .FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-            Assert.True(go != null, "no visible " + name);
-            UICamera.Notify(go, "OnClick", null);
-            EngineHost.RunFor(0.5f);
+            for (int i = 0; i < 10 && !app.Visible("BurgerButton"); i++)
+                app.Tap(Array.Find(new[] { "ButtonImage", "ConfirmButton", "SkipButton" }, app.Visible) ?? "BurgerButton");
         }
 
-        internal static void Type(string name, string text)
+        internal static bool Shows(AppDriver app, string text)
         {
-            UIInput input = UnityEngine.Object.FindObjectsOfType<UIInput>().First(i => i.name == name && i.gameObject.activeInHierarchy);
-            input.value = text;
-            input.Submit();
-        }
-
-        internal static bool Shows(string text)
-        {
-            return EngineHost.RunUntil(() => UnityEngine.Object.FindObjectsOfType<UILabel>()
-                .Any(l => l.gameObject.activeInHierarchy && l.text == text), 5f);
+            return app.RunUntil(() => app.Screen().Contains(text + Environment.NewLine), 5f);
         }
 
         // Fills the screen's e-mail and password and submits; answers the popup that comes with `title`.
-        static void Submit(string email, string password, string title)
+        private static void Submit(AppDriver app, string email, string password, string title)
         {
-            Type("EmailInput", email);
-            Type("PasswordInput", password);
-            Tap("SubmitButton");
-            Assert.True(Shows(title), "no popup " + title);
-            Tap("SingleButton");
+            app.Type("EmailInput", email);
+            app.Type("PasswordInput", password);
+            app.Tap("SubmitButton");
+            Assert.True(Shows(app, title), app.Screen());
+            app.Tap("SingleButton");
         }
 
-        string Phone(string name) { return Path.Combine(root, name); }
-
-        void OpenSettings(string phone)
+        private AppDriver CreateAccount(string email, string password)
         {
-            Boot(Phone(phone), port);
-            Tap("BurgerButton");
-            Tap("SettingsButton");
-            Assert.True(Shows("Application"));
-        }
-
-        void CreateAccount(string phone, string email, string password)
-        {
-            OpenSettings(phone);
-            Tap("CreateAccountButton");
-            Submit(email, password, "Welcome");
+            AppDriver app = OpenSettings(fixture);
+            app.Tap("CreateAccountButton");
+            Submit(app, email, password, "Welcome");
+            return app;
         }
 
         [Fact]
         public void CreateAccountRefusesABadEmailAndAShortPasswordThenCreatesIt()
         {
-            OpenSettings("a");
-            Tap("CreateAccountButton");
-            Submit("not-an-address", "secret1", "Invalid e-mail");
-            Submit("ann@example.com", "abc", "Invalid password");
-            Submit("ann@example.com", "secret1", "Welcome");
-            Assert.True(Shows("Change password"));
+            using AppDriver app = OpenSettings(fixture);
+            app.Tap("CreateAccountButton");
+            Submit(app, "not-an-address", "secret1", "Invalid e-mail");
+            Submit(app, NewEmail(), "abc", "Invalid password");
+            Submit(app, NewEmail(), "secret1", "Welcome");
+            Assert.True(Shows(app, "Change password"), app.Screen());
         }
 
         [Fact]
         public void SignInFromAnotherPhoneRefusesAWrongPassword()
         {
-            CreateAccount("a", "bea@example.com", "secret1");
-            OpenSettings("b");
-            Tap("SignInButton");
-            Submit("bea@example.com", "wrong99", "Account not created");
-            Submit("bea@example.com", "secret1", "Signed in");
-            Assert.True(Shows("Change password"));
+            string email = NewEmail();
+            CreateAccount(email, "secret1").Dispose();
+            using AppDriver app = OpenSettings(fixture);
+            app.Tap("SignInButton");
+            Submit(app, email, "wrong99", "Account not created");
+            Submit(app, email, "secret1", "Signed in");
+            Assert.True(Shows(app, "Change password"), app.Screen());
         }
 
         [Fact]
         public void ChangePasswordRefusesAWrongCurrentPassword()
         {
-            CreateAccount("a", "cid@example.com", "secret1");
-            Tap("ChangePasswordButton");
-            Type("CurrentPasswordInput", "wrong99");
-            Type("NewPasswordInput", "newpass1");
-            Tap("SubmitButton");
-            Assert.True(Shows("Wrong password"));
-            Tap("SingleButton");
-            Type("CurrentPasswordInput", "secret1");
-            Tap("SubmitButton");
-            Assert.True(Shows("Password changed"));
-            Tap("SingleButton");
-
-            OpenSettings("b");
-            Tap("SignInButton");
-            Submit("cid@example.com", "newpass1", "Signed in");
+            string email = NewEmail();
+            using (AppDriver first = CreateAccount(email, "secret1"))
+            {
+                first.Tap("ChangePasswordButton");
+                first.Type("CurrentPasswordInput", "wrong99");
+                first.Type("NewPasswordInput", "newpass1");
+                first.Tap("SubmitButton");
+                Assert.True(Shows(first, "Wrong password"), first.Screen());
+                first.Tap("SingleButton");
+                first.Type("CurrentPasswordInput", "secret1");
+                first.Tap("SubmitButton");
+                Assert.True(Shows(first, "Password changed"), first.Screen());
+                first.Tap("SingleButton");
+            }
+            using AppDriver app = OpenSettings(fixture);
+            app.Tap("SignInButton");
+            Submit(app, email, "newpass1", "Signed in");
         }
 
         [Fact]
         public void ForgottenPasswordAnswersAKnownAndAnUnknownAddress()
         {
-            CreateAccount("a", "dee@example.com", "secret1");
-            Tap("ChangePasswordButton");
-            Tap("ForgotPasswordButton");
-            Type("EmailInput", "nobody@example.com");
-            Tap("SubmitButton");
-            Assert.True(Shows("Invalid e-mail"));
-            Tap("SingleButton");
-            Type("EmailInput", "dee@example.com");
-            Tap("SubmitButton");
-            Assert.True(Shows("E-mail sent"));
+            string email = NewEmail();
+            using AppDriver app = CreateAccount(email, "secret1");
+            app.Tap("ChangePasswordButton");
+            app.Tap("ForgotPasswordButton");
+            app.Type("EmailInput", NewEmail());
+            app.Tap("SubmitButton");
+            Assert.True(Shows(app, "Invalid e-mail"), app.Screen());
+            app.Tap("SingleButton");
+            app.Type("EmailInput", email);
+            app.Tap("SubmitButton");
+            Assert.True(Shows(app, "E-mail sent"), app.Screen());
         }
 
         [Fact]
         public void SoundTurnedOffStaysOffAfterARestart()
         {
-            OpenSettings("a");
-            Tap("SoundButton");
-            Assert.True(Shows("Off"));
-            OpenSettings("a");
-            UILabel state = UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.name == "SoundState");
-            Assert.Equal("Off", state.text);
+            using AppDriver app = OpenSettings(fixture);
+            app.Tap("SoundButton");
+            Assert.Contains("Sound" + Environment.NewLine + "Off", app.Screen());
+            app.Restart();
+            PastFirstLaunch(app);
+            app.Tap("BurgerButton");
+            app.Tap("SettingsButton");
+            Assert.Contains("Sound" + Environment.NewLine + "Off", app.Screen());
         }
     }
 }

@@ -28,12 +28,25 @@ namespace Elvator.Tests
 
         public string DataPath { get; }
 
-        public AppDriver(GameServerFixture fixture, bool online = true)
+        /// <param name="config">extra lines for the app-customisation file, e.g. "Startup.OnboardingFlow=BETA"</param>
+        public AppDriver(GameServerFixture fixture, bool online = true, string config = null)
         {
             this.fixture = fixture;
             DataPath = Path.Combine(Path.GetTempPath(), "elvator-app-" + Guid.NewGuid().ToString("N"));
             GameServerFixture.PointAt(DataPath, online ? fixture.Port : GameServerFixture.FreePort());
+            if (config != null)
+                File.AppendAllText(Path.Combine(DataPath, "Storage", "config_file_app_customisation.txt"), config + "\n");
             Boot();
+        }
+
+        /// <summary>Taps through what the ALPHA first launch shows (onboarding, date of birth, gender, cinema select).</summary>
+        public void PastFirstLaunch()
+        {
+            Tap("ButtonImage");
+            Tap("ButtonImage");
+            Tap("ConfirmButton");
+            Tap("SkipButton");
+            Tap("ConfirmButton");
         }
 
         /// <summary>A second start of the app over the same data folder.</summary>
@@ -124,15 +137,20 @@ namespace Elvator.Tests
             return EngineHost.RunUntil(condition, timeoutSeconds);
         }
 
+        /// <summary>The names of the objects that were visible in any frame of the last command.</summary>
+        public HashSet<string> Seen { get; } = new HashSet<string>();
+
         /// <summary>Frames until the screen has not changed for 0.3 s (at most 5 s).</summary>
         public void Settle()
         {
             var clock = Stopwatch.StartNew();
             string last = null;
             double changed = 0;
+            Seen.Clear();
             do
             {
                 EngineHost.Frame();
+                Seen.UnionWith(VisibleObjects().Select(g => g.name));
                 string now = Screen();
                 if (now != last)
                 {
@@ -174,7 +192,7 @@ namespace Elvator.Tests
             UILabel title = nav != null ? nav.Title : null;
             var visible = new List<GameObject>();
             foreach (GameObject root in EngineHost.RootObjects.ToList())
-                Walk(root, 1f, visible, lines, title, new HashSet<UILabel>());
+                Walk(root, 1f, null, visible, lines, title, new HashSet<UILabel>());
             bool titled = title != null && title.enabled && visible.Contains(title.gameObject) && title.text != "";
             var sb = new StringBuilder();
             sb.AppendLine("----- " + (titled ? title.text + " " : "") + "-----");
@@ -187,12 +205,13 @@ namespace Elvator.Tests
         {
             var visible = new List<GameObject>();
             foreach (GameObject root in EngineHost.RootObjects.ToList())
-                Walk(root, 1f, visible, null, null, null);
+                Walk(root, 1f, null, visible, null, null, null);
             return visible;
         }
 
-        // A hidden object (inactive, under a disabled panel, or at alpha 0) hides what is under it.
-        private static void Walk(GameObject go, float alpha, List<GameObject> visible, List<string> lines, UILabel title, HashSet<UILabel> shownByInput)
+        // A hidden object (inactive, under a disabled panel, or at alpha 0) hides what is under it;
+        // a widget outside its panel's clip region is culled, as NGUI does (its children are not).
+        private static void Walk(GameObject go, float alpha, UIPanel clip, List<GameObject> visible, List<string> lines, UILabel title, HashSet<UILabel> shownByInput)
         {
             if (!go.activeInHierarchy)
                 return;
@@ -200,14 +219,19 @@ namespace Elvator.Tests
             if (panel != null && !panel.enabled)
                 return;
             if (panel != null)
+            {
                 alpha *= panel.alpha;
+                clip = panel;
+            }
             UIWidget widget = go.GetComponent<UIWidget>();
             if (widget != null && widget.enabled)
                 alpha *= widget.alpha;
             if (alpha < 0.01f)
                 return;
-            visible.Add(go);
-            if (lines != null)
+            bool seen = widget == null || !widget.enabled || clip == null || clip.IsVisible(widget);
+            if (seen)
+                visible.Add(go);
+            if (seen && lines != null)
             {
                 if (widget is UILabel label && label.enabled && label != title && label.text != "" && !shownByInput.Contains(label))
                     lines.Add(label.text);
@@ -223,7 +247,7 @@ namespace Elvator.Tests
                 }
             }
             foreach (Transform child in go.transform)
-                Walk(child.gameObject, alpha, visible, lines, title, shownByInput);
+                Walk(child.gameObject, alpha, clip, visible, lines, title, shownByInput);
         }
         #endregion
     }

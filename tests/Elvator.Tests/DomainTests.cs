@@ -24,6 +24,7 @@ namespace Elvator.Tests
 
         public DomainTests(GameServerFixture fixture)
         {
+            fixture.Attach();
         }
 
         [Fact]

@@ -1,13 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json.Nodes;
+using Elvator.Business.Domain.Model.PathFollowingGame;
+using Elvator.Services;
 using Elvator.UI.Game.ButtonPatterns;
+using Elvator.UI.Games.PathFollowing;
 using Elvator.UI.Master;
 using Elvator.UI.Quiz;
-using GameServer;
+using MisaTro.Services;
 using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
 using UnityEngine;
@@ -17,115 +18,121 @@ using Assert = Xunit.Assert;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// The games, played on the booted app against the game server stand-in (the example data, its
-    /// quiz's phases shortened so that a test plays it in seconds).
+    /// Issue 11: the games, played on the booted app (AppDriver) against the game server stand-in.
     /// </summary>
-    public class GameTests : IDisposable
+    [Collection("GameServer")]
+    public class GameTests
     {
-        readonly GameEngineServer server = new GameEngineServer();
-        readonly string data = Path.Combine(Path.GetTempPath(), "elvator-games-" + Guid.NewGuid().ToString("N"));
+        private readonly GameServerFixture fixture;
 
-        public GameTests()
+        public GameTests(GameServerFixture fixture)
         {
-            Directory.CreateDirectory(data);
-            JsonNode example = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "campaigns.json")));
-            foreach (JsonNode question in example["games"][0]["Questions"]["Question"].AsArray())
-                foreach (string phase in new[] { "QuestionGetReadyDuration", "QuestionDuration", "CheckingSuccessDuration", "ResultDuration" })
-                    question[phase] = 500;
-            foreach (JsonNode question in example["games"][0]["Questions"]["Question"].AsArray())
-                question["AnswerDuration"] = 1500;
-            example["games"][0]["Questions"]["Question"][0]["AnswerDuration"] = 2500;
-            File.WriteAllText(Path.Combine(data, "campaigns.json"), example.ToJsonString());
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            server.Start(port, Path.Combine(data, "campaigns.json"));
-
-            EngineHost.Reset();
-            EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-            EngineHost.PersistentDataPath = Path.Combine(data, "app");
-            Directory.CreateDirectory(Path.Combine(EngineHost.PersistentDataPath, "Storage"));
-            File.WriteAllText(Path.Combine(EngineHost.PersistentDataPath, "Storage", "config_file_app_customisation.txt"),
-                "DataController.GameEngineUrl=127.0.0.1:" + port + "/game-engine\n");
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("App"));
-            // Through the onboarding to the home screen.
-            for (int i = 0; i < 60 && Visible("New_CloneButton") == null; i++)
-            {
-                GameObject step = new[] { "ButtonImage", "ConfirmButton", "SkipButton" }.Select(Visible).FirstOrDefault(g => g != null);
-                if (step != null) UICamera.Notify(step, "OnClick", null);
-                EngineHost.RunFor(0.5f);
-            }
-            Assert.NotNull(Visible("New_CloneButton"));
+            this.fixture = fixture;
         }
 
-        public void Dispose()
+        private static AppDriver AtHome(GameServerFixture server)
         {
-            EngineHost.Reset();
-            server.Stop();
+            var app = new AppDriver(server);
+            // The first-launch screens: onboarding, date of birth, gender, theme.
+            for (int i = 0; i < 10 && !app.Visible("New_CloneButton"); i++)
+                app.Tap(new[] { "ButtonImage", "SkipButton", "ConfirmButton" }.First(app.Visible));
+            Assert.True(app.RunUntil(() => app.Visible("New_CloneButton")), app.Screen());
+            return app;
         }
 
-        static GameObject Visible(string name)
-        {
-            return UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
-
-        static void Tap(string name)
-        {
-            Assert.True(EngineHost.RunUntil(() => Visible(name) != null, 10), "no " + name);
-            UICamera.Notify(Visible(name), "OnClick", null);
-            EngineHost.RunFor(0.3f);
-        }
-
-        static string Info()
+        private static string Info()
         {
             QuizViewController quiz = (QuizViewController)UIMasterController.Instance.Library.QuizViewLegacy.Controller;
             return quiz.QuizInfoLabel != null ? quiz.QuizInfoLabel.text : "";
         }
 
         [Fact]
-        public void TheQuizCountsTheAnswerGivenInTimeAndRefusesALateOne()
+        public void TheQuizOfACueCountsTheAnswerGivenInTimeAndRefusesALateOne()
         {
-            // The trigger of a quiz campaign asks for its game instance.
-            ControllerRepository.GetCoreControllerInstance().GetNextGame(9001, GameCategory.ElvatorOndemand);
-            Assert.True(EngineHost.RunUntil(() => Info() == "Where does the night train leave from?", 10), Info());
-            Assert.True(EngineHost.RunUntil(() => Visible("AnswerBStateManager") != null, 5));
-            Assert.Equal("Platform 3", Visible("AnswerBStateManager").GetComponentInChildren<UILabel>().text);
-            Tap("AnswerBStateManager");
-            Assert.True(EngineHost.RunUntil(() => Info() == "Correct!", 8), Info());
+            // The example data with the quiz's phases shortened, so that the test plays it in seconds.
+            string data = Path.Combine(Path.GetTempPath(), "elvator-quiz-" + Guid.NewGuid().ToString("N") + ".json");
+            JsonNode example = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "campaigns.json")));
+            foreach (JsonNode question in example["games"][0]["Questions"]["Question"].AsArray())
+                foreach (string phase in new[] { "QuestionGetReadyDuration", "QuestionDuration", "CheckingSuccessDuration", "ResultDuration", "AnswerDuration" })
+                    question[phase] = phase == "AnswerDuration" ? 1500 : 500;
+            example["games"][0]["Questions"]["Question"][0]["AnswerDuration"] = 2500;
+            File.WriteAllText(data, example.ToJsonString());
+            fixture.Detach();
+            using var server = new GameServerFixture(data);
+            using AppDriver app = AtHome(server);
+
+            Assert.True(app.Cue("4713"), "the app is not listening");
+            Assert.True(app.RunUntil(() => Info() == "Where does the night train leave from?"), Info());
+            Assert.True(app.RunUntil(() => app.Visible("AnswerBStateManager"), 5), app.Screen());
+            Assert.Contains("Platform 3", app.Screen());
+            UICamera.Notify(GameObject.Find("AnswerBStateManager"), "OnClick", null);
+            Assert.True(app.RunUntil(() => Info() == "Correct!", 8), Info());
 
             // The answer time is up: a tap on another answer is refused.
-            UICamera.Notify(Visible("AnswerAStateManager"), "OnClick", null);
-            var legacy = (QuizViewControllerLegacy)UIMasterController.Instance.Library.QuizViewLegacy.Controller;
-            Assert.False(legacy.Answer.AnswerASelected);
+            UICamera.Notify(GameObject.Find("AnswerAStateManager"), "OnClick", null);
+            Assert.False(((QuizViewControllerLegacy)UIMasterController.Instance.Library.QuizViewLegacy.Controller).Answer.AnswerASelected);
 
             // Only the first of the three questions was answered, rightly, as the server stand-in judged it.
-            Assert.True(EngineHost.RunUntil(() => Info().StartsWith("Game over"), 30), Info());
+            Assert.True(app.RunUntil(() => Info().StartsWith("Game over"), 30), Info());
             Assert.StartsWith("Game over: 1 of 3 right. Score: ", Info());
             Assert.True(long.Parse(Info().Split(' ').Last()) > 1000);
         }
-    
+
+        [Fact]
+        public void ThePathFollowingGameScoresTheTiltAgainstTheTrack()
+        {
+            using AppDriver app = AtHome(fixture);
+            var dbg = new StreamWriter("/tmp/H16b-test.log") { AutoFlush = true }; EngineHost.LogWriter = dbg; //DBG
+            Campaign campaign = ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(104);
+            float score = -1;
+            NotificationCenter.NotificationHandler done = n => score = ((ElvatorNotification.PathFollowingGameDidComplete)n).score;
+            NotificationCenter.AddObserver(done, typeof(ElvatorNotification.PathFollowingGameDidComplete));
+            try
+            {
+                new System.Threading.Thread(() => NotificationCenter.PostNotification(new ElvatorNotification.PathFollowingGameWasTriggered { gameDefinition = campaign.PathFollowingGameDef, mode = Elvator.UI.Games.PathFollowing.GameMode.NORMAL })).Start();
+                Assert.True(app.RunUntil(() => app.Screen().Contains("Keep the train on track!")), app.Screen());
+                Assert.Contains("Keep the train on track!", app.Screen());
+                Assert.True(app.RunUntil(() => app.Screen().Contains("Score: "), 20), app.Screen());
+                Assert.Contains("Well driven!", app.Screen());
+
+                // Held upright all along, against the track 30*sin(tick*pi/100) of 600 ticks: each tick
+                // scores PlayScoreFactor/60 less its error (2..30 degrees off -> 0..1).
+                IPathFollowingGameDef def = campaign.PathFollowingGameDef;
+                double expected = Enumerable.Range(0, 600).Sum(t =>
+                    def.PlayScoreFactor / 60.0 * (1 - Math.Clamp((Math.Abs(Math.Round(30 * Math.Sin(t * Math.PI / 100), 2)) - def.PlayMinError) / (def.PlayMaxError - def.PlayMinError), 0, 1)));
+                Assert.Contains("Score: " + Math.Round(expected), app.Screen());
+                Assert.True(app.RunUntil(() => score >= 0, 5));
+                Assert.Equal(expected, score, 0.1);
+                Assert.True(app.Visible("New_CloneButton"), app.Screen());
+            }
+            finally
+            {
+                NotificationCenter.RemoveObserver(done, typeof(ElvatorNotification.PathFollowingGameDidComplete));
+            }
+        }
+
         [Fact]
         public void TheButtonPatternsGameScoresTapsOnThePattern()
         {
+            using AppDriver app = AtHome(fixture);
             UIMasterController.Instance.GoToButtonPatternsGameScreen();
             var flow = (ButtonPatternsGameFlowController)UIMasterController.Instance.Library.ButtonPatternsGameFlow.Controller;
-            Assert.True(EngineHost.RunUntil(() => flow.state == ButtonPatternsGameFlowController.eButtonPatternsState.PFGFC_MAIN, 10));
+            Assert.True(app.RunUntil(() => flow.state == ButtonPatternsGameFlowController.eButtonPatternsState.PFGFC_MAIN, 10));
 
             // The pattern data resource has a tap every two seconds from 2 s on: hit the first three.
             foreach (float beat in new[] { 2f, 4f, 6f })
             {
-                Assert.True(EngineHost.RunUntil(() => flow.stateTime >= beat - 0.02f, 10));
+                Assert.True(app.RunUntil(() => flow.stateTime >= beat - 0.02f, 10));
                 Input.Tap(Vector2.zero);
                 EngineHost.Frame();
             }
-            Assert.True(EngineHost.RunUntil(() => Visible("ContinueButton") != null, 35));
+            Assert.True(app.RunUntil(() => app.Visible("ContinueButton"), 35));
             var view = (ButtonPatternsGameViewController)UIMasterController.Instance.Library.ButtonPatternsGame.Controller;
             string[] result = view.FinalScoreText.text.Split('\n');
             Assert.InRange(float.Parse(result[1]), 250f, 300f);
             Assert.Equal(float.Parse(result[1]) * 100f / 1400f, float.Parse(result[2].TrimEnd('%')), 1);
-            Tap("ContinueButton");
-            Assert.Null(Visible("ContinueButton"));
+            app.Tap("ContinueButton");
+            Assert.False(app.Visible("ContinueButton"));
         }
     }
 }

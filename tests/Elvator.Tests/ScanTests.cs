@@ -1,63 +1,36 @@
-using System;
-using System.Threading;
-using MisaTro.Services;
-using TaldeVex.Core.Controller;
-using UnityEngine;
-using Vuforia;
 using Xunit;
-using static Elvator.Services.ElvatorNotification;
 
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 13: the camera of the AR/ARController prefab (the Vuforia stand-in) sees a target; the
-    /// example campaign's AR target (campaign 102, cue poster_quiz) unlocks its content, a target of
-    /// no campaign does nothing.
+    /// Issue 13 on the booted app: the Scan tab asks the camera permission (the Android code grants it)
+    /// and shows AR/ARController, whose camera (the Vuforia stand-in) sees a poster: the competition's
+    /// AR target (campaign 103, poster_films) unlocks its content, a target of no campaign nothing.
     /// </summary>
     [Collection("GameServer")]
     public class ScanTests
     {
+        private readonly GameServerFixture fixture;
+
         public ScanTests(GameServerFixture fixture)
         {
-        }
-
-        private static ContentUnlocked Scan(string target)
-        {
-            ContentUnlocked unlocked = null;
-            var seen = new ManualResetEventSlim();
-            NotificationCenter.NotificationHandler handler = n => { unlocked = (ContentUnlocked)n; seen.Set(); };
-            NotificationCenter.AddObserver(handler, typeof(ContentUnlocked));
-            try
-            {
-                VuforiaHost.Scan(target);
-                seen.Wait(TimeSpan.FromSeconds(3));
-                return unlocked;
-            }
-            finally
-            {
-                NotificationCenter.RemoveObserver(handler, typeof(ContentUnlocked));
-            }
+            this.fixture = fixture;
         }
 
         [Fact]
-        public void ScanningTheCampaignsPosterUnlocksItsContentAndAnotherTargetNothing()
+        public void ScanningTheCompetitionsPosterUnlocksItAndAnotherPosterNothing()
         {
-            if (ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(102) == null)
-                Assert.True(ControllerRepository.GetCampaignsControllerInstance().UpdateCampaigns());
-            GameObject ar = null;
-            EngineHost.Post(() => ar = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("AR/ARController")));
-            Assert.True(SpinWait.SpinUntil(() => ar != null, 2000));
-            try
-            {
-                Assert.Null(Scan("some_other_poster"));
-                ContentUnlocked unlocked = Scan("poster_quiz");
-                Assert.NotNull(unlocked);
-                Assert.Equal(5002, unlocked.content.Id);
-            }
-            finally
-            {
-                EngineHost.Post(() => UnityEngine.Object.Destroy(ar));
-            }
+            using var app = new AppDriver(fixture);
+            AccountTests.PastFirstLaunch(app);
+            UnityEngine.EngineHost.LogWriter = new System.IO.StreamWriter("/tmp/H17b-test.log") { AutoFlush = true }; //DBG
+            app.Tap("Scan_CloneButton");
+            Assert.True(app.Visible("CloudRecognition"), app.Screen());
+
+            app.Scan("some_other_poster");
+            app.Wait(1);
+            Assert.DoesNotContain("Win a year of films", app.Screen());
+            app.Scan("poster_films");
+            Assert.True(app.RunUntil(() => app.Screen().Contains("Win a year of films")), app.Screen());
         }
     }
 }

@@ -32,10 +32,15 @@ namespace Elvator.Tests
         public int Port { get; }
         public DataController Data { get { Attach(); return data; } }
 
-        public GameServerFixture()
+        public GameServerFixture() : this(Path.Combine(AppContext.BaseDirectory, "campaigns.json"))
+        {
+        }
+
+        /// <summary>A server of its own on another data file (internal: xunit builds the shared one).</summary>
+        internal GameServerFixture(string dataFile)
         {
             Port = FreePort();
-            Server.Start(Port, Path.Combine(AppContext.BaseDirectory, "campaigns.json"));
+            Server.Start(Port, dataFile);
         }
 
         public static int FreePort()

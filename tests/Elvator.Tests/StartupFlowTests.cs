@@ -1,14 +1,11 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Net;
 using Elvator.UI.DoB;
+using Elvator.UI.Home;
 using Elvator.UI.Master;
-using Elvator.UI.NavBar;
 using Elvator.UI.Onboarding.EN;
-using GameServer;
+using TaldeVex.Backend.Com;
 using TaldeVex.Core.Controller;
 using UnityEngine;
 using Xunit;
@@ -18,91 +15,72 @@ namespace Elvator.Tests
 {
     /// <summary>
     /// The startup flows of issue 7, tapped through the booted App against the game server stand-in.
-    /// (Boots the App itself until the shared AppDriver is in.)
     /// </summary>
-    public class StartupFlowTests : IDisposable
+    [Collection("GameServer")]
+    public class StartupFlowTests
     {
-        readonly GameEngineServer server = new GameEngineServer();
-        readonly string data = Path.Combine(Path.GetTempPath(), "elvator-startup-" + Guid.NewGuid().ToString("N"));
+        readonly GameServerFixture fixture;
 
-        public StartupFlowTests()
+        public StartupFlowTests(GameServerFixture fixture)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            server.Start(port, Path.Combine(AppContext.BaseDirectory, "campaigns.json"));
-            Directory.CreateDirectory(Path.Combine(data, "Storage"));
-            File.WriteAllText(Path.Combine(data, "Storage", "config_file_app_customisation.txt"), "DataController.GameEngineUrl=127.0.0.1:" + port + "/game-engine\n");
+            this.fixture = fixture;
         }
 
-        public void Dispose()
-        {
-            EngineHost.Reset();
-            server.Stop();
-        }
-
-        void Boot()
-        {
-            EngineHost.Reset();
-            // a new start of the app: the controllers and Com facades are made afresh from the phone's storage
-            foreach (Type repository in new[] { typeof(ControllerRepository), typeof(TaldeVex.Backend.Com.ComRepository) })
-                foreach (var field in repository.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
-                    if (!field.IsInitOnly) field.SetValue(null, null);
-            EngineHost.PersistentDataPath = data;
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("App"));
-            EngineHost.RunFor(1.5f);
-        }
-
-        static GameObject Visible(string name)
-        {
-            return UnityEngine.Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject)
-                .FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
-
-        static void Tap(string name)
-        {
-            GameObject go = null;
-            Assert.True(EngineHost.RunUntil(() => (go = Visible(name)) != null, 10f), "no visible " + name);
-            UICamera.Notify(go, "OnClick", null);
-            EngineHost.RunFor(0.5f);
-        }
-
-        static bool Shown(string name)
-        {
-            return EngineHost.RunUntil(() => Visible(name) != null, 5f);
-        }
-
-        static bool AtHome()
-        {
-            var nav = UnityEngine.Object.FindObjectOfType<NavBarViewController>();
-            return nav != null && nav.Stack.StackCount > 0 && nav.Stack.Peek is Elvator.UI.Home.HomeViewController;
-        }
-
-        static void PickYear(int year)
+        static void PickYear(AppDriver app, int year)
         {
             var dob = ((DateOfBirthFlowController)UIControllerLibrary.Instance.DateOfBirth.Controller).dateOfBirth;
-            Assert.True(EngineHost.RunUntil(() => dob.YearGrid != null, 10f), "no date of birth view");
+            Assert.True(app.RunUntil(() => dob.YearGrid != null), "no date of birth view");
             dob.YearGrid.GetComponent<UICenterOnChild>().CenterOn(dob.YearGrid.transform.Find(year.ToString()));
+        }
+
+        static bool AtHome(AppDriver app)
+        {
+            return app.RunUntil(() => app.Top is HomeViewController);
+        }
+
+        // A first start under the BETA (CN) onboarding with the given settings, on its location screen once the region is in.
+        static AppDriver StartBeta(GameServerFixture fixture, string settings)
+        {
+            var app = new AppDriver(fixture);
+            string storage = Path.Combine(app.DataPath, "Storage");
+            File.AppendAllText(Path.Combine(storage, "config_file_app_customisation.txt"), "Startup.OnboardingFlow=BETA\n" + settings);
+            app.Restart();
+            ControllerRepository.GetCityPickerControllerInstance(); // TEMP until AppController starts it
+            Assert.True(app.Screen().Contains("Scan posters"), app.Screen());
+            app.Tap("ButtonImage");
+            Assert.True(app.RunUntil(() => File.Exists(Path.Combine(storage, "CityPickerController.Region.bin")), 15f), "no region");
+            app.Tap("ButtonImage");
+            return app;
+        }
+
+        static void AssertCity(AppDriver app, string name)
+        {
+            Assert.True(AtHome(app), app.Screen());
+            Assert.Equal(name, ComRepository.GetCityPickerComInstance().GetCurrentCity().Name);
         }
 
         [Fact]
         public void AlphaFirstLaunchWalksToHomeAndTheServerHoldsDobAndGender()
         {
-            Boot();
-            Tap("ButtonImage");
-            Tap("ButtonImage");
-            PickYear(1990);
-            Tap("ConfirmButton");
-            Tap("FemaleButton");
-            if (ControllerRepository.GetConfigControllerInstance().IsThemeSelectRequired) Tap("ConfirmButton");
-            Assert.True(EngineHost.RunUntil(AtHome, 10f));
+            using var app = new AppDriver(fixture);
+            Assert.Contains("Welcome to Elvator", app.Screen());
+            app.Tap("ButtonImage");
+            Assert.Contains("Discover goodies", app.Screen());
+            app.Tap("ButtonImage");
+            PickYear(app, 1990);
+            app.Tap("ConfirmButton");
+            app.Tap("FemaleButton");
+            Assert.Contains("Elvator Classic", app.Screen());
+            app.Tap("NextButton");
+            app.Tap("ConfirmButton");
+            Assert.True(AtHome(app), app.Screen());
+            Assert.Equal("1", ComRepository.GetAppThemeCOMInstance().GetAppTheme());
 
             string appId = ControllerRepository.GetPlayerControllerInstance().GetApplicationId();
             string sync = null;
-            Assert.True(EngineHost.RunUntil(() =>
+            Assert.True(app.RunUntil(() =>
             {
-                sync = new HttpClient().GetStringAsync(server.BaseUrl + "/player/getClientSync/applicationId=" + appId).Result;
+                sync = new HttpClient().GetStringAsync(fixture.Server.BaseUrl + "/player/getClientSync/applicationId=" + appId).Result;
                 return sync.Contains("\"Gender\":\"Female\"");
             }, 15f), sync);
             Assert.Contains("\"Age\":" + (DateTime.Today.Year - 1990) + ",", sync);
@@ -111,41 +89,72 @@ namespace Elvator.Tests
         [Fact]
         public void AnUnderAgeDateOfBirthIsRefusedWithThePopup()
         {
-            Boot();
-            Tap("ButtonImage");
-            Tap("ButtonImage");
-            PickYear(DateTime.Today.Year - 5);
-            Tap("ConfirmButton");
-            var popup = UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.text).ToList();
-            Assert.Contains("Invalid date", popup);
-            Assert.Null(Visible("FemaleButton"));
+            using var app = new AppDriver(fixture);
+            app.Tap("ButtonImage");
+            app.Tap("ButtonImage");
+            PickYear(app, DateTime.Today.Year - 5);
+            app.Tap("ConfirmButton");
+            Assert.Contains("Invalid date", app.Screen());
+            Assert.False(app.Visible("FemaleButton"));
         }
 
         [Fact]
         public void ASecondStartGoesThroughTheMicrophoneCheckStraightHome()
         {
-            Boot();
-            Tap("ButtonImage");
-            Tap("ButtonImage");
-            Tap("ConfirmButton");
-            Tap("SkipButton");
-            if (ControllerRepository.GetConfigControllerInstance().IsThemeSelectRequired) Tap("ConfirmButton");
-            Assert.True(EngineHost.RunUntil(AtHome, 10f));
+            using var app = new AppDriver(fixture);
+            app.Tap("ButtonImage");
+            app.Tap("ButtonImage");
+            app.Tap("ConfirmButton");
+            app.Tap("SkipButton");
+            app.Tap("ConfirmButton");
+            Assert.True(AtHome(app), app.Screen());
 
-            Boot();
-            Assert.True(EngineHost.RunUntil(AtHome, 10f));
+            app.Restart();
+            Assert.True(AtHome(app), app.Screen());
+            Assert.DoesNotContain("Elvator Classic", app.Screen());
         }
 
         [Fact]
         public void ADeniedMicrophoneShowsTheMicDeniedPage()
         {
-            Boot();
+            using var app = new AppDriver(fixture);
             ((OnboardingFlowController)UIControllerLibrary.Instance.Onboarding_EN.Controller).micPermissions.debugMicPermissions = true;
-            Tap("ButtonImage");
-            Tap("ButtonImage");
-            Assert.True(Shown("ContinueButton"));
-            Tap("ContinueButton");
-            Assert.True(Shown("ConfirmButton"));
+            app.Tap("ButtonImage");
+            app.Tap("ButtonImage");
+            Assert.True(app.Visible("ContinueButton"), app.Screen());
+            app.Tap("ContinueButton");
+            Assert.True(app.Visible("ConfirmButton"), app.Screen());
+        }
+
+        [Fact]
+        public void BetaOnboardingSearchesAndPicksACity()
+        {
+            using var app = StartBeta(fixture, "");
+            Assert.Contains("London", app.Screen());
+            app.Type("SearchField", "Lee");
+            Assert.DoesNotContain("York", app.Screen());
+            app.Tap("CityLabel");
+            System.Console.WriteLine("DBG stack=" + app.NavBar.Stack.StackCount + " top=" + app.Top + "\n" + app.Screen());
+            AssertCity(app, "LEEDS");
+        }
+
+        [Fact]
+        public void LocateMeFindsTheCityOfTheDevicesPosition()
+        {
+            using var app = StartBeta(fixture, "CityPicker.LocationSelection.Enabled=true\n");
+            Input.location.lastData = new LocationInfo { latitude = 53.48f, longitude = -2.24f };
+            app.Tap("LocateMeButton");
+            AssertCity(app, "MANCHESTER");
+        }
+
+        [Fact]
+        public void ManualEntryOpensTheCityPicker()
+        {
+            using var app = StartBeta(fixture, "CityPicker.LocationSelection.Enabled=true\n");
+            app.Tap("ManualEntryButton");
+            Assert.Contains("Glasgow", app.Screen());
+            app.Tap("TopCity2");
+            AssertCity(app, "GLASGOW");
         }
     }
 }

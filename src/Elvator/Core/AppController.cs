@@ -48,6 +48,7 @@ namespace Elvator.Core
             Adapter<ThreadMarshallAdapterUnity>().Init();
             Adapter<DelayedActionAdapterUnity>().Init();
             Adapter<WebAdapter>().Init();
+            Adapter<GeoLocationAdapter>().Init();
             _networkMonitor = Adapter<NetworkMonitor>();
             _networkMonitor.Init();
             LocalizationAdapterNGUI localization = Adapter<LocalizationAdapterNGUI>();
@@ -61,8 +62,11 @@ namespace Elvator.Core
 
             NotificationCenter.AddObserver(OnAppUpdateAvailable, typeof(ElvatorNotification.AppUpdateAvailable));
 
+            ControllerRepository.GetCityPickerControllerInstance();
             ControllerRepository.GetPlayerControllerInstance().InitPlayer();
             coreController.InitBasketSynch();
+            ControllerRepository.GetSoundCueControllerInstance();
+            ControllerRepository.GetPushNotificationControllerInstance().RegisterForPush();
 
             UIMasterController master = GetComponent<UIMasterController>() ?? FindObjectOfType<UIMasterController>();
             master.Init();
@@ -135,7 +139,8 @@ namespace Elvator.Core
 
         public bool IsThemeSelectRequired()
         {
-            return ControllerRepository.GetConfigControllerInstance().IsThemeSelectRequired;
+            // the theme picked at the first launch is kept (AppThemeController)
+            return ControllerRepository.GetConfigControllerInstance().IsThemeSelectRequired && _firstLaunch;
         }
         #endregion
 

@@ -1,11 +1,13 @@
 // Stands in for UniWebView 2.x, the in-app web view: Load fetches the page over HTTP (HttpClient) or from a local file and
 // reports OnLoadBegin / OnLoadComplete on the frame thread. The host is the user and the page: Navigate(url) follows a link
-// (a uniwebview:// URL becomes OnReceivedMessage), BackPressed() is the Android back key. Scripts keeps the JavaScript sent.
+// (a uniwebview:// URL becomes OnReceivedMessage), FollowLink(id) taps the page's <a id=...> link, and the Android back key
+// (Escape) goes to the shown web view first, as the native view has the focus (BackPressed). Scripts keeps the JavaScript sent.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -39,6 +41,7 @@ public class UniWebView : MonoBehaviour
     int loadId;
 
     void Awake() => Live.Add(this);
+    void Update() { if (Showing && Input.GetKeyUp(KeyCode.Escape)) BackPressed(); }
     void OnDestroy() { Live.Remove(this); loadId++; }
 
     public void SetShowSpinnerWhenLoading(bool show) { }
@@ -119,6 +122,15 @@ public class UniWebView : MonoBehaviour
         if (!string.IsNullOrEmpty(url) && !Uri.IsWellFormedUriString(target, UriKind.Absolute) && Uri.TryCreate(url, UriKind.Absolute, out baseUri))
             target = new Uri(baseUri, target).ToString();
         Load(target);
+    }
+
+    /// <summary>The user taps the link of the shown page whose id is `id`; false when there is none.</summary>
+    public bool FollowLink(string id)
+    {
+        Match link = Html == null ? Match.Empty : Regex.Match(Html, "<a\\s[^>]*id=\"" + Regex.Escape(id) + "\"[^>]*href=\"([^\"]*)\"");
+        if (!Showing || !link.Success) return false;
+        Navigate(WebUtility.HtmlDecode(link.Groups[1].Value));
+        return true;
     }
 
     public void BackPressed()

@@ -8,7 +8,7 @@ namespace Elvator.UI.Cinemode
     /// The cinema-mode page (tab Cinimode, menu Screen): its switch turns cinemode on or off
     /// through UIMasterController.SwitchCinemode, which reskins the app.
     /// </summary>
-    public class CinemodeViewController : UIViewControllerDynamic, INavBarStackable, ITabMenu
+    public class CinemodeViewController : UIViewControllerDynamic, INavBarStackable, IHeaderBar, ITabMenu
     {
         [UIOutlet("StateLabel")]
         public UILabel StateLabel { get; set; }

@@ -18,7 +18,7 @@ namespace Elvator.UI.ContentDetail
     /// doing what the content type asks (link, video, HTML game, competition, coupon, e-mail, movie
     /// page). Showing it marks the item read.
     /// </summary>
-    public class ContentDetailViewController : UIViewControllerDynamic, INavBarStackable
+    public class ContentDetailViewController : UIViewControllerDynamic, INavBarStackable, IHeaderBar
     {
         IContentDetailData _data;
 

@@ -10,7 +10,7 @@ namespace Elvator.UI.Coupon
     /// A coupon redeemed by scanning at the till: shows its code and its barcode (drawn in the
     /// coupon's representation format) for the cashier to scan.
     /// </summary>
-    public class CouponViewController : UIViewControllerDynamic, INavBarStackable
+    public class CouponViewController : UIViewControllerDynamic, INavBarStackable, IHeaderBar
     {
         ICouponData _data;
         Texture2D _barcode;

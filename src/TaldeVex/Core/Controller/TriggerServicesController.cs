@@ -109,6 +109,12 @@ namespace TaldeVex.Core.Controller
             if (campaign.CampaignType == CampaignType.HTML_GAME)
                 NotificationCenter.PostNotification(new ElvatorNotification.HTMLCampaignWasTriggered { sender = this, campaign = campaign, trigger = trigger, triggerTime = triggerTime });
 
+            if (campaign.CampaignType == CampaignType.PATH_FOLLOWING && campaign.PathFollowingGameDef != null)
+            {
+                NotificationCenter.PostNotification(new ElvatorNotification.PathFollowingGameWasTriggered { sender = this, gameDefinition = campaign.PathFollowingGameDef, mode = Elvator.UI.Games.PathFollowing.GameMode.NORMAL, context = new PathFollowingSessionContext(campaign, trigger, triggerTime) });
+                return;
+            }
+
             if (campaign.CampaignType == CampaignType.GAME && campaign.GameId != 0)
             {
                 long gameId = campaign.GameId;

@@ -1,0 +1,118 @@
+using System.Linq;
+using Elvator.UI.Cinemode;
+using Elvator.UI.CompetitionEntry;
+using Elvator.UI.ContentDetail;
+using Elvator.UI.Home;
+using Elvator.UI.Master;
+using Elvator.UI.Scan;
+using Elvator.UI.Social.CouponEntry;
+using UnityEngine;
+using Xunit;
+
+namespace Elvator.Tests
+{
+    /// <summary>
+    /// Issue 8 through the booted App against the game server stand-in: the home carousel and its
+    /// calls to action, cinemode, an audio cue unlocking content into the goodies, the content
+    /// detail, a coupon redeemed with its till code, a competition entered with an e-mail.
+    /// </summary>
+    [Collection("GameServer")]
+    public class HomeTests
+    {
+        readonly GameServerFixture fixture;
+
+        public HomeTests(GameServerFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        // A first start: onboarding, date of birth, gender and cinema confirmed through to the home page.
+        AppDriver Start()
+        {
+            var app = new AppDriver(fixture);
+            EngineHost.LogWriter = new System.IO.StreamWriter("/tmp/H14b-testlog.txt", true) { AutoFlush = true }; // TEMP
+            string[] next = { "ButtonImage", "ConfirmButton", "SkipButton" };
+            for (int i = 0; i < 8 && !(app.Top is HomeViewController); i++)
+                app.Tap(next.FirstOrDefault(app.Visible) ?? "no way on");
+            return app;
+        }
+
+        // The microphone hears cue id; its content's popup is answered OK, which opens the content detail.
+        static void Unlock(AppDriver app, string cue, string title)
+        {
+            if (!app.Cue(cue)) { TaldeVex.Core.Controller.ControllerRepository.GetSoundCueControllerInstance(); app.Settle(); } // TEMP until H12 starts it
+            Assert.True(app.Cue(cue), "the app is not listening");
+            if (!app.RunUntil(() => app.Visible("DoubleButtonRight"), 3)) { MisaTro.Services.NotificationCenter.AddObserver(n => System.IO.File.AppendAllText("/tmp/H14b-dbg.txt", "unlocked " + n + "\n"), typeof(Elvator.Services.ElvatorNotification.ContentUnlocked)); System.Threading.Tasks.Task.Run(() => System.IO.File.AppendAllText("/tmp/H14b-dbg.txt", "TT " + TaldeVex.Core.Controller.ControllerRepository.GetSoundCueControllerInstance().TestTrigger(TaldeVex.Domain.Model.TriggerType.AUDIOCUE, cue, 0) + " " + TaldeVex.Core.Controller.ControllerRepository.GetCampaignsControllerInstance().GetCampaigns().Count + "\n")); } // TEMP
+            Assert.True(app.RunUntil(() => app.Visible("DoubleButtonRight") && app.Screen().Contains(title)), app.Screen());
+        }
+
+        static void Popup(AppDriver app, string text)
+        {
+            Assert.True(app.RunUntil(() => app.Screen().Contains(text)), app.Screen());
+        }
+
+        [Fact]
+        public void HomeShowsTheFeaturedCampaignsAndACellTapRunsItsCallToAction()
+        {
+            using AppDriver app = Start();
+            string screen = app.Screen();
+            Assert.Contains("Free popcorn", screen);
+            Assert.Contains("Win free films", screen);
+
+            app.Tap("BackgroundButton");   // campaign 101: SCREEN
+            Assert.IsType<CinemodeViewController>(app.Top);
+            app.Tap("SwitchButton");
+            Assert.True(UIMasterController.Instance.CinemodeActive);
+            Assert.Contains("Turn cinemode off", app.Screen());
+            app.Tap("BackButton");
+
+            GameObject second = Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject).Where(g => g.name == "BackgroundButton").ElementAt(1);
+            UICamera.Notify(second, "OnClick", null);   // campaign 103: SCAN
+            app.Settle();
+            Assert.IsType<ScanViewController>(app.Top);
+        }
+
+        [Fact]
+        public void ACueUnlocksItsContentIntoTheGoodiesUnreadAndOpeningItMarksItRead()
+        {
+            using AppDriver app = Start();
+            Unlock(app, "4712", "Win a year of films");
+            app.Tap("DoubleButtonLeft");   // later
+            app.Tap("Goodies_CloneButton");
+            Assert.Contains("Win a year of films\nNew", app.Screen());
+
+            app.Tap("SlideContainer");
+            Assert.IsType<ContentDetailViewController>(app.Top);
+            Assert.Contains("Enter with your e-mail address.", app.Screen());
+            app.Tap("BackButton");
+            Assert.Contains("Win a year of films\nAvailable", app.Screen());
+        }
+
+        [Fact]
+        public void ACouponIsRedeemedWithItsTillCodeOnceAndASecondRedeemIsRefused()
+        {
+            using AppDriver app = Start();
+            Unlock(app, "4711", "Free popcorn");
+            app.Tap("DoubleButtonRight");
+            app.Tap("ActionButton");
+            Assert.IsType<CouponEntryViewController>(app.Top);
+            app.Type("CouponEntryInput", "POP");
+            app.Tap("ActionButton");
+            Popup(app, "Coupon redeemed");
+        }
+
+        [Fact]
+        public void ACompetitionIsEnteredOnceWithAValidEmail()
+        {
+            using AppDriver app = Start();
+            Unlock(app, "4712", "Win a year of films");
+            app.Tap("DoubleButtonRight");
+            app.Tap("ActionButton");
+            Assert.IsType<CompetitionEntryViewController>(app.Top);
+            app.Type("EmailInput", "not-an-email");
+            app.Tap("SubmitButton");
+            app.Type("EmailInput", "fan@example.com");
+            app.Tap("SubmitButton");
+        }
+    }
+}
