@@ -18,7 +18,7 @@ using Vuforia;
 
 public static class Program
 {
-	const string Usage = "commands: tap NAME | type NAME TEXT | touch | tilt DEGREES|flat | back | wait SECONDS | cue ID | scan NAME | quit";
+	const string Usage = "commands: tap NAME | type NAME TEXT | touch | tilt DEGREES | tilt flat | back | wait SECONDS | cue ID | scan NAME | quit";
 
 	public static int Main(string[] args)
 	{

@@ -173,11 +173,15 @@ namespace GameServer
             }
             catch (Exception e)
             {
-                context.Response.StatusCode = 500;
-                byte[] bytes = Encoding.UTF8.GetBytes(Reply("SERVER_ERROR", null, e.Message).ToJsonString());
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                try
+                {
+                    context.Response.StatusCode = 500;
+                    byte[] bytes = Encoding.UTF8.GetBytes(Reply("SERVER_ERROR", null, e.Message).ToJsonString());
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                }
+                catch (Exception) { } // the client has gone (the app stopped mid-request)
             }
-            finally { context.Response.Close(); }
+            finally { try { context.Response.Close(); } catch (Exception) { } }
         }
 
         private static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }

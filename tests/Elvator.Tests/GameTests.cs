@@ -33,10 +33,8 @@ namespace Elvator.Tests
         private static AppDriver AtHome(GameServerFixture server)
         {
             var app = new AppDriver(server);
-            // The first-launch screens: onboarding, date of birth, gender, theme.
-            for (int i = 0; i < 10 && !app.Visible("New_CloneButton"); i++)
-                app.Tap(new[] { "ButtonImage", "SkipButton", "ConfirmButton" }.First(app.Visible));
-            Assert.True(app.RunUntil(() => app.Visible("New_CloneButton")), app.Screen());
+            app.PastFirstLaunch();
+            Assert.True(app.RunUntil(() => app.Top is Elvator.UI.Home.HomeViewController), app.Screen());
             return app;
         }
 
@@ -58,7 +56,7 @@ namespace Elvator.Tests
             example["games"][0]["Questions"]["Question"][0]["AnswerDuration"] = 2500;
             File.WriteAllText(data, example.ToJsonString());
             fixture.Detach();
-            using var server = new GameServerFixture(data);
+            using var server = new GameServerFixture(data); EngineHost.LogWriter = new StreamWriter("/tmp/H16b-test.log") { AutoFlush = true }; //DBG
             using AppDriver app = AtHome(server);
 
             Assert.True(app.Cue("4713"), "the app is not listening");
@@ -82,16 +80,21 @@ namespace Elvator.Tests
         public void ThePathFollowingGameScoresTheTiltAgainstTheTrack()
         {
             using AppDriver app = AtHome(fixture);
-            var dbg = new StreamWriter("/tmp/H16b-test.log") { AutoFlush = true }; EngineHost.LogWriter = dbg; //DBG
             Campaign campaign = ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(104);
             float score = -1;
             NotificationCenter.NotificationHandler done = n => score = ((ElvatorNotification.PathFollowingGameDidComplete)n).score;
             NotificationCenter.AddObserver(done, typeof(ElvatorNotification.PathFollowingGameDidComplete));
             try
             {
-                new System.Threading.Thread(() => NotificationCenter.PostNotification(new ElvatorNotification.PathFollowingGameWasTriggered { gameDefinition = campaign.PathFollowingGameDef, mode = Elvator.UI.Games.PathFollowing.GameMode.NORMAL })).Start();
+                Assert.True(app.Cue("4714"), "the app is not listening");
                 Assert.True(app.RunUntil(() => app.Screen().Contains("Keep the train on track!")), app.Screen());
                 Assert.Contains("Keep the train on track!", app.Screen());
+                // In the countdown a phone lying flat can't steer: the game says so until it is upright again.
+                Assert.True(app.RunUntil(() => app.Visible("CountdownLabel"), 5), app.Screen());
+                Input.acceleration = new Vector3(0, 0, -1);
+                Assert.True(app.RunUntil(() => app.Screen().Contains("Hold the phone upright"), 1), app.Screen());
+                Input.acceleration = new Vector3(0, -1, 0);
+                Assert.True(app.RunUntil(() => !app.Visible("InvalidTiltLabel"), 1), app.Screen());
                 Assert.True(app.RunUntil(() => app.Screen().Contains("Score: "), 20), app.Screen());
                 Assert.Contains("Well driven!", app.Screen());
 

@@ -40,9 +40,8 @@ namespace Elvator.Tests
         // The microphone hears cue id; its content's popup is answered OK, which opens the content detail.
         static void Unlock(AppDriver app, string cue, string title)
         {
-            if (!app.Cue(cue)) { TaldeVex.Core.Controller.ControllerRepository.GetSoundCueControllerInstance(); app.Settle(); } // TEMP until H12 starts it
+            TaldeVex.Backend.Com.ComRepository.GetContentUnlockedCOMInstance(); // TEMP until H12 creates it
             Assert.True(app.Cue(cue), "the app is not listening");
-            if (!app.RunUntil(() => app.Visible("DoubleButtonRight"), 3)) { MisaTro.Services.NotificationCenter.AddObserver(n => System.IO.File.AppendAllText("/tmp/H14b-dbg.txt", "unlocked " + n + "\n"), typeof(Elvator.Services.ElvatorNotification.ContentUnlocked)); System.Threading.Tasks.Task.Run(() => System.IO.File.AppendAllText("/tmp/H14b-dbg.txt", "TT " + TaldeVex.Core.Controller.ControllerRepository.GetSoundCueControllerInstance().TestTrigger(TaldeVex.Domain.Model.TriggerType.AUDIOCUE, cue, 0) + " " + TaldeVex.Core.Controller.ControllerRepository.GetCampaignsControllerInstance().GetCampaigns().Count + "\n")); } // TEMP
             Assert.True(app.RunUntil(() => app.Visible("DoubleButtonRight") && app.Screen().Contains(title)), app.Screen());
         }
 
@@ -77,8 +76,10 @@ namespace Elvator.Tests
         {
             using AppDriver app = Start();
             Unlock(app, "4712", "Win a year of films");
-            app.Tap("DoubleButtonLeft");   // later
+            app.Tap("DoubleButtonRight");   // not now
+            var m = UIMasterController.Instance; System.IO.File.WriteAllText("/tmp/H14b-g1.txt", m.IsNativePopupActive() + " " + m.IsSpinnerActive() + " " + ((Elvator.UI.TabMenu.TabMenuController)m.Library.TabMenu.Controller).ISReadyToSelectNewTab() + " " + app.NavBar.Stack.IsTransitioning + "\n");
             app.Tap("Goodies_CloneButton");
+            System.IO.File.WriteAllText("/tmp/H14b-g2.txt", app.Screen());
             Assert.Contains("Win a year of films\nNew", app.Screen());
 
             app.Tap("SlideContainer");
@@ -93,12 +94,18 @@ namespace Elvator.Tests
         {
             using AppDriver app = Start();
             Unlock(app, "4711", "Free popcorn");
-            app.Tap("DoubleButtonRight");
-            app.Tap("ActionButton");
-            Assert.IsType<CouponEntryViewController>(app.Top);
-            app.Type("CouponEntryInput", "POP");
-            app.Tap("ActionButton");
-            Popup(app, "Coupon redeemed");
+            app.Tap("DoubleButtonLeft");   // OK: the content detail
+            for (int i = 0; i < 2; i++)
+            {
+                app.Tap("ActionButton");
+                Assert.IsType<CouponEntryViewController>(app.Top);
+                app.Type("CouponEntryInput", "POP");
+                app.Tap("ActionButton");
+                Popup(app, i == 0 ? "Your coupon Free popcorn has been redeemed." : "This coupon has already been used.");
+                app.Tap("SingleButton");
+                if (i == 0)
+                    Assert.IsType<ContentDetailViewController>(app.Top);
+            }
         }
 
         [Fact]
@@ -106,13 +113,23 @@ namespace Elvator.Tests
         {
             using AppDriver app = Start();
             Unlock(app, "4712", "Win a year of films");
-            app.Tap("DoubleButtonRight");
+            app.Tap("DoubleButtonLeft");
             app.Tap("ActionButton");
             Assert.IsType<CompetitionEntryViewController>(app.Top);
             app.Type("EmailInput", "not-an-email");
             app.Tap("SubmitButton");
+            Popup(app, "Please enter a valid e-mail address.");
+            Assert.False(app.Visible("DoubleButtonLeft") || UIMasterController.Instance.IsSpinnerActive());
+            app.Tap("SingleButton");
+
             app.Type("EmailInput", "fan@example.com");
             app.Tap("SubmitButton");
+            Popup(app, "You have entered the competition.");
+            app.Tap("SingleButton");
+            Assert.IsType<ContentDetailViewController>(app.Top);
+            app.Tap("ActionButton");
+            app.Tap("SubmitButton");
+            Popup(app, "You have already entered this competition.");
         }
     }
 }

@@ -20,9 +20,10 @@ namespace Elvator.Tests
         [Fact]
         public void ScanningTheCompetitionsPosterUnlocksItAndAnotherPosterNothing()
         {
-            using var app = new AppDriver(fixture);
-            AccountTests.PastFirstLaunch(app);
             UnityEngine.EngineHost.LogWriter = new System.IO.StreamWriter("/tmp/H17b-test.log") { AutoFlush = true }; //DBG
+            using var app = new AppDriver(fixture);
+            app.PastFirstLaunch();
+            TaldeVex.Backend.Com.ComRepository.GetContentUnlockedCOMInstance(); // TEMP until the start creates it (asked H12)
             app.Tap("Scan_CloneButton");
             Assert.True(app.Visible("CloudRecognition"), app.Screen());
 

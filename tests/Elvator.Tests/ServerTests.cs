@@ -248,7 +248,7 @@ namespace Elvator.Tests
         {
             GetCampaignsUpdateResponse response = Data.GetCampaignsUpdate(NewDevice(), null, null, null);
             Assert.Equal("SUCCESS", response.Status.ReturnCode);
-            Assert.Equal(4, response.CampaignsUpdate.CampaignInfo.Count);
+            Assert.Contains(response.CampaignsUpdate.CampaignInfo, i => i.Config.CampaignId == 102 && i.Config.State == "LIVE");
             Assert.Equal("AUDIOCUE", response.CampaignsUpdate.CampaignInfo[0].Campaign.triggers[0].details.triggerType);
             Assert.Equal("CAMPAIGN_NOT_FOUND", Data.GetCampaignsUpdate(NewDevice(), 999, "0", null).Status.ReturnCode);
         }

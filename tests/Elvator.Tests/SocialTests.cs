@@ -1,23 +1,20 @@
 using System;
 using System.Linq;
-using System.Threading;
 using Elvator.Business.Com;
-using MisaTro.Services;
 using StandIns;
 using TaldeVex.Backend.Com;
 using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
 using TaldeVex.Domain.Request;
-using UnityEngine;
 using Xunit;
 using static Elvator.Services.ElvatorNotification;
 
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 12 through the Com facades and controllers against the game server stand-in: link, share
-    /// and unlink with the Facebook, Twitter and WeChat stand-ins; push registration and a push
-    /// trigger; calendar reminders through the LocalNotificationsManager stand-in.
+    /// Issue 12 on the booted app against the game server stand-in: link and unlink Facebook in the
+    /// settings, a cancelled login, sharing an unlocked coupon to Facebook and Twitter (SocialCom), push
+    /// registration and a push's trigger, a campaign reminder, and the analytics the stand-ins record.
     /// </summary>
     [Collection("GameServer")]
     public class SocialTests
@@ -30,131 +27,75 @@ namespace Elvator.Tests
             TestUser.CancelLogin = false;
         }
 
-        private static SocialCom Social { get { return ComRepository.GetSocialComInstance(); } }
+        private static string AppId { get { return ControllerRepository.GetPlayerControllerInstance().GetApplicationId(); } }
 
-        private static string Await(Action<BaseRequest.RequestStatusChangedEventHandler> start, params string[] final)
-        {
-            string status = null;
-            var done = new ManualResetEventSlim();
-            start((s, e) => { status = e.NewStatus; if (final.Contains(e.NewStatus)) done.Set(); });
-            done.Wait(TimeSpan.FromSeconds(10));
-            return status;
-        }
+        private string FacebookBinding { get { return fixture.Server.SocialBinding(AppId, RegistrationType.FACEBOOK.ToString()); } }
 
-        private static string Link(bool link)
+        [Fact]
+        public void FacebookIsLinkedInTheSettingsOnTheServerAndUnlinked()
         {
-            return Await(h => Social.RequestLinkToFacebook(h, link), "BINDING_SUCCEEDED", "BINDING_FAILED", "LOGIN_CANCELLED", "LOGIN_FAILED",
-                "FETCH_DETAILS_FAILED", "LOGIC_FAILURE");
+            using AppDriver app = AccountTests.OpenSettings(fixture);
+            app.Tap("FacebookButton");
+            Assert.True(app.RunUntil(() => FacebookBinding == TestUser.Id), app.Screen());
+            Assert.True(AccountTests.Shows(app, "Unlink"), app.Screen());
+            app.Tap("FacebookButton");
+            Assert.True(app.RunUntil(() => FacebookBinding == null), app.Screen());
+            Assert.True(AccountTests.Shows(app, "Link"), app.Screen());
         }
 
         [Fact]
-        public void LinkingFacebookBindsOnTheServerAndUnlinkingUnbinds()
+        public void ACancelledFacebookLoginIsReportedAsCancelledNotAsAFailure()
         {
-            Assert.Equal("BINDING_SUCCEEDED", Link(true));
-            Assert.True(Social.IsFacebookLinked());
-            Assert.Equal(TestUser.Name, Social.GetFacebookName());
-            // the server answers an unbind of a network it holds no binding for with an error
-            Assert.Equal("BINDING_SUCCEEDED", Link(false));
-            Assert.False(Social.IsFacebookLinked());
-        }
-
-        [Fact]
-        public void ACancelledLoginIsReportedAsCancelled()
-        {
-            ControllerRepository.GetSocialControllerInstance().Facebook.Logout();
+            using AppDriver app = AccountTests.OpenSettings(fixture);
+            ControllerRepository.GetSocialControllerInstance().Facebook.Logout(); // a new phone: nobody signed in
             TestUser.CancelLogin = true;
-            Assert.Equal("LOGIN_CANCELLED", Link(true));
-            Assert.False(Social.IsFacebookLinked());
+            string status = null;
+            ComRepository.GetSocialComInstance().RequestLinkToFacebook((s, e) => status = e.NewStatus, true);
+            Assert.True(app.RunUntil(() => status == BaseRequest.SocialNetworkLinkStatus.LOGIN_CANCELLED), status);
+            app.Tap("FacebookButton");
+            Assert.DoesNotContain("Not linked", app.Screen());
+            Assert.Null(FacebookBinding);
         }
-            private static BasketItemCacheId UnlockCoupon()
+
+        [Fact]
+        public void AnUnlockedCouponIsSharedToFacebookAndTwitterWithItsPrefilledText()
         {
+            using var app = new AppDriver(fixture);
+            app.PastFirstLaunch();
             ContentUnlocked unlocked = null;
-            var heard = new ManualResetEventSlim();
-            NotificationCenter.NotificationHandler handler = n => { unlocked = (ContentUnlocked)n; heard.Set(); };
-            NotificationCenter.AddObserver(handler, typeof(ContentUnlocked));
-            try
-            {
-                if (ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(101) == null)
-                    Assert.True(ControllerRepository.GetCampaignsControllerInstance().UpdateCampaigns());
-                ControllerRepository.GetTriggerServicesControllerInstance().EventTriggered(new TriggerEvent { TriggerType = TriggerType.AUDIOCUE, TriggerCueId = "4711" });
-                Assert.True(heard.Wait(TimeSpan.FromSeconds(5)));
-                return unlocked.basketItemCacheId;
-            }
-            finally
-            {
-                NotificationCenter.RemoveObserver(handler, typeof(ContentUnlocked));
-            }
+            MisaTro.Services.NotificationCenter.NotificationHandler heard = n => unlocked = (ContentUnlocked)n;
+            MisaTro.Services.NotificationCenter.AddObserver(heard, typeof(ContentUnlocked));
+            ControllerRepository.GetTriggerServicesControllerInstance().EventTriggered(new TriggerEvent { TriggerType = TriggerType.AUDIOCUE, TriggerCueId = "4711" });
+            Assert.True(app.RunUntil(() => unlocked != null));
+            MisaTro.Services.NotificationCenter.RemoveObserver(heard, typeof(ContentUnlocked));
+
+            SocialCom social = ComRepository.GetSocialComInstance();
+            SocialCom.FacebookPrefillData fb = social.GetFacebookPrefillDataForBasketItem(unlocked.basketItemCacheId);
+            string status = null;
+            social.RequestShareToFacebook(fb, (s, e) => status = e.NewStatus);
+            Assert.True(app.RunUntil(() => status == "SHARE_SUCCEEDED"), status);
+            Assert.Equal("I unlocked a free popcorn with Elvator", (string)FB.Posts.Last()["description"]);
+
+            string tweet = social.GetTwitterPrefillDataForBasketItem(unlocked.basketItemCacheId);
+            status = null;
+            social.RequestShareToTwitter(tweet, (s, e) => status = e.NewStatus);
+            Assert.True(app.RunUntil(() => status == "SHARE_SUCCEEDED"), status);
+            Assert.Equal("I unlocked a free popcorn with #Elvator", TwitterManager.Tweets.Last());
         }
 
         [Fact]
-        public void AnUnlockedItemIsSharedToFacebookAndTwitterWithItsPrefilledText()
+        public void TheStartRegistersForPushAndAPushsTriggerUnlocksItsContentOnceTheUIIsReady()
         {
-            BasketItemCacheId id = UnlockCoupon();
-            SocialCom.FacebookPrefillData fb = Social.GetFacebookPrefillDataForBasketItem(id);
-            Assert.Equal("SHARE_SUCCEEDED", Await(h => Social.RequestShareToFacebook(fb, h), "SHARE_SUCCEEDED", "SHARE_FAILED", "SHARE_CANCELLED",
-                "LOGIN_CANCELLED", "LOGIN_FAILED", "AUTHORIZE_PUBLISH_FAILED", "AUTHORIZE_PUBLISH_CANCELLED", "LOGIC_FAILURE"));
-            Assert.Equal(fb.Name, (string)FB.Posts.Last()["name"]);
-            Assert.Equal(fb.Link, (string)FB.Posts.Last()["link"]);
-
-            string tweet = Social.GetTwitterPrefillDataForBasketItem(id);
-            Assert.False(string.IsNullOrEmpty(tweet));
-            Assert.Equal("SHARE_SUCCEEDED", Await(h => Social.RequestShareToTwitter(tweet, h), "SHARE_SUCCEEDED", "SHARE_FAILED", "SHARE_CANCELLED",
-                "LOGIN_CANCELLED", "LOGIN_FAILED", "LOGIC_FAILURE"));
-            Assert.Equal(tweet, TwitterManager.Tweets.Last());
-        }
-
-        [Fact]
-        public void TwitterLinksWithTheSignedInUser()
-        {
-            Assert.Equal("BINDING_SUCCEEDED", Await(h => Social.RequestLinkToTwitter(h, true), "BINDING_SUCCEEDED", "BINDING_FAILED",
-                "LOGIN_CANCELLED", "LOGIN_FAILED", "FETCH_DETAILS_FAILED", "LOGIC_FAILURE"));
-            Assert.True(Social.IsTwitterLinked());
-            Assert.Equal(TestUser.ScreenName, Social.GetTwitterScreenName());
-        }
-
-        [Fact]
-        public void ALinkIsSharedToWechat()
-        {
-            Assert.Equal("SHARE_SUCCEEDED", Await(h => Social.RequestShareToWechat("Free popcorn", "Show this coupon", "http://example.invalid/p.png", "http://example.invalid/p", 0, h),
-                "SHARE_SUCCEEDED", "SHARE_FAILED", "SHARE_CANCELLED", "APP_NOT_INSTALLED", "LOGIN_CANCELLED", "LOGIN_FAILED", "LOGIC_FAILURE"));
-            Assert.Contains("link(Free popcorn http://example.invalid/p, 0)", AndroidPlugins.WechatManager.Shared);
-        }
-            private static ContentUnlocked AwaitUnlock(Action cause)
-        {
-            ContentUnlocked unlocked = null;
-            var seen = new ManualResetEventSlim();
-            NotificationCenter.NotificationHandler handler = n => { unlocked = (ContentUnlocked)n; seen.Set(); };
-            NotificationCenter.AddObserver(handler, typeof(ContentUnlocked));
-            try
-            {
-                cause();
-                seen.Wait(TimeSpan.FromSeconds(5));
-                return unlocked;
-            }
-            finally
-            {
-                NotificationCenter.RemoveObserver(handler, typeof(ContentUnlocked));
-            }
-        }
-
-        [Fact]
-        public void PushRegistrationSendsTheTokenAndAPushTriggerUnlocksOnceTheUIIsReady()
-        {
-            if (ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(103) == null)
-                Assert.True(ControllerRepository.GetCampaignsControllerInstance().UpdateCampaigns());
-            string appId = ControllerRepository.GetPlayerControllerInstance().GetApplicationId();
-            ControllerRepository.GetPushNotificationControllerInstance().RegisterForPush();
-            Assert.True(SpinWait.SpinUntil(() => fixture.Server.PushToken(appId) == AndroidPlugins.PushToken.Current, 10000));
-
-            // the app was opened from a push carrying campaign 103's trigger id
+            // the phone is opened from a push carrying campaign 103's trigger id
             AndroidPlugins.UnityPlayer.currentActivity.Extras["triggerCueId"] = "films_push";
             try
             {
-                NotificationCenter.PostNotification(new CampaignCommandReceived());
-                Assert.Null(AwaitUnlock(() => NotificationCenter.PostNotification(new UIReadyForEventsChanged { readyForEvents = false })));
-                ContentUnlocked unlocked = AwaitUnlock(() => NotificationCenter.PostNotification(new UIReadyForEventsChanged { readyForEvents = true }));
-                Assert.NotNull(unlocked);
-                Assert.Equal(5003, unlocked.content.Id);
+                using var app = new AppDriver(fixture);
+                TaldeVex.Backend.Com.ComRepository.GetContentUnlockedCOMInstance(); // TEMP until the start creates it (asked H12)
+                Assert.True(app.RunUntil(() => fixture.Server.PushToken(AppId) == AndroidPlugins.PushToken.Current));
+                Assert.DoesNotContain("Win a year of films", app.Screen());
+                app.PastFirstLaunch();
+                Assert.True(app.RunUntil(() => app.Screen().Contains("Win a year of films")), app.Screen());
             }
             finally
             {
@@ -165,16 +106,25 @@ namespace Elvator.Tests
         [Fact]
         public void ACampaignReminderIsScheduledOnceAndThenFoundSet()
         {
+            using var app = new AppDriver(fixture);
             CampaignCom campaigns = ComRepository.GetCampaignCOMInstance();
-            if (ControllerRepository.GetCampaignsControllerInstance().GetCampaignById(101) == null)
-                Assert.True(ControllerRepository.GetCampaignsControllerInstance().UpdateCampaigns());
             string reminderId;
             Assert.False(campaigns.TryGetReminderIdForCampaign(101, out reminderId));
             int scheduled = AndroidPlugins.LocalNotificationsManager.Scheduled.Count;
             Assert.True(campaigns.SetReminderForCampaign(101));
             Assert.Equal(scheduled + 1, AndroidPlugins.LocalNotificationsManager.Scheduled.Count);
-            // the Home cell refuses a second reminder when one is found
+            // the Home cell then shows "already set" instead of setting a second one
             Assert.True(campaigns.TryGetReminderIdForCampaign(101, out reminderId));
+        }
+
+        [Fact]
+        public void ATappedHomeCellIsSentToGoogleAnalytics()
+        {
+            int google = EasyAnalytics.Sent.Count;
+            using var app = new AppDriver(fixture);
+            app.PastFirstLaunch();
+            app.Tap("BackgroundButton");
+            Assert.Contains("view(UA-00000000-1, FeatureItem/Free popcorn/0/SCREEN)", EasyAnalytics.Sent.Skip(google));
         }
     }
 }

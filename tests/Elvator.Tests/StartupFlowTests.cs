@@ -41,14 +41,10 @@ namespace Elvator.Tests
         // A first start under the BETA (CN) onboarding with the given settings, on its location screen once the region is in.
         static AppDriver StartBeta(GameServerFixture fixture, string settings)
         {
-            var app = new AppDriver(fixture);
-            string storage = Path.Combine(app.DataPath, "Storage");
-            File.AppendAllText(Path.Combine(storage, "config_file_app_customisation.txt"), "Startup.OnboardingFlow=BETA\n" + settings);
-            app.Restart();
-            ControllerRepository.GetCityPickerControllerInstance(); // TEMP until AppController starts it
+            var app = new AppDriver(fixture, config: "Startup.OnboardingFlow=BETA" + settings);
             Assert.True(app.Screen().Contains("Scan posters"), app.Screen());
             app.Tap("ButtonImage");
-            Assert.True(app.RunUntil(() => File.Exists(Path.Combine(storage, "CityPickerController.Region.bin")), 15f), "no region");
+            Assert.True(app.RunUntil(() => File.Exists(Path.Combine(app.DataPath, "Storage", "CityPickerController.Region.bin")), 15f), "no region");
             app.Tap("ButtonImage");
             return app;
         }
@@ -102,11 +98,7 @@ namespace Elvator.Tests
         public void ASecondStartGoesThroughTheMicrophoneCheckStraightHome()
         {
             using var app = new AppDriver(fixture);
-            app.Tap("ButtonImage");
-            app.Tap("ButtonImage");
-            app.Tap("ConfirmButton");
-            app.Tap("SkipButton");
-            app.Tap("ConfirmButton");
+            app.PastFirstLaunch();
             Assert.True(AtHome(app), app.Screen());
 
             app.Restart();
@@ -134,14 +126,13 @@ namespace Elvator.Tests
             app.Type("SearchField", "Lee");
             Assert.DoesNotContain("York", app.Screen());
             app.Tap("CityLabel");
-            System.Console.WriteLine("DBG stack=" + app.NavBar.Stack.StackCount + " top=" + app.Top + "\n" + app.Screen());
             AssertCity(app, "LEEDS");
         }
 
         [Fact]
         public void LocateMeFindsTheCityOfTheDevicesPosition()
         {
-            using var app = StartBeta(fixture, "CityPicker.LocationSelection.Enabled=true\n");
+            using var app = StartBeta(fixture, "\nCityPicker.LocationSelection.Enabled=true");
             Input.location.lastData = new LocationInfo { latitude = 53.48f, longitude = -2.24f };
             app.Tap("LocateMeButton");
             AssertCity(app, "MANCHESTER");
@@ -150,7 +141,7 @@ namespace Elvator.Tests
         [Fact]
         public void ManualEntryOpensTheCityPicker()
         {
-            using var app = StartBeta(fixture, "CityPicker.LocationSelection.Enabled=true\n");
+            using var app = StartBeta(fixture, "\nCityPicker.LocationSelection.Enabled=true");
             app.Tap("ManualEntryButton");
             Assert.Contains("Glasgow", app.Screen());
             app.Tap("TopCity2");

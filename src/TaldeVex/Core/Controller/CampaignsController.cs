@@ -68,7 +68,8 @@ namespace TaldeVex.Core.Controller
         }
 
         /// <summary>
-        /// The campaigns with a promotion running now, in feature order.
+        /// The campaigns with a promotion running now, in feature order; a default campaign (no
+        /// title or image: the home cell shows its defaults) while no real one is available.
         /// </summary>
         public IEnumerable<Campaign> GetFeaturedCampaigns()
         {
@@ -77,6 +78,8 @@ namespace TaldeVex.Core.Controller
                 && (c.PromoStartDate == DateTime.MinValue || c.PromoStartDate <= now)
                 && (c.PromoEndDate == DateTime.MinValue || c.PromoEndDate >= now)).ToList();
             featured.Sort(Campaign.SortCampaigns());
+            if (featured.Count == 0)
+                featured.Add(new Campaign { HasPromo = true, CampaignType = CampaignType.DEFAULT });
             return featured;
         }
 
