@@ -36,8 +36,9 @@ namespace Elvator.Tests
         // Taps through the first-launch screens (onboarding, date of birth, gender, theme) to the home.
         internal static void PastFirstLaunch(AppDriver app)
         {
-            for (int i = 0; i < 10 && !app.Visible("BurgerButton"); i++)
-                app.Tap(Array.Find(new[] { "ButtonImage", "ConfirmButton", "SkipButton" }, app.Visible) ?? "BurgerButton");
+            string[] buttons = { "BurgerButton", "ButtonImage", "ConfirmButton", "SkipButton" };
+            for (int i = 0; i < 10 && app.RunUntil(() => Array.Exists(buttons, app.Visible)) && !app.Visible("BurgerButton"); i++)
+                app.Tap(Array.Find(buttons, app.Visible));
         }
 
         internal static bool Shows(AppDriver app, string text)

@@ -61,7 +61,10 @@ namespace Elvator.Tests
             ResetApp();
             EngineHost.PersistentDataPath = DataPath;
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("App"));
-            Settle();
+            Seen.Clear();
+            // the first screen can take a while (JIT, the first server calls): wait for it, then settle
+            EngineHost.RunUntil(() => { Seen.UnionWith(VisibleObjects().Select(g => g.name)); return Screen().Contains("[button"); }, 15f);
+            Settle(false);
         }
 
         public void Dispose()
@@ -143,10 +146,16 @@ namespace Elvator.Tests
         /// <summary>Frames until the screen has not changed for 0.3 s (at most 5 s).</summary>
         public void Settle()
         {
+            Settle(true);
+        }
+
+        private void Settle(bool fresh)
+        {
             var clock = Stopwatch.StartNew();
             string last = null;
             double changed = 0;
-            Seen.Clear();
+            if (fresh)
+                Seen.Clear();
             do
             {
                 EngineHost.Frame();

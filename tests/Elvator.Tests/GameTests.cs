@@ -56,7 +56,7 @@ namespace Elvator.Tests
             example["games"][0]["Questions"]["Question"][0]["AnswerDuration"] = 2500;
             File.WriteAllText(data, example.ToJsonString());
             fixture.Detach();
-            using var server = new GameServerFixture(data); EngineHost.LogWriter = new StreamWriter("/tmp/H16b-test.log") { AutoFlush = true }; //DBG
+            using var server = new GameServerFixture(data);
             using AppDriver app = AtHome(server);
 
             Assert.True(app.Cue("4713"), "the app is not listening");

@@ -30,17 +30,15 @@ namespace Elvator.Tests
         AppDriver Start()
         {
             var app = new AppDriver(fixture);
-            EngineHost.LogWriter = new System.IO.StreamWriter("/tmp/H14b-testlog.txt", true) { AutoFlush = true }; // TEMP
             string[] next = { "ButtonImage", "ConfirmButton", "SkipButton" };
             for (int i = 0; i < 8 && !(app.Top is HomeViewController); i++)
                 app.Tap(next.FirstOrDefault(app.Visible) ?? "no way on");
             return app;
         }
 
-        // The microphone hears cue id; its content's popup is answered OK, which opens the content detail.
+        // The microphone hears cue id: the unlock popup of its content shows (OK opens the content detail).
         static void Unlock(AppDriver app, string cue, string title)
         {
-            TaldeVex.Backend.Com.ComRepository.GetContentUnlockedCOMInstance(); // TEMP until H12 creates it
             Assert.True(app.Cue(cue), "the app is not listening");
             Assert.True(app.RunUntil(() => app.Visible("DoubleButtonRight") && app.Screen().Contains(title)), app.Screen());
         }
@@ -77,9 +75,7 @@ namespace Elvator.Tests
             using AppDriver app = Start();
             Unlock(app, "4712", "Win a year of films");
             app.Tap("DoubleButtonRight");   // not now
-            var m = UIMasterController.Instance; System.IO.File.WriteAllText("/tmp/H14b-g1.txt", m.IsNativePopupActive() + " " + m.IsSpinnerActive() + " " + ((Elvator.UI.TabMenu.TabMenuController)m.Library.TabMenu.Controller).ISReadyToSelectNewTab() + " " + app.NavBar.Stack.IsTransitioning + "\n");
             app.Tap("Goodies_CloneButton");
-            System.IO.File.WriteAllText("/tmp/H14b-g2.txt", app.Screen());
             Assert.Contains("Win a year of films\nNew", app.Screen());
 
             app.Tap("SlideContainer");
@@ -109,17 +105,16 @@ namespace Elvator.Tests
         }
 
         [Fact]
-        public void ACompetitionIsEnteredOnceWithAValidEmail()
+        public void ACompetitionIsEnteredOnceWithAValidEmailAndAnInvalidOneIsRefusedBeforeAnyRequest()
         {
             using AppDriver app = Start();
             Unlock(app, "4712", "Win a year of films");
             app.Tap("DoubleButtonLeft");
             app.Tap("ActionButton");
             Assert.IsType<CompetitionEntryViewController>(app.Top);
-            app.Type("EmailInput", "not-an-email");
+            app.Type("EmailInput", "fan@example");   // the server would take it: the success below shows it was never sent
             app.Tap("SubmitButton");
             Popup(app, "Please enter a valid e-mail address.");
-            Assert.False(app.Visible("DoubleButtonLeft") || UIMasterController.Instance.IsSpinnerActive());
             app.Tap("SingleButton");
 
             app.Type("EmailInput", "fan@example.com");
@@ -128,6 +123,7 @@ namespace Elvator.Tests
             app.Tap("SingleButton");
             Assert.IsType<ContentDetailViewController>(app.Top);
             app.Tap("ActionButton");
+            app.Type("EmailInput", "fan@example.com");
             app.Tap("SubmitButton");
             Popup(app, "You have already entered this competition.");
         }

@@ -20,10 +20,8 @@ namespace Elvator.Tests
         [Fact]
         public void ScanningTheCompetitionsPosterUnlocksItAndAnotherPosterNothing()
         {
-            UnityEngine.EngineHost.LogWriter = new System.IO.StreamWriter("/tmp/H17b-test.log") { AutoFlush = true }; //DBG
             using var app = new AppDriver(fixture);
-            app.PastFirstLaunch();
-            TaldeVex.Backend.Com.ComRepository.GetContentUnlockedCOMInstance(); // TEMP until the start creates it (asked H12)
+            SocialTests.AtHome(app);
             app.Tap("Scan_CloneButton");
             Assert.True(app.Visible("CloudRecognition"), app.Screen());
 

@@ -107,8 +107,13 @@ namespace Elvator.Tests
             var adapters = new GameObject("Adapters");
             adapters.AddComponent<DebugAdapter>().Init();
             adapters.AddComponent<ThreadMarshallAdapterUnity>().Init();
+            adapters.AddComponent<DelayedActionAdapterUnity>().Init();
             adapters.AddComponent<WebAdapter>().Init();
-            new GameObject("App").AddComponent<Elvator.Core.AppController>();
+            // the scene's App object, idle (its Start would boot the whole app): the requests book their threads in its debugInfo
+            var app = new GameObject("App");
+            app.SetActive(false);
+            app.AddComponent<Elvator.Core.AppController>().enabled = false;
+            app.SetActive(true);
 
             var frontendFactory = new FrontendFactory();
             var core = new CoreController(frontendFactory, frontendFactory.GetPersistentDataPath());

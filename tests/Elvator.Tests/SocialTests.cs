@@ -27,6 +27,14 @@ namespace Elvator.Tests
             TestUser.CancelLogin = false;
         }
 
+        // Past the first-launch screens once the first of them shows.
+        internal static void AtHome(AppDriver app)
+        {
+            Assert.True(app.RunUntil(() => app.Visible("ButtonImage")), app.Screen());
+            app.PastFirstLaunch();
+            Assert.True(app.RunUntil(() => app.Visible("Scan_CloneButton")), app.Screen());
+        }
+
         private static string AppId { get { return ControllerRepository.GetPlayerControllerInstance().GetApplicationId(); } }
 
         private string FacebookBinding { get { return fixture.Server.SocialBinding(AppId, RegistrationType.FACEBOOK.ToString()); } }
@@ -61,7 +69,7 @@ namespace Elvator.Tests
         public void AnUnlockedCouponIsSharedToFacebookAndTwitterWithItsPrefilledText()
         {
             using var app = new AppDriver(fixture);
-            app.PastFirstLaunch();
+            AtHome(app);
             ContentUnlocked unlocked = null;
             MisaTro.Services.NotificationCenter.NotificationHandler heard = n => unlocked = (ContentUnlocked)n;
             MisaTro.Services.NotificationCenter.AddObserver(heard, typeof(ContentUnlocked));
@@ -70,6 +78,7 @@ namespace Elvator.Tests
             MisaTro.Services.NotificationCenter.RemoveObserver(heard, typeof(ContentUnlocked));
 
             SocialCom social = ComRepository.GetSocialComInstance();
+            app.Settle(); // the Facebook SDK finishes its Init on a frame, as on the phone before any share screen shows
             SocialCom.FacebookPrefillData fb = social.GetFacebookPrefillDataForBasketItem(unlocked.basketItemCacheId);
             string status = null;
             social.RequestShareToFacebook(fb, (s, e) => status = e.NewStatus);
@@ -91,10 +100,9 @@ namespace Elvator.Tests
             try
             {
                 using var app = new AppDriver(fixture);
-                TaldeVex.Backend.Com.ComRepository.GetContentUnlockedCOMInstance(); // TEMP until the start creates it (asked H12)
                 Assert.True(app.RunUntil(() => fixture.Server.PushToken(AppId) == AndroidPlugins.PushToken.Current));
                 Assert.DoesNotContain("Win a year of films", app.Screen());
-                app.PastFirstLaunch();
+                AtHome(app);
                 Assert.True(app.RunUntil(() => app.Screen().Contains("Win a year of films")), app.Screen());
             }
             finally
@@ -122,7 +130,7 @@ namespace Elvator.Tests
         {
             int google = EasyAnalytics.Sent.Count;
             using var app = new AppDriver(fixture);
-            app.PastFirstLaunch();
+            AtHome(app);
             app.Tap("BackgroundButton");
             Assert.Contains("view(UA-00000000-1, FeatureItem/Free popcorn/0/SCREEN)", EasyAnalytics.Sent.Skip(google));
         }

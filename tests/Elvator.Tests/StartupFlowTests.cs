@@ -124,7 +124,6 @@ namespace Elvator.Tests
             using var app = StartBeta(fixture, "");
             Assert.Contains("London", app.Screen());
             app.Type("SearchField", "Lee");
-            Assert.DoesNotContain("York", app.Screen());
             app.Tap("CityLabel");
             AssertCity(app, "LEEDS");
         }

@@ -5,6 +5,7 @@ using UnityEngine;
 
 using MisaTro.Services;
 using MisaTro.Unity;
+using TaldeVex.Backend.Com;
 using TaldeVex.Core.Controller;
 using TaldeVex.Domain.Model;
 using Elvator.Business.Native;
@@ -66,6 +67,7 @@ namespace Elvator.Core
             ControllerRepository.GetPlayerControllerInstance().InitPlayer();
             coreController.InitBasketSynch();
             ControllerRepository.GetSoundCueControllerInstance();
+            ComRepository.GetContentUnlockedCOMInstance();
             ControllerRepository.GetPushNotificationControllerInstance().RegisterForPush();
 
             UIMasterController master = GetComponent<UIMasterController>() ?? FindObjectOfType<UIMasterController>();

@@ -55,7 +55,11 @@ namespace TaldeVex.Core.Controller
                     if (triggerEvent.TriggerType != TriggerType.AUDIOCUE_MUFIN)
                         triggerTime = triggerTime.AddMilliseconds(trigger.TriggerOffset);
                     // the unlock reaches the server: off the frame thread the cues and taps arrive on
-                    new Thread(() => HandOn(campaign, trigger, triggerEvent, triggerTime)) { IsBackground = true, Name = "TriggerHandOn" }.Start();
+                    new Thread(() =>
+                    {
+                        try { HandOn(campaign, trigger, triggerEvent, triggerTime); }
+                        catch (Exception e) { Debug.LogError(this, "Trigger " + trigger.TriggerCueId + " not handed on: " + e); }
+                    }) { IsBackground = true, Name = "TriggerHandOn" }.Start();
                     break;
                 }
             }
