@@ -32,7 +32,14 @@ namespace Elvator.UI.Goodies
 
         public string Availability
         {
-            get { return Item != null ? LocalizationCenter.Localize("#Goodies_Status_" + Item.Status) : string.Empty; }
+            get
+            {
+                if (Item == null) return string.Empty;
+                // an unread item that is still active reads "New"
+                BasketItem basketItem = Item as BasketItem;
+                BasketItemStatus status = basketItem != null && !basketItem.Read && Item.Status == BasketItemStatus.ACTIVE ? BasketItemStatus.NEW : Item.Status;
+                return LocalizationCenter.Localize("#Goodies_Status_" + status);
+            }
         }
 
         public int SubItemCount { get { return Item != null ? Item.SubItemCount : 0; } }
