@@ -1,6 +1,7 @@
 using Elvator.UI.Home;
 using Elvator.UI.Master;
 using Elvator.UI.Menu;
+using Elvator.UI.NavBar;
 using Elvator.UI.TabMenu;
 using Elvator.UI.UnityWebView;
 using UnityEngine;
@@ -16,6 +17,12 @@ public class BackButton : MonoBehaviour
             if (((MenuViewController)UIControllerLibrary.Instance.Menu.Controller).IsVisible)
             {
                 ((MenuViewController)UIControllerLibrary.Instance.Menu.Controller).CloseButtonPressed();
+            }
+
+            //Back from a screen pushed on the nav bar
+            else if (((NavBarViewController)UIControllerLibrary.Instance.NavBar.Controller).Stack.StackCount > 1)
+            {
+                ((NavBarViewController)UIControllerLibrary.Instance.NavBar.Controller).BackButtonPressed();
             }
 
             //Return to Home from any section

@@ -1,8 +1,10 @@
 using UnityEngine;
 
 using JaldaTor.Control;
+using MisaTro.Services;
 using TaldeVex.Backend.Com;
 using TaldeVex.Domain.Model;
+using Elvator.Services;
 using Elvator.UI.Master;
 
 namespace Elvator.UI.Goodies
@@ -94,6 +96,24 @@ namespace Elvator.UI.Goodies
         }
 
         #region Cell Management
+        public override void Init()
+        {
+            base.Init();
+            NotificationCenter.AddObserver(OnBasketItemDataChanged, typeof(ElvatorNotification.BasketItemDataChanged));
+        }
+
+        protected override void OnDestroy()
+        {
+            NotificationCenter.RemoveObserver(OnBasketItemDataChanged, typeof(ElvatorNotification.BasketItemDataChanged));
+            base.OnDestroy();
+        }
+
+        // the list keeps an item whose data changed (e.g. read) in its cell: the cell shows it anew
+        void OnBasketItemDataChanged(Notification notification)
+        {
+            ThreadMarshaller.Instance.CallMethodOnUIThread(new MarshallableAction("RefreshCell", OnDataChanged));
+        }
+
         protected override UIListCellData CreateCellData()
         {
             return new GoodiesCellData(ParentList.GetSourceDataAtCellIndex(Index));
