@@ -2,6 +2,7 @@ using System.Linq;
 using Elvator.UI.Cinemode;
 using Elvator.UI.CompetitionEntry;
 using Elvator.UI.ContentDetail;
+using Elvator.UI.Goodies;
 using Elvator.UI.Home;
 using Elvator.UI.Master;
 using Elvator.UI.Scan;
@@ -78,7 +79,10 @@ namespace Elvator.Tests
             app.Tap("Goodies_CloneButton");
             Assert.Contains("Win a year of films\nNew", app.Screen());
 
-            app.Tap("SlideContainer");
+            // the shared server's basket may hold other items too: the cell of this one
+            GoodiesCellViewController cell = Object.FindObjectsOfType<GoodiesCellViewController>().First(c => c.TitleLabel.text == "Win a year of films");
+            UICamera.Notify(cell.SlideContainer.gameObject, "OnClick", null);
+            app.Settle();
             Assert.IsType<ContentDetailViewController>(app.Top);
             Assert.Contains("Enter with your e-mail address.", app.Screen());
             app.Tap("BackButton");
