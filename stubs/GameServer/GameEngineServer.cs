@@ -3,7 +3,8 @@
 // Campaigns and games come from the JSON data file given at start; application ids, players,
 // baskets, coupons, competition entries, answers, push tokens and scores are kept in memory.
 // Billing is not served: the client status balance is always 0. Besides the game-engine calls it
-// serves the "visit site" page (/site/index.html), an HTML game page (/site/game.html, whose link reports a score) and the campaigns' assets (/assets/NAME.png: a
+// serves the "visit site" page (/site/index.html), the movies page (/movies?applicationId=ID: the live
+// campaigns' titles, for a known or unknown device), an HTML game page (/site/game.html, whose link reports a score) and the campaigns' assets (/assets/NAME.png: a
 // 1x1 image; /assets/path.txt?ticks=N: a path-following track, one "tick,angle" line per tick);
 // "http://{server}" in the data file stands for this server's own address.
 using System;
@@ -112,10 +113,35 @@ namespace GameServer
 
         private static readonly byte[] Pixel = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
 
-        /// <summary>The served files: the site page and the campaigns' assets; null for anything else.</summary>
-        private static byte[] ServedFile(HttpListenerRequest request, out string type)
+        /// <summary>The movies page: the titles of the campaigns live now, and whose device asks.</summary>
+        private string MoviesPage(string appId)
+        {
+            var page = new StringBuilder("<html><head><title>Movies</title></head><body><h1>Now showing</h1><ul>");
+            lock (sync)
+            {
+                foreach (JsonNode info in campaigns.Where(c => (string)c["Config"]["State"] == "LIVE"))
+                {
+                    JsonNode details = info["Campaign"]["details"];
+                    if (DateTime.TryParse((string)details?["startDate"], CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime start) && start > DateTime.Now
+                        || DateTime.TryParse((string)details?["endDate"], CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime end) && end < DateTime.Now)
+                        continue;
+                    page.Append("<li>").Append(WebUtility.HtmlEncode((string)details?["title"])).Append("</li>");
+                }
+                page.Append("</ul><p>").Append(appId != null && devices.TryGetValue(appId, out Device device)
+                    ? "Player " + device.ShortId : "Unknown player").Append("</p></body></html>");
+            }
+            return page.ToString();
+        }
+
+        /// <summary>The served files: the site and movies pages and the campaigns' assets; null for anything else.</summary>
+        private byte[] ServedFile(HttpListenerRequest request, out string type)
         {
             type = "text/plain";
+            if (request.Url.AbsolutePath == "/movies")
+            {
+                type = "text/html";
+                return Encoding.UTF8.GetBytes(MoviesPage(request.QueryString["applicationId"]));
+            }
             if (request.Url.AbsolutePath == "/site/index.html")
             {
                 type = "text/html";

@@ -11,7 +11,7 @@ namespace Elvator.Tests
     /// <summary>
     /// Issue 10 tapped through the booted App against the game server stand-in: About and its four
     /// screens, visit site (a served page and a failing one), an HTML game campaign and its score,
-    /// and feedback through the e-mail composer.
+    /// feedback through the e-mail composer, the movies page, and the locate item config shows.
     /// </summary>
     [Collection("GameServer")]
     public class WebTests
@@ -99,6 +99,33 @@ namespace Elvator.Tests
             app.Tap("FeedbackButton");
             Assert.Equal(opened + 1, EmailComposer.Opened.Count);
             Assert.StartsWith("mail(feedback@elvator.example, Elvator feedback, ", EmailComposer.Opened.Last());
+        }
+
+        [Fact]
+        public void MoviesShowsTheServersPageForThisPlayer()
+        {
+            using var app = new AppDriver(fixture, config: "DataController.Movies.URL=http://127.0.0.1:" + fixture.Port + "/movies?applicationId=![{player.ApplicationId}]!");
+            AccountTests.PastFirstLaunch(app);
+            app.Tap("Movies_CloneButton"); // the side menu hides its own Movies item: the tab menu carries it
+            Assert.True(app.RunUntil(() => Shown() != null && Shown().Html != null), app.Screen());
+            Assert.Contains("<li>Night Train</li><li>Poster Quiz</li>", Shown().Html);
+            string appId = ControllerRepository.GetPlayerControllerInstance().GetApplicationId();
+            Assert.Contains("Player " + appId.Substring(0, 8).ToUpperInvariant(), Shown().Html);
+        }
+
+        [Fact]
+        public void LocateIsShownOnlyWhenConfigSaysAndOpensLocationSelection()
+        {
+            using (AppDriver app = Home())
+            {
+                app.Tap("BurgerButton");
+                Assert.True(app.Visible("FeedbackButton") && !app.Visible("LocateButton"), app.Screen());
+            }
+            using var shown = new AppDriver(fixture, config: "CoreController.ShowLocateMenu=true");
+            AccountTests.PastFirstLaunch(shown);
+            shown.Tap("BurgerButton");
+            shown.Tap("LocateButton");
+            Assert.True(shown.Visible("SearchField"), shown.Screen());
         }
     }
 }

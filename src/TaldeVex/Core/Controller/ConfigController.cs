@@ -591,8 +591,8 @@ namespace TaldeVex.Core.Controller
 				while ((line = fileStream.ReadLine()) != null)
 				{
 					// Each line must contain '='. The key is the text before the first '=', and
-					// the value is the text up to the next '='.
-					string [] configValPair = line.Split('=') ;
+					// the value is the rest of the line (a URL value keeps its query).
+					string [] configValPair = line.Split(new char[] {'='}, 2) ;
 					string key = configValPair[0] ;
 					string val = configValPair[1] ;
 					appCustomisationConfigValues.Add(key, val) ;
