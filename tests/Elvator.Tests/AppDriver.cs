@@ -80,6 +80,10 @@ namespace Elvator.Tests
         /// </summary>
         public static void ResetApp()
         {
+            // the app's worker threads finish first, so that none outlives the app it belongs to
+            Elvator.Core.AppController app = Elvator.Core.AppController.Instance;
+            if (app != null)
+                EngineHost.RunUntil(() => app.debugInfo.RunningThreads.Count == 0, 10f);
             EngineHost.Reset();
             const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             Type[] repositories = { typeof(TaldeVex.Core.Controller.ControllerRepository), typeof(TaldeVex.Backend.Com.ComRepository) };

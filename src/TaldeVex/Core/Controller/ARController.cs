@@ -34,7 +34,7 @@ namespace TaldeVex.Core.Controller
         {
             Debug.LogInfo(this, "Initializing");
             NotificationCenter.AddObserver(OnCampaignCommandReceived, typeof(ElvatorNotification.CampaignCommandReceived));
-            new Thread(UpdateDataSets) { IsBackground = true, Name = "ARDataSets" }.Start();
+            StartUpdateDataSets();
         }
 
         public void OnEvent(IEvent actualEvent)
@@ -53,7 +53,18 @@ namespace TaldeVex.Core.Controller
 
         private void OnCampaignCommandReceived(Notification notification)
         {
-            new Thread(UpdateDataSets) { IsBackground = true, Name = "ARDataSets" }.Start();
+            StartUpdateDataSets();
+        }
+
+        private void StartUpdateDataSets()
+        {
+            Thread thread = new Thread(() =>
+            {
+                try { UpdateDataSets(); }
+                catch (Exception e) { Debug.LogWarning(this, "AR data sets not updated", e); }
+            }) { IsBackground = true, Name = "ARDataSets" };
+            thread.Start();
+            Elvator.Core.AppController.Instance.debugInfo.AddThread(thread, "ARDataSets");
         }
 
         /// <summary>

@@ -24,14 +24,20 @@ namespace TaldeVex.Core.Controller
             creditsTextureAsset = new Asset(url, AssetType.IMAGE, null);
             if (string.IsNullOrEmpty(url))
                 return;
-            new Thread(() =>
+            Thread thread = new Thread(() =>
             {
-                byte[] bytes = ControllerRepository.GetAssetCacheControllerInstance().GetAsset(url);
-                if (bytes == null)
-                    return;
-                creditsTextureAsset = new Asset(url, AssetType.IMAGE, bytes);
-                NotificationCenter.PostNotification(new ElvatorNotification.OnConfigAssetsLoaded { sender = this });
-            }) { IsBackground = true, Name = "ConfigAssets" }.Start();
+                try
+                {
+                    byte[] bytes = ControllerRepository.GetAssetCacheControllerInstance().GetAsset(url);
+                    if (bytes == null)
+                        return;
+                    creditsTextureAsset = new Asset(url, AssetType.IMAGE, bytes);
+                    NotificationCenter.PostNotification(new ElvatorNotification.OnConfigAssetsLoaded { sender = this });
+                }
+                catch (System.Exception e) { Debug.LogWarning(this, "Config assets not loaded", e); }
+            }) { IsBackground = true, Name = "ConfigAssets" };
+            thread.Start();
+            Elvator.Core.AppController.Instance.debugInfo.AddThread(thread, "ConfigAssets");
         }
 
         public Asset GetCreditsTextureAsset()

@@ -40,8 +40,7 @@ namespace TaldeVex.Core.Controller
             Debug.LogInfo(this, "Initializing");
             LoadCampaigns();
             NotificationCenter.AddObserver(OnClientSyncComplete, typeof(ElvatorNotification.OnClientSyncComplete));
-            Thread thread = new Thread(() => UpdateCampaigns()) { IsBackground = true, Name = "CampaignsUpdate" };
-            thread.Start();
+            StartUpdate();
         }
         #endregion
 
@@ -150,7 +149,18 @@ namespace TaldeVex.Core.Controller
         #region Update
         private void OnClientSyncComplete(Notification notification)
         {
-            new Thread(() => UpdateCampaigns()) { IsBackground = true, Name = "CampaignsUpdate" }.Start();
+            StartUpdate();
+        }
+
+        private void StartUpdate()
+        {
+            Thread thread = new Thread(() =>
+            {
+                try { UpdateCampaigns(); }
+                catch (Exception e) { Debug.LogWarning(this, "Campaigns update failed", e); }
+            }) { IsBackground = true, Name = "CampaignsUpdate" };
+            thread.Start();
+            Elvator.Core.AppController.Instance.debugInfo.AddThread(thread, "CampaignsUpdate");
         }
 
         /// <summary>

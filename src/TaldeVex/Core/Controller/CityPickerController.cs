@@ -49,14 +49,21 @@ namespace TaldeVex.Core.Controller
             NotificationCenter.AddObserver(OnClientSyncComplete, typeof(ElvatorNotification.OnClientSyncComplete));
             NotificationCenter.AddObserver(OnCitySelection, typeof(ElvatorNotification.OnCitySelection));
             if (region == null)
-                new Thread(() => UpdateRegion(null)) { IsBackground = true, Name = "RegionUpdate" }.Start();
+                StartUpdateRegion(null);
         }
 
         private void OnClientSyncComplete(Notification notification)
         {
             string version = ((ElvatorNotification.OnClientSyncComplete)notification).regionVersion;
             if (region == null || version != regionVersion)
-                new Thread(() => UpdateRegion(version)) { IsBackground = true, Name = "RegionUpdate" }.Start();
+                StartUpdateRegion(version);
+        }
+
+        private void StartUpdateRegion(string version)
+        {
+            Thread thread = new Thread(() => UpdateRegion(version)) { IsBackground = true, Name = "RegionUpdate" };
+            thread.Start();
+            Elvator.Core.AppController.Instance.debugInfo.AddThread(thread, "RegionUpdate");
         }
 
         private void OnCitySelection(Notification notification)

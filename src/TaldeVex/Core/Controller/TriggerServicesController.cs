@@ -55,11 +55,13 @@ namespace TaldeVex.Core.Controller
                     if (triggerEvent.TriggerType != TriggerType.AUDIOCUE_MUFIN)
                         triggerTime = triggerTime.AddMilliseconds(trigger.TriggerOffset);
                     // the unlock reaches the server: off the frame thread the cues and taps arrive on
-                    new Thread(() =>
+                    Thread thread = new Thread(() =>
                     {
                         try { HandOn(campaign, trigger, triggerEvent, triggerTime); }
                         catch (Exception e) { Debug.LogError(this, "Trigger " + trigger.TriggerCueId + " not handed on: " + e); }
-                    }) { IsBackground = true, Name = "TriggerHandOn" }.Start();
+                    }) { IsBackground = true, Name = "TriggerHandOn" };
+                    thread.Start();
+                    Elvator.Core.AppController.Instance.debugInfo.AddThread(thread, "TriggerHandOn");
                     break;
                 }
             }
