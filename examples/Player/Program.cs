@@ -1,7 +1,8 @@
 // The host's part: the phone. Instantiates the App prefab, runs the engine's frame loop, prints the visible
-// screen as text after each command and reads commands (tap, type, touch, tilt, back, wait, cue, scan, quit) from stdin.
+// screen as text after each command and reads commands (tap, type, touch, tilt, gps, back, wait, cue, scan, quit) from stdin.
 // Over the app it prints what the phone shows on top: a shown web view and a mail composer opened by the last command.
-// Usage: Player [DATA_DIR] [--server HOST:PORT]   (DATA_DIR: the app's persistent data, default ./playerdata)
+// Usage: Player [DATA_DIR] [--server HOST:PORT] [--push CUE_ID]   (DATA_DIR: the app's persistent data, default ./playerdata;
+// --push: the app opened from a tapped push notification carrying trigger cue CUE_ID)
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,19 +19,22 @@ using Vuforia;
 
 public static class Program
 {
-	const string Usage = "commands: tap NAME | type NAME TEXT | touch | tilt DEGREES | tilt flat | back | wait SECONDS | cue ID | scan NAME | quit";
+	const string Usage = "commands: tap NAME | type NAME TEXT | touch | tilt DEGREES | tilt flat | gps LAT LON | gps off | back | wait SECONDS | cue ID | scan NAME | quit";
 
 	public static int Main(string[] args)
 	{
-		string data = "playerdata", server = null;
+		string data = "playerdata", server = null, push = null;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--server" && i + 1 < args.Length) server = args[++i];
-			else if (args[i].StartsWith("-")) { Console.Error.WriteLine("usage: Player [DATA_DIR] [--server HOST:PORT]"); return 2; }
+			else if (args[i] == "--push" && i + 1 < args.Length) push = args[++i];
+			else if (args[i].StartsWith("-")) { Console.Error.WriteLine("usage: Player [DATA_DIR] [--server HOST:PORT] [--push CUE_ID]"); return 2; }
 			else data = args[i];
 		}
 		EngineHost.PersistentDataPath = Path.GetFullPath(data);
-		if (server != null) SetServer(server);
+		if (server != null) SetServer(EngineHost.PersistentDataPath, server);
+		// a tapped push notification starts the app with its extras in the launch intent
+		if (push != null) UnityPlayer.currentActivity.Extras["triggerCueId"] = push;
 		string log = Path.Combine(EngineHost.PersistentDataPath, "player.log");
 		EngineHost.LogWriter = new StreamWriter(log, true) { AutoFlush = true };
 		Console.WriteLine("persistent data: " + EngineHost.PersistentDataPath + " (log: " + log + ")");
@@ -41,7 +45,7 @@ public static class Program
 			Console.Error.WriteLine("The App prefab is missing: no App.prefab in " + EngineHost.ResourcesPath + " (src/Resources/App.prefab).");
 			return 1;
 		}
-		UnityEngine.Object.Instantiate(app);
+		MoveSite(UnityEngine.Object.Instantiate(app) as GameObject, EngineHost.PersistentDataPath);
 		Console.WriteLine(Usage);
 		Settle();
 
@@ -76,16 +80,36 @@ public static class Program
 		return 0;
 	}
 
-	// The game server address goes in the app-customisation file ConfigController lays over its config.
-	static void SetServer(string server)
+	const string EngineKey = "DataController.GameEngineUrl";
+
+	static string CustomisationFile(string dataPath) => Path.Combine(dataPath, "Storage", "config_file_app_customisation.txt");
+
+	// The game server the config names: the HOST:PORT of its game-engine URL.
+	static string ConfigServer(IEnumerable<string> lines) =>
+		lines.Where(l => l.StartsWith(EngineKey + "=")).Select(l => l.Substring(EngineKey.Length + 1).Split('/')[0]).LastOrDefault();
+
+	// Every setting of the config that names its game server (the game-engine and movies URLs) is moved to server, in the
+	// app-customisation file ConfigController lays over its config (it stays there for later starts).
+	public static void SetServer(string dataPath, string server)
 	{
-		const string key = "DataController.GameEngineUrl";
-		string dir = Path.Combine(EngineHost.PersistentDataPath, "Storage");
-		string file = Path.Combine(dir, "config_file_app_customisation.txt");
-		Directory.CreateDirectory(dir);
-		var kept = File.Exists(file) ? File.ReadAllLines(file).Where(l => !l.StartsWith(key + "=")).ToList() : new List<string>();
-		kept.Add(key + "=" + server + "/game-engine");
+		string[] config = Resources.Load<TextAsset>("Core/config").text.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+		string home = ConfigServer(config), file = CustomisationFile(dataPath);
+		var moved = config.Where(l => !l.StartsWith(";") && l.Contains('=') && l.Contains(home)).Select(l => l.Replace(home, server)).ToList();
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		var kept = File.Exists(file) ? File.ReadAllLines(file).Where(l => !moved.Any(m => l.StartsWith(m.Split('=')[0] + "="))).ToList() : new List<string>();
+		kept.AddRange(moved);
 		File.WriteAllLines(file, kept);
+	}
+
+	// The site URL of the App's palettes moves with the game server the app-customisation file names.
+	public static void MoveSite(GameObject app, string dataPath)
+	{
+		string file = CustomisationFile(dataPath), server = File.Exists(file) ? ConfigServer(File.ReadAllLines(file)) : null;
+		if (server == null) return;
+		string home = ConfigServer(Resources.Load<TextAsset>("Core/config").text.Split('\n'));
+		var palettes = app.GetComponent<Elvator.UI.Shared.ElvatorPaletteLibrary>();
+		foreach (var palette in new[] { palettes.defaultPalette, palettes.cinemodePalette })
+			if (palette.visitSiteURL != null) palette.visitSiteURL = palette.visitSiteURL.Replace(home, server);
 	}
 
 	static int mailShown;
@@ -123,6 +147,15 @@ public static class Program
 				// the phone turned clockwise by DEGREES from upright, or lying flat on its back
 				double a = arg == "flat" ? 0 : double.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) * Math.PI / 180;
 				Input.acceleration = arg == "flat" ? new Vector3(0f, 0f, -1f) : new Vector3((float)Math.Sin(a), -(float)Math.Cos(a), 0f);
+				break;
+			}
+			case "gps":
+			{
+				// the phone's position, or its location service switched off
+				string[] p = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				Input.location.isEnabledByUser = arg != "off";
+				if (arg != "off")
+					Input.location.lastData = new UnityEngine.LocationInfo { latitude = float.Parse(p[0], System.Globalization.CultureInfo.InvariantCulture), longitude = float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture) };
 				break;
 			}
 			case "back":

@@ -6,7 +6,9 @@
 // serves the "visit site" page (/site/index.html), the movies page (/movies?applicationId=ID: the live
 // campaigns' titles, for a known or unknown device), an HTML game page (/site/game.html, whose link reports a score) and the campaigns' assets (/assets/NAME.png: a
 // 1x1 image; /assets/path.txt?ticks=N: a path-following track, one "tick,angle" line per tick);
-// "http://{server}" in the data file stands for this server's own address.
+// "http://{server}" in the data file stands for this server's own address. The data file's "client" names the latest client
+// version with ClientSyncDetails' update fields ({"Version": "1.5", "Update": "UPDATE" or "FORCE_UPDATE", "UpdateUrl": ..., "UpdateMessage": ...}):
+// getClientSync offers it to an older clientVersion. Each request is told to RequestLogged as "METHOD PATH -> STATUS[ RETURN_CODE]".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,7 +50,7 @@ namespace GameServer
         private HttpListener listener;
         private Thread thread;
         private JsonArray campaigns, games;
-        private JsonNode region;
+        private JsonNode region, client;
         private readonly Dictionary<string, Device> devices = new Dictionary<string, Device>();
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<Item>> baskets = new Dictionary<string, List<Item>>();
@@ -56,6 +58,8 @@ namespace GameServer
         private long nextSerial = 1;
 
         public int Port { get; private set; }
+        /// <summary>Told one line a request: the call and its reply status (the command line prints them).</summary>
+        public Action<string> RequestLogged { get; set; }
         public string BaseUrl { get { return "http://127.0.0.1:" + Port + "/game-engine"; } }
 
         public void Start(int port, string dataFile)
@@ -64,6 +68,7 @@ namespace GameServer
             campaigns = data["campaigns"]?.AsArray() ?? new JsonArray();
             games = data["games"]?.AsArray() ?? new JsonArray();
             region = data["region"];
+            client = data["client"];
             Port = port;
             listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -178,6 +183,7 @@ namespace GameServer
                 {
                     context.Response.ContentType = type;
                     context.Response.OutputStream.Write(file, 0, file.Length);
+                    Logged(context, null);
                     return;
                 }
                 string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
@@ -196,6 +202,7 @@ namespace GameServer
                 context.Response.StatusCode = reply == null ? 404 : 200;
                 context.Response.ContentType = "application/json";
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                Logged(context, (string)reply?["Status"]?["ReturnCode"]);
             }
             catch (Exception e)
             {
@@ -204,10 +211,20 @@ namespace GameServer
                     context.Response.StatusCode = 500;
                     byte[] bytes = Encoding.UTF8.GetBytes(Reply("SERVER_ERROR", null, e.Message).ToJsonString());
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    Logged(context, "SERVER_ERROR");
                 }
                 catch (Exception) { } // the client has gone (the app stopped mid-request)
             }
             finally { try { context.Response.Close(); } catch (Exception) { } }
+        }
+
+        /// <summary>The request's line: method, path (without the caller's application id) and reply status.</summary>
+        private void Logged(HttpListenerContext context, string returnCode)
+        {
+            string path = context.Request.Url.AbsolutePath;
+            int appId = path.IndexOf("/applicationId=", StringComparison.Ordinal);
+            RequestLogged?.Invoke(context.Request.HttpMethod + " " + (appId < 0 ? path : path.Substring(0, appId)) + " -> "
+                + context.Response.StatusCode + (returnCode == null ? "" : " " + returnCode));
         }
 
         private static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
@@ -312,12 +329,15 @@ namespace GameServer
 
         private JsonObject ClientSync(Device device, JsonObject args)
         {
+            bool older = System.Version.TryParse((string)client?["Version"], out System.Version latest)
+                && System.Version.TryParse(Text(args, "clientVersion"), out System.Version current) && current < latest;
             return Reply("SUCCESS", new JsonObject
             {
                 ["Details"] = new JsonObject
                 {
                     ["Activated"] = device.Dob != null, ["Age"] = Age(device), ["Gender"] = device.Gender,
-                    ["ServerTimeOffset"] = Now - Long(args, "clientTime"), ["Update"] = "NONE",
+                    ["ServerTimeOffset"] = Now - Long(args, "clientTime"), ["Update"] = older ? client["Update"]?.DeepClone() ?? "UPDATE" : "NONE",
+                    ["UpdateUrl"] = older ? client["UpdateUrl"]?.DeepClone() : null, ["UpdateMessage"] = older ? client["UpdateMessage"]?.DeepClone() : null,
                     ["regionVersion"] = region?["version"]?.DeepClone()
                 }
             });
@@ -455,9 +475,9 @@ namespace GameServer
             JsonNode content = campaign["contents"]?.AsArray().FirstOrDefault(c => (long)c["contentId"] == Long(args, "contentId"));
             if (content == null)
                 return Reply("CONTENT_NOT_FOUND");
-            long triggerTime = Long(args, "triggerTime");
-            if (triggerTime == 0)
-                triggerTime = Now;
+            // the app sends its local time of the trigger as a date (yyyy-MM-ddTHH:mm:ss.fff)
+            long triggerTime = DateTime.TryParse(Text(args, "triggerTime"), CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out DateTime triggered)
+                ? new DateTimeOffset(triggered).ToUnixTimeMilliseconds() : Now;
             long serial = nextSerial++;
             bool coupon = (string)content["details"]?["contentType"] == "COUPON";
             long expiryMinutes = (long?)content["details"]?["inBasketExpiryTime"] ?? 0;

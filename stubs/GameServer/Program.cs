@@ -1,4 +1,4 @@
-// Stand-in for the game-engine server: command-line entry. Usage: GameServer <port> [<datafile>]
+// Stand-in for the game-engine server: command-line entry. Usage: GameServer <port> [<datafile>]; prints a line per request.
 using System;
 using System.IO;
 using System.Threading;
@@ -15,7 +15,7 @@ namespace GameServer
                 return 2;
             }
             string dataFile = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "campaigns.json");
-            var server = new GameEngineServer();
+            var server = new GameEngineServer { RequestLogged = Console.WriteLine };
             server.Start(port, dataFile);
             Console.WriteLine("Game engine stand-in listening on " + server.BaseUrl + " with " + dataFile);
             var quit = new ManualResetEvent(false);

@@ -76,7 +76,16 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier { get; set; } = "elvator-device-0001";
+        /// The phone's own id: made at its first start and kept in its persistent data (device_id), so two data folders are two phones.
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                string file = Path.Combine(EngineHost.PersistentDataPath, "device_id");
+                if (!File.Exists(file)) { Directory.CreateDirectory(EngineHost.PersistentDataPath); File.WriteAllText(file, "elvator-device-" + Guid.NewGuid().ToString("N")); }
+                return File.ReadAllText(file).Trim();
+            }
+        }
         public static string deviceModel { get; set; } = "Elvator Android Device";
         public static string deviceName { get; set; } = "Android";
         public static string operatingSystem { get; set; } = "Android OS 4.4.2 / API-19";

@@ -60,7 +60,7 @@ namespace Elvator.Tests
             fixture.Detach();
             ResetApp();
             EngineHost.PersistentDataPath = DataPath;
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("App"));
+            Program.MoveSite(UnityEngine.Object.Instantiate(Resources.Load<GameObject>("App")) as GameObject, DataPath);
             Seen.Clear();
             // the first screen can take a while (JIT, the first server calls): wait for it, then settle
             EngineHost.RunUntil(() => { Seen.UnionWith(VisibleObjects().Select(g => g.name)); return Screen().Contains("[button"); }, 15f);

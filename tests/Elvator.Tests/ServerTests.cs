@@ -52,12 +52,10 @@ namespace Elvator.Tests
             return port;
         }
 
-        /// <summary>Writes the app-customisation file that points the app of that folder at the server on port.</summary>
+        /// <summary>Points the app of that folder at the server on port, as the player's --server does.</summary>
         public static void PointAt(string dataPath, int port)
         {
-            Directory.CreateDirectory(Path.Combine(dataPath, "Storage"));
-            File.WriteAllText(Path.Combine(dataPath, "Storage", "config_file_app_customisation.txt"),
-                "DataController.ConnectionProtocol=http://\nDataController.GameEngineUrl=127.0.0.1:" + port + "/game-engine\n");
+            Program.SetServer(dataPath, "127.0.0.1:" + port);
         }
 
         public void Attach()

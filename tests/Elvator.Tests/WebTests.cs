@@ -104,7 +104,7 @@ namespace Elvator.Tests
         [Fact]
         public void MoviesShowsTheServersPageForThisPlayer()
         {
-            using var app = new AppDriver(fixture, config: "DataController.Movies.URL=http://127.0.0.1:" + fixture.Port + "/movies?applicationId=![{player.ApplicationId}]!");
+            using var app = new AppDriver(fixture); // pointed at the server's port as --server does: the movies URL moves with it
             AccountTests.PastFirstLaunch(app);
             app.Tap("Movies_CloneButton"); // the side menu hides its own Movies item: the tab menu carries it
             Assert.True(app.RunUntil(() => Shown() != null && Shown().Html != null), app.Screen());

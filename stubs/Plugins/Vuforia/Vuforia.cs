@@ -132,10 +132,11 @@ namespace Vuforia
     /// <summary>The host's camera: what it points at.</summary>
     public static class VuforiaHost
     {
-        /// <summary>At the next frame: a target of an active data set of the running image tracker is detected (and lost again);
-        /// otherwise, or when metaData is given, the cloud recognition finds it and reports metaData (JSON text).</summary>
+        /// <summary>At the next frame, when a camera (QCARBehaviour) is active: a target of an active data set of the running image tracker is detected (and lost again);
+        /// otherwise, or when metaData is given, the active cloud recognition finds it and reports metaData (JSON text).</summary>
         public static void Scan(string targetName, string metaData = null) => EngineHost.Post(() =>
         {
+            if (UnityEngine.Object.FindObjectOfType<QCARBehaviour>() == null) return; // no active camera: nothing is seen
             var tracker = TrackerManager.Instance.GetTracker<ImageTracker>();
             var local = TrackerManager.Instance.GetStateManager().GetTrackableBehaviours().FirstOrDefault(t => t.TrackableName == targetName);
             if (metaData == null && local != null && tracker != null && tracker.IsActive)
@@ -145,7 +146,7 @@ namespace Vuforia
                 return;
             }
             var result = new TargetFinder.TargetSearchResult { TargetName = targetName, UniqueTargetId = targetName, MetaData = metaData };
-            foreach (var c in CloudRecoBehaviour.live.ToList())
+            foreach (var c in CloudRecoBehaviour.live.Where(c => c.isActiveAndEnabled).ToList())
                 foreach (var h in c.handlers.ToList()) h.OnNewSearchResult(result);
         });
     }
