@@ -31,5 +31,20 @@ namespace Elvator.Tests
             app.Scan("poster_films");
             Assert.True(app.RunUntil(() => app.Screen().Contains("Win a year of films")), app.Screen());
         }
+
+        [Fact]
+        public void WithTheCameraOffAScanUnlocksNothing()
+        {
+            using var app = new AppDriver(fixture);
+            SocialTests.AtHome(app);
+            app.Tap("Scan_CloneButton");
+            Assert.True(app.Visible("CloudRecognition"), app.Screen());
+            app.Wait(2);
+            app.Tap("New_CloneButton");
+            Assert.False(app.Visible("CloudRecognition"), app.Screen());
+            app.Scan("poster_films");
+            app.Wait(1);
+            Assert.DoesNotContain("Win a year of films", app.Screen());
+        }
     }
 }

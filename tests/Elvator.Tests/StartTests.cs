@@ -1,6 +1,10 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Elvator.UI.Home;
 using Elvator.UI.Master;
+using TaldeVex.Core.Controller;
 using Xunit;
 
 namespace Elvator.Tests
@@ -52,6 +56,41 @@ namespace Elvator.Tests
             app.PastFirstLaunch();
             AssertAtHome(app);
             Assert.DoesNotContain("Free popcorn", app.Screen());
+        }
+
+        private static string ApplicationId(AppDriver app)
+        {
+            string id = null;
+            Assert.True(app.RunUntil(() => (id = ControllerRepository.GetPlayerControllerInstance().GetApplicationId()) != null), "no application id");
+            return id;
+        }
+
+        [Fact]
+        public void TwoPhonesAreTwoPlayersOnTheServer()
+        {
+            string first;
+            using (var phone = new AppDriver(fixture))
+                first = ApplicationId(phone);
+            using var other = new AppDriver(fixture);
+            Assert.NotEqual(first, ApplicationId(other));
+        }
+
+        [Fact]
+        public void ADataFileNamingANewerClientVersionBringsUpTheUpdatePopup()
+        {
+            // the example data, naming a client version above the config's 1.4
+            string data = Path.Combine(Path.GetTempPath(), "elvator-update-" + Guid.NewGuid().ToString("N") + ".json");
+            JsonNode example = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "campaigns.json")));
+            example["client"]["Version"] = "1.5";
+            File.WriteAllText(data, example.ToJsonString());
+            fixture.Detach();
+            using var server = new GameServerFixture(data);
+            using var app = new AppDriver(server);
+            app.PastFirstLaunch();
+            app.Restart();
+            Assert.True(app.RunUntil(() => app.Screen().Contains("A new version of Elvator is out.")), app.Screen());
+            app.Tap("DoubleButtonLeft");
+            Assert.True(app.RunUntil(() => UniWebView.Live.Any(w => w.Showing && w.url == "http://127.0.0.1:" + server.Port + "/site/index.html")), app.Screen());
         }
     }
 }

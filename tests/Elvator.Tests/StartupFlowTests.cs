@@ -138,6 +138,18 @@ namespace Elvator.Tests
         }
 
         [Fact]
+        public void LocateMeWithTheLocationOffAsksForItAndOpensTheCityPicker()
+        {
+            using var app = StartBeta(fixture, "\nCityPicker.LocationSelection.Enabled=true");
+            Input.location.isEnabledByUser = false;
+            app.Tap("LocateMeButton");
+            Assert.Contains("Please allow Elvator to use your location", app.Screen());
+            app.Tap("SingleButton");
+            app.Tap("TopCity2");
+            AssertCity(app, "GLASGOW");
+        }
+
+        [Fact]
         public void ManualEntryOpensTheCityPicker()
         {
             using var app = StartBeta(fixture, "\nCityPicker.LocationSelection.Enabled=true");
