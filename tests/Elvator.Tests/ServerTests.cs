@@ -160,7 +160,7 @@ namespace Elvator.Tests
             Assert.Equal(ids.ApplicationId, Data.GetApplicationIdsFromServer(1, "device-a", "site", ClientType).ApplicationId);
             Assert.NotEqual(ids.ApplicationId, NewDevice());
 
-            Player player = Data.GetClientSync(ids.ApplicationId, ClientType, "1.0", DateTimeUtils.EpochCurrentMillis() - 60000);
+            Player player = Data.GetClientSync(ids.ApplicationId, ClientType, "1.4", DateTimeUtils.EpochCurrentMillis() - 60000);
             Assert.False(player.Activated);
             Assert.Equal(-1, player.Age);
             Assert.InRange(player.ServerOffset, 59000, 70000);
