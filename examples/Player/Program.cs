@@ -153,6 +153,7 @@ public static class Program
 			{
 				// the phone's position, or its location service switched off
 				string[] p = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				if (arg != "off" && p.Length != 2) { Console.WriteLine(Usage); return true; }
 				Input.location.isEnabledByUser = arg != "off";
 				if (arg != "off")
 					Input.location.lastData = new UnityEngine.LocationInfo { latitude = float.Parse(p[0], System.Globalization.CultureInfo.InvariantCulture), longitude = float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture) };
