@@ -6,6 +6,7 @@ using JaldaTor.Helpers;
 using MisaTro.Model;
 using MisaTro.Unity;
 using Elvator.Business.Domain.Model.Game;
+using Elvator.UI.NavBar;
 
 namespace Elvator.UI.Quiz
 {
@@ -143,6 +144,19 @@ namespace Elvator.UI.Quiz
         static int UIMasterControllerWidth()
         {
             return Elvator.UI.Master.UIMasterController.Instance.RootViewHolder.fullScreenWidget.width;
+        }
+
+        /// <summary>
+        /// The quiz was shown over the nav bar (QuestionFlowControllerFlexible hid it, and showing the quiz hid the
+        /// header and tab menu): closed, the app is back where it came from, the nav bar and the view on top of its stack.
+        /// </summary>
+        protected override void ViewDidHide()
+        {
+            base.ViewDidHide();
+            NavBarViewController navBar = (NavBarViewController)Elvator.UI.Master.UIMasterController.Instance.Library.NavBar.Controller;
+            navBar.ShowView();
+            UIViewController top = navBar.Stack.StackCount > 0 ? navBar.Stack.Peek as UIViewController : null;
+            if (top != null && top.IsViewLoaded) top.ShowView();
         }
 
         protected override void OnAppReskin(UIPalette basePalette)
