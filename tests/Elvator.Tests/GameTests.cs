@@ -77,6 +77,31 @@ namespace Elvator.Tests
         }
 
         [Fact]
+        public void ThePosterScanPlaysTheFlexibleQuizAndItsCloseGoesBackToTheScanTab()
+        {
+            // The poster's game (the second of the example data) with its phases shortened.
+            string data = Path.Combine(Path.GetTempPath(), "elvator-quiz-" + Guid.NewGuid().ToString("N") + ".json");
+            JsonNode example = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "campaigns.json")));
+            foreach (JsonNode question in example["games"][1]["Questions"]["Question"].AsArray())
+                foreach (string phase in new[] { "QuestionGetReadyDuration", "QuestionDuration", "CheckingSuccessDuration", "ResultDuration", "AnswerDuration" })
+                    question[phase] = 500;
+            File.WriteAllText(data, example.ToJsonString());
+            fixture.Detach();
+            using var server = new GameServerFixture(data);
+            using AppDriver app = AtHome(server);
+            QuizViewController quiz = (QuizViewController)UIMasterController.Instance.Library.QuizViewFlexible.Controller;
+
+            app.Tap("Scan_CloneButton");
+            string scanTab = app.Screen();
+            app.Scan("poster_quiz");
+            Assert.True(app.RunUntil(() => quiz.QuizInfoLabel != null && quiz.QuizInfoLabel.text.StartsWith("Game over"), 20), app.Screen());
+            Assert.False(app.Visible("Scan_CloneButton"), app.Screen());
+            app.Tap("CloseButton");
+            Assert.Equal(scanTab, app.Screen());
+            Assert.True(app.Visible("CloudRecognition"), "the Scan tab's camera is off");
+        }
+
+        [Fact]
         public void ThePathFollowingGameScoresTheTiltAgainstTheTrack()
         {
             using AppDriver app = AtHome(fixture);
