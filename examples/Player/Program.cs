@@ -1,6 +1,6 @@
 // The host's part: the phone. Instantiates the App prefab, runs the engine's frame loop, prints the visible
 // screen as text after each command and reads commands (tap, type, touch, tilt, back, wait, cue, scan, quit) from stdin.
-// Over the app it prints what the phone shows on top: a shown web view and a mail composer opened by the last command.
+// Over the app it prints what the phone shows on top: a shown web view (with its page's links) and a mail composer opened by the last command.
 // Usage: Player [DATA_DIR] [--server HOST:PORT]   (DATA_DIR: the app's persistent data, default ./playerdata)
 using System;
 using System.Collections.Concurrent;
@@ -99,6 +99,8 @@ public static class Program
 				return false;
 			case "tap":
 			{
+				// a shown web view covers the app: its page's link of that id first
+				if (UniWebView.Live.Any(w => w.Showing && w.FollowLink(arg))) break;
 				var visible = Visible();
 				GameObject go = visible.FirstOrDefault(g => g.name == arg && (g.GetComponent<UIButton>() != null || g.GetComponent<Collider>() != null))
 					?? visible.FirstOrDefault(g => g.name == arg);
@@ -181,7 +183,12 @@ public static class Program
 		sb.AppendLine("----- " + (titled ? title.text + " " : "") + "-----");
 		foreach (var l in lines) sb.AppendLine(l);
 		foreach (var web in UniWebView.Live.Where(w => w.Showing))
+		{
 			sb.AppendLine("[web " + web.url + ": " + Regex.Match(web.Html ?? "", "<title>(.*?)</title>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value.Trim() + "]");
+			// the page's links that `tap ID` follows, each after its text
+			foreach (Match link in Regex.Matches(web.Html ?? "", "<a\\s[^>]*id=\"([^\"]*)\"[^>]*>(.*?)</a>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+				sb.AppendLine(Regex.Replace(link.Groups[2].Value, "<[^>]*>", "").Trim() + "\n[link " + link.Groups[1].Value + "]");
+		}
 		List<string> mails;
 		lock (EmailComposer.Opened) mails = EmailComposer.Opened.Skip(mailShown).ToList();
 		foreach (var mail in mails)

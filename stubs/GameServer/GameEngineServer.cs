@@ -4,7 +4,7 @@
 // baskets, coupons, competition entries, answers, push tokens and scores are kept in memory.
 // Billing is not served: the client status balance is always 0. Besides the game-engine calls it
 // serves the "visit site" page (/site/index.html), the movies page (/movies?applicationId=ID: the live
-// campaigns' titles, for a known or unknown device), an HTML game page (/site/game.html, whose link reports a score) and the campaigns' assets (/assets/NAME.png: a
+// campaigns' titles, for a known or unknown device), an HTML game page (/site/game.html?campaignId=ID, titled from its content, whose links report scores) and the campaigns' assets (/assets/NAME.png: a
 // 1x1 image; /assets/path.txt?ticks=N: a path-following track, one "tick,angle" line per tick);
 // "http://{server}" in the data file stands for this server's own address.
 using System;
@@ -133,6 +133,25 @@ namespace GameServer
             return page.ToString();
         }
 
+        /// <summary>
+        /// The HTML game page, titled with the HTML game content of the campaign that opened it. The player ends the game
+        /// by picking a medal: each link reports its own score (uniwebview://score).
+        /// </summary>
+        private string GamePage(string campaignId)
+        {
+            string title;
+            lock (sync)
+            {
+                JsonNode campaign = campaigns.FirstOrDefault(c => c["Config"]["CampaignId"]?.ToString() == campaignId)?["Campaign"];
+                JsonNode content = campaign?["contents"]?.AsArray().FirstOrDefault(c => (string)c["details"]?["contentType"] == "HTML_GAME");
+                title = WebUtility.HtmlEncode((string)content?["details"]?["title"] ?? "HTML game");
+            }
+            var page = new StringBuilder("<html><head><title>" + title + "</title></head><body><h1>" + title + "</h1><p>How did you do?</p>");
+            foreach (var medal in new[] { ("bronze", 300), ("silver", 800), ("gold", 1200) })
+                page.Append("<a id=\"" + medal.Item1 + "\" href=\"uniwebview://score?score=" + medal.Item2 + "\">" + medal.Item1 + ": " + medal.Item2 + " points</a>");
+            return page.Append("</body></html>").ToString();
+        }
+
         /// <summary>The served files: the site and movies pages and the campaigns' assets; null for anything else.</summary>
         private byte[] ServedFile(HttpListenerRequest request, out string type)
         {
@@ -150,8 +169,7 @@ namespace GameServer
             if (request.Url.AbsolutePath == "/site/game.html")
             {
                 type = "text/html";
-                return Encoding.UTF8.GetBytes("<html><head><title>Popcorn Catcher</title></head><body><h1>Popcorn Catcher</h1><p>Campaign "
-                    + WebUtility.HtmlEncode(request.QueryString["campaignId"]) + "</p><a id=\"finish\" href=\"uniwebview://score?score=1200\">Finish: 1200 points</a></body></html>");
+                return Encoding.UTF8.GetBytes(GamePage(request.QueryString["campaignId"]));
             }
             if (request.Url.AbsolutePath == "/assets/path.txt")
             {

@@ -97,6 +97,12 @@ namespace Elvator.Tests
         #region Commands
         public void Tap(string name)
         {
+            // a shown web view covers the app: its page's link of that id first, as the player does
+            if (UniWebView.Live.Any(w => w.Showing && w.FollowLink(name)))
+            {
+                Settle();
+                return;
+            }
             List<GameObject> visible = VisibleObjects();
             GameObject go = visible.FirstOrDefault(g => g.name == name && (g.GetComponent<UIButton>() != null || g.GetComponent<Collider>() != null))
                 ?? visible.FirstOrDefault(g => g.name == name);

@@ -78,16 +78,20 @@ namespace Elvator.Tests
         }
 
         [Fact]
-        public void AnHtmlCampaignOpensItsGameWithTheCampaignAndItsScoreReachesTheServer()
+        public void AnHtmlCampaignOpensItsGameWithTheCampaignAndTheChosenScoresReachTheServer()
         {
             using AppDriver app = Home();
             Assert.True(app.Cue("4715"));
             Assert.True(app.RunUntil(() => Shown() != null && Shown().Html != null), app.Screen());
             Assert.StartsWith("http://127.0.0.1:" + fixture.Port + "/site/game.html?_uniqueId=", Shown().url);
             Assert.Contains("campaignId=105&campaignVersion=1.2&scoreFormat=SCORE_BASED", Shown().url);
-            Assert.True(Shown().FollowLink("finish"));
+            Assert.Contains("<title>Popcorn Catcher</title>", Shown().Html);
+            // two plays ending on two choices of the page: each score reaches the server
             string appId = ControllerRepository.GetPlayerControllerInstance().GetApplicationId();
-            Assert.True(app.RunUntil(() => fixture.Server.Score(appId, "105") == "1200"));
+            app.Tap("silver");
+            Assert.True(app.RunUntil(() => fixture.Server.Score(appId, "105") == "800"), fixture.Server.Score(appId, "105"));
+            app.Tap("bronze");
+            Assert.True(app.RunUntil(() => fixture.Server.Score(appId, "105") == "300"), fixture.Server.Score(appId, "105"));
         }
 
         [Fact]

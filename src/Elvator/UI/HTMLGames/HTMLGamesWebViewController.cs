@@ -9,7 +9,7 @@ namespace Elvator.UI.HTMLGames
     /// <summary>
     /// Web view of an HTML game campaign. UIMasterController sets the campaign's parameters before
     /// the page target; they go to the page as query parameters. The page reports its score with
-    /// uniwebview://score?score=N, which PlayerHTMLScoreController keeps and sends to the server.
+    /// uniwebview://score?score=N, which PlayerHTMLScoreController keeps and sends to the server at once.
     /// </summary>
     public class HTMLGamesWebViewController : WebViewController
     {
@@ -59,7 +59,9 @@ namespace Elvator.UI.HTMLGames
             if (message.path == "score" && message.args != null && message.args.TryGetValue("score", out score))
             {
                 PlayerController player = ControllerRepository.GetPlayerControllerInstance();
-                ControllerRepository.GetPlayerHTMLScoreController().AddOrReplacePlayerScore(player.GetApplicationId(), campaignId, campaignVersion, score, scoreFormat.ToString());
+                PlayerHTMLScoreController scores = ControllerRepository.GetPlayerHTMLScoreController();
+                scores.AddOrReplacePlayerScore(player.GetApplicationId(), campaignId, campaignVersion, score, scoreFormat.ToString());
+                scores.CampaignsSyncImmediateOnce();
                 return;
             }
             base.OnReceivedMessage(webView, message);
