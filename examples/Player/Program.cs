@@ -1,6 +1,7 @@
 // The host's part: the phone. Instantiates the App prefab, runs the engine's frame loop, prints the visible
 // screen as text after each command and reads commands (tap, type, touch, tilt, back, wait, cue, scan, quit) from stdin.
-// Over the app it prints what the phone shows on top: a shown web view and a mail composer opened by the last command.
+// Over the app it prints what the phone shows on top: a shown web view and a mail composer opened by the last command,
+// and each share that reached the Facebook, Twitter or WeChat stand-in since the last print.
 // Usage: Player [DATA_DIR] [--server HOST:PORT]   (DATA_DIR: the app's persistent data, default ./playerdata)
 using System;
 using System.Collections.Concurrent;
@@ -160,6 +161,24 @@ public static class Program
 		}
 		while (clock.Elapsed.TotalSeconds - changed < 0.5 && clock.Elapsed.TotalSeconds < 5 && !EngineHost.QuitRequested);
 		Console.Write(last);
+		Array.Copy(sharesRendered, sharesPrinted, 3);
+	}
+
+	static readonly int[] sharesRendered = new int[3], sharesPrinted = new int[3];
+
+	// The posts the Facebook, Twitter and WeChat stand-ins kept, as [facebook: NAME], [tweet: TEXT] and [wechat: TITLE].
+	static void AppendShares(StringBuilder sb)
+	{
+		var all = new List<string>[3];
+		lock (FB.Posts) all[0] = FB.Posts.Select(p => "[facebook: " + p["name"] + "]").ToList();
+		lock (TwitterManager.Tweets) all[1] = TwitterManager.Tweets.Select(t => "[tweet: " + t + "]").ToList();
+		// recorded as link(title, description, thumb, link, scene)
+		lock (WechatManager.Shared) all[2] = WechatManager.Shared.Select(w => "[wechat: " + w.Substring(w.IndexOf('(') + 1).Split(", ")[0] + "]").ToList();
+		for (int i = 0; i < 3; i++)
+		{
+			foreach (var share in all[i].Skip(sharesPrinted[i])) sb.AppendLine(share);
+			sharesRendered[i] = all[i].Count;
+		}
 	}
 
 	static List<GameObject> Visible()
@@ -190,6 +209,7 @@ public static class Program
 			string[] m = mail.Substring(5).Split(", ", 3);
 			sb.AppendLine("[mail " + m[0] + ": " + (m.Length > 1 ? m[1] : "") + "]");
 		}
+		AppendShares(sb);
 		return sb.ToString();
 	}
 

@@ -1,6 +1,6 @@
 // Stands in for the Wechat Java plug-in com.yummimedia.wechat.WechatManager: the app counts as installed; authenticate answers
 // the test user through UnitySendMessage as "0||<user>||<token>||<expiry epoch ms>||<url>" ("-2" while StandIns.TestUser.CancelLogin
-// is set), each share answers "0" and is kept in WechatManager.Shared.
+// is set), each share answers "0" and is kept in WechatManager.Shared (e.g. "link(title, description, thumb, link, scene)").
 using System;
 using System.Collections.Generic;
 using StandIns;
@@ -35,11 +35,11 @@ namespace AndroidPlugins
 
         public bool shareImage(string image, int scene) => Share("image", image, scene);
         public bool shareText(string message, int scene) => Share("text", message, scene);
-        public bool shareLink(string title, string description, string thumb, string link, int scene) => Share("link", title + " " + link, scene);
+        public bool shareLink(string title, string description, string thumb, string link, int scene) => Share("link", title, description, thumb, link, scene);
 
-        bool Share(string kind, string what, int scene)
+        bool Share(string kind, params object[] what)
         {
-            TestUser.Record(Shared, kind, what, scene);
+            TestUser.Record(Shared, kind, what);
             EngineHost.SendMessage(objectName, onShare, "0");
             return true;
         }

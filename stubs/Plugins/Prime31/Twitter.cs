@@ -1,6 +1,7 @@
 // Stands in for Prime31's Twitter plug-in (TwitterManager events, TwitterAndroid and TwitterBinding calls, Prime31.JsonExtensions):
 // it answers on the next frame as the signed-in test user (StandIns.TestUser) would; while TestUser.CancelLogin is set a login
-// fails with "user_cancelled". Tweets sent are kept in TwitterManager.Tweets.
+// fails with "user_cancelled". Tweets sent are kept in TwitterManager.Tweets. The user's profile image is a file on this machine
+// (the app's blank user icon), so that showing it reaches no other host.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -70,7 +71,7 @@ public static class TwitterManager
 
     static Dictionary<string, object> User() => new Dictionary<string, object> {
         { "id_str", TestUser.Id }, { "screen_name", TestUser.ScreenName }, { "name", TestUser.Name },
-        { "profile_image_url", "http://example.com/profile_images/" + TestUser.ScreenName + "_normal.png" } };
+        { "profile_image_url", new Uri(System.IO.Path.Combine(EngineHost.ResourcesPath, "Shared", "DefaultUserIcon.png")).AbsoluteUri } };
 
     static Dictionary<string, object> Tweet(string status)
     {
