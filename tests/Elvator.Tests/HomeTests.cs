@@ -2,6 +2,7 @@ using System.Linq;
 using Elvator.UI.Cinemode;
 using Elvator.UI.CompetitionEntry;
 using Elvator.UI.ContentDetail;
+using Elvator.UI.Coupon;
 using Elvator.UI.Goodies;
 using Elvator.UI.Home;
 using Elvator.UI.Master;
@@ -90,22 +91,31 @@ namespace Elvator.Tests
         }
 
         [Fact]
-        public void ACouponIsRedeemedWithItsTillCodeOnceAndASecondRedeemIsRefused()
+        public void ACouponIsRedeemedWithItsTillCodeAndTheDetailThenNoLongerOffersRedeem()
         {
             using AppDriver app = Start();
             Unlock(app, "4711", "Free popcorn");
             app.Tap("DoubleButtonLeft");   // OK: the content detail
-            for (int i = 0; i < 2; i++)
-            {
-                app.Tap("ActionButton");
-                Assert.IsType<CouponEntryViewController>(app.Top);
-                app.Type("CouponEntryInput", "POP");
-                app.Tap("ActionButton");
-                Popup(app, i == 0 ? "Your coupon Free popcorn has been redeemed." : "This coupon has already been used.");
-                app.Tap("SingleButton");
-                if (i == 0)
-                    Assert.IsType<ContentDetailViewController>(app.Top);
-            }
+            app.Tap("ActionButton");
+            Assert.IsType<CouponEntryViewController>(app.Top);
+            app.Type("CouponEntryInput", "POP");
+            app.Tap("ActionButton");
+            Popup(app, "Your coupon Free popcorn has been redeemed.");
+            app.Tap("SingleButton");
+            Assert.IsType<ContentDetailViewController>(app.Top);
+            Assert.False(app.Visible("ActionButton"), app.Screen());
+        }
+
+        [Fact]
+        public void AScannedCouponIsDeliveredWhenOpenedAndShowsTheCodeTheServerIssued()
+        {
+            using AppDriver app = Start();
+            Unlock(app, "4782", "Free drink");
+            app.Tap("DoubleButtonLeft");
+            app.Tap("ActionButton");
+            Assert.True(app.RunUntil(() => app.Top is CouponViewController), app.Screen());
+            Assert.Matches(@"\n182-5182-\d{6}\n", app.Screen());
+            Assert.True(app.Visible("BarcodeImage"), app.Screen());
         }
 
         [Fact]
@@ -126,10 +136,7 @@ namespace Elvator.Tests
             Popup(app, "You have entered the competition.");
             app.Tap("SingleButton");
             Assert.IsType<ContentDetailViewController>(app.Top);
-            app.Tap("ActionButton");
-            app.Type("EmailInput", "fan@example.com");
-            app.Tap("SubmitButton");
-            Popup(app, "You have already entered this competition.");
+            Assert.False(app.Visible("ActionButton"), app.Screen());
         }
     }
 }

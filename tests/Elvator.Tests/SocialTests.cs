@@ -92,6 +92,69 @@ namespace Elvator.Tests
             Assert.Equal("I unlocked a free popcorn with #Elvator", TwitterManager.Tweets.Last());
         }
 
+        // Campaign 181's content (shares, reminder) unlocked by its cue and opened in the content detail.
+        private AppDriver PremiereDetail()
+        {
+            var app = new AppDriver(fixture);
+            AtHome(app);
+            Assert.True(app.Cue("4781"), "the app is not listening");
+            Assert.True(app.RunUntil(() => app.Visible("DoubleButtonLeft") && app.Screen().Contains("Premiere night")), app.Screen());
+            app.Tap("DoubleButtonLeft");
+            return app;
+        }
+
+        [Fact]
+        public void TheDetailsFacebookButtonLinksFirstThenPostsTheContentsFacebookTexts()
+        {
+            using AppDriver app = PremiereDetail();
+            Assert.All(new[] { "FacebookButton", "TwitterButton", "WechatButton", "ReminderButton" }, b => Assert.True(app.Visible(b), b));
+            int posts = FB.Posts.Count;
+            app.Tap("FacebookButton");
+            Assert.True(app.RunUntil(() => FB.Posts.Count > posts, 15f), app.Screen());
+            Assert.Equal(TestUser.Id, FacebookBinding);
+            Assert.Equal("I am going to the Night Train premiere", (string)FB.Posts.Last()["description"]);
+            Assert.Equal("Night Train premiere", (string)FB.Posts.Last()["name"]);
+        }
+
+        [Fact]
+        public void TheDetailsTwitterButtonLinksFirstThenTweetsWhatTheComposerHolds()
+        {
+            using AppDriver app = PremiereDetail();
+            app.Tap("TwitterButton");
+            Assert.True(app.RunUntil(() => app.Visible("TweetTextInput")), app.Screen());
+            Assert.Equal(TestUser.Id, fixture.Server.SocialBinding(AppId, RegistrationType.TWITTER.ToString()));
+            Assert.Contains("[input TweetTextInput: Night Train premiere on 1 June #Elvator]", app.Screen());
+            app.Type("TweetTextInput", "See you at the premiere #Elvator");
+            app.Tap("ActionButton");
+            Assert.True(app.RunUntil(() => app.Visible("FacebookButton")), app.Screen());
+            Assert.Equal("See you at the premiere #Elvator", TwitterManager.Tweets.Last());
+        }
+
+        [Fact]
+        public void TheDetailsWechatButtonSharesTheContentsWechatLink()
+        {
+            using AppDriver app = PremiereDetail();
+            int shared = AndroidPlugins.WechatManager.Shared.Count;
+            app.Tap("WechatButton");
+            Assert.True(app.RunUntil(() => AndroidPlugins.WechatManager.Shared.Count > shared), app.Screen());
+            Assert.Equal("link(Night Train premiere, Opens on 1 June at Elvator Cinemas, http://example.invalid/premiere.png, http://example.invalid/premiere, 1)",
+                AndroidPlugins.WechatManager.Shared.Last());
+        }
+
+        [Fact]
+        public void TheDetailsReminderButtonSchedulesTheContentsAlertOnceAndThenSaysItIsSet()
+        {
+            using AppDriver app = PremiereDetail();
+            int scheduled = AndroidPlugins.LocalNotificationsManager.Scheduled.Count;
+            app.Tap("ReminderButton");
+            app.Tap("DoubleButtonLeft");   // OK: add it
+            Assert.Equal(scheduled + 1, AndroidPlugins.LocalNotificationsManager.Scheduled.Count);
+            Assert.Contains("Night Train premiere at Elvator Cinemas", AndroidPlugins.LocalNotificationsManager.Scheduled.Last());
+            app.Tap("ReminderButton");
+            Assert.Contains("You already have a reminder for this.", app.Screen());
+            Assert.Equal(scheduled + 1, AndroidPlugins.LocalNotificationsManager.Scheduled.Count);
+        }
+
         [Fact]
         public void TheStartRegistersForPushAndAPushsTriggerUnlocksItsContentOnceTheUIIsReady()
         {
