@@ -103,7 +103,6 @@ namespace Elvator.UI.ContentDetail
         {
             base.ViewDidLoad();
             ComRepository.GetSocialComInstance();   // the social SDKs start (Facebook's Init takes a frame) before a share is tapped
-            UpdateViewFromData(false);
         }
 
         protected override void ViewDidShow()
