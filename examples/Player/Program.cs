@@ -1,5 +1,5 @@
 // The host's part: the phone. Instantiates the App prefab, runs the engine's frame loop, prints the visible
-// screen as text after each command and reads commands (tap, type, touch, tilt, back, wait, cue, scan, quit) from stdin.
+// screen as text after each command and reads commands (tap, type, swipe, touch, tilt, back, wait, cue, scan, quit) from stdin.
 // Over the app it prints what the phone shows on top: a shown web view and a mail composer opened by the last command.
 // Usage: Player [DATA_DIR] [--server HOST:PORT]   (DATA_DIR: the app's persistent data, default ./playerdata)
 using System;
@@ -18,7 +18,7 @@ using Vuforia;
 
 public static class Program
 {
-	const string Usage = "commands: tap NAME | type NAME TEXT | touch | tilt DEGREES | tilt flat | back | wait SECONDS | cue ID | scan NAME | quit";
+	const string Usage = "commands: tap NAME | type NAME TEXT | swipe NAME left|right | touch | tilt DEGREES | tilt flat | back | wait SECONDS | cue ID | scan NAME | quit";
 
 	public static int Main(string[] args)
 	{
@@ -113,6 +113,15 @@ public static class Program
 				if (field == null) { Console.WriteLine("no visible input " + p[0]); return true; }
 				field.value = p.Length > 1 ? p[1] : "";
 				field.Submit();
+				break;
+			}
+			case "swipe":
+			{
+				// the finger moves across six tenths of the screen's width, starting on NAME
+				string[] p = arg.Split(' ');
+				GameObject go = Visible().FirstOrDefault(g => g.name == p[0]);
+				if (go == null || p.Length < 2 || (p[1] != "left" && p[1] != "right")) { Console.WriteLine(go == null ? "no visible " + p[0] : "swipe NAME left|right"); return true; }
+				UICamera.Swipe(go, new Vector2((p[1] == "left" ? -0.6f : 0.6f) * Screen.width, 0f));
 				break;
 			}
 			case "touch":

@@ -114,6 +114,15 @@ namespace Elvator.Tests
             Settle();
         }
 
+        /// <summary>A finger on the visible object name moves across six tenths of the screen, left or right.</summary>
+        public void Swipe(string name, bool left)
+        {
+            GameObject go = VisibleObjects().FirstOrDefault(g => g.name == name);
+            Assert.True(go != null, "no visible " + name + " on\n" + Screen());
+            UICamera.Swipe(go, new Vector2((left ? -0.6f : 0.6f) * UnityEngine.Screen.width, 0f));
+            Settle();
+        }
+
         public void Back()
         {
             Input.PressKey(KeyCode.Escape);

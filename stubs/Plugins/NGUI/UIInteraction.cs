@@ -1,6 +1,6 @@
 // Stand-in for NGUI's touch and input components: UICamera (Notify only: the host's taps), UIButtonColor, UIButton,
 // UIEventListener, UIForwardEvents, UIInput, UIPopupList and UIToggle.
-// Headless: a tap is UICamera.Notify(go, "OnClick", null); typing sets UIInput.value, Submit() ends the entry.
+// Headless: a tap is UICamera.Notify(go, "OnClick", null), a swipe UICamera.Swipe; typing sets UIInput.value, Submit() ends the entry.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +10,14 @@ public class UICamera : MonoBehaviour
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
 		if (go && go.activeInHierarchy) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+	}
+
+	// A touch pressed on go, moved by delta in ten steps and lifted: NGUI sends the press and every drag to the pressed object.
+	public static void Swipe(GameObject go, Vector2 delta)
+	{
+		Notify(go, "OnPress", true);
+		for (int i = 0; i < 10; i++) Notify(go, "OnDrag", new Vector2(delta.x / 10f, delta.y / 10f));
+		Notify(go, "OnPress", false);
 	}
 }
 
