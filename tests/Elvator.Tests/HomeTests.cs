@@ -90,6 +90,27 @@ namespace Elvator.Tests
         }
 
         [Fact]
+        public void AGoodieSwipedLeftIsDeletedAndStaysGoneAfterASecondStart()
+        {
+            using AppDriver app = Start();
+            Unlock(app, "4711", "Free popcorn");
+            app.Tap("DoubleButtonRight");
+            app.Tap("Goodies_CloneButton");
+            // the shared server's basket may hold other items too: the cell of this one
+            int Cells() => Object.FindObjectsOfType<GoodiesCellViewController>().Count(c => c.IsViewLoaded && c.TitleLabel.text == "Free popcorn");
+            int before = Cells();
+            GoodiesCellViewController cell = Object.FindObjectsOfType<GoodiesCellViewController>().First(c => c.IsViewLoaded && c.TitleLabel.text == "Free popcorn");
+            UICamera.Swipe(cell.SlideContainer.gameObject, new Vector2(-300f, 0f));
+            app.Settle();
+            app.Tap("DeleteButton");
+            Assert.Equal(before - 1, Cells());
+
+            app.Restart();
+            app.Tap("Goodies_CloneButton");
+            Assert.Equal(before - 1, Cells());
+        }
+
+        [Fact]
         public void ACouponIsRedeemedWithItsTillCodeOnceAndASecondRedeemIsRefused()
         {
             using AppDriver app = Start();

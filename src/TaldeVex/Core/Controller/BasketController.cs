@@ -451,7 +451,12 @@ namespace TaldeVex.Core.Controller
                         {
                             BasketItem old;
                             if (items.TryGetValue(item.BasketItemId, out old))
+                            {
+                                // the read flag and a deletion are the player's: the server knows neither
                                 item.Read = old.Read;
+                                if (old.BasketItemStatus == BasketItemStatus.DELETED)
+                                    item.BasketItemStatus = BasketItemStatus.DELETED;
+                            }
                             items[item.BasketItemId] = item;
                         }
                     }
