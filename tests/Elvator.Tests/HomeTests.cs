@@ -6,7 +6,9 @@ using Elvator.UI.Goodies;
 using Elvator.UI.Home;
 using Elvator.UI.Master;
 using Elvator.UI.Scan;
+using Elvator.UI.Shared;
 using Elvator.UI.Social.CouponEntry;
+using JaldaTor.Control;
 using UnityEngine;
 using Xunit;
 
@@ -49,13 +51,23 @@ namespace Elvator.Tests
             Assert.True(app.RunUntil(() => app.Screen().Contains(text)), app.Screen());
         }
 
+        // The carousel's page dots: one a campaign, the one of the centred cell in the palette's key hue.
+        static int ActiveDot(HomeViewController home)
+        {
+            Assert.Equal(2, home.pageDotSprites.Length);
+            Color key = ((ElvatorPalette)UIPaletteController.CurrentPalette).keyHue;
+            return System.Array.FindIndex(home.pageDotSprites, d => d.color.Equals(key));
+        }
+
         [Fact]
-        public void HomeShowsTheFeaturedCampaignsAndACellTapRunsItsCallToAction()
+        public void HomeShowsOneCampaignAtATimeAndASwipeBringsTheNextWhoseCallToActionRuns()
         {
             using AppDriver app = Start();
+            var home = (HomeViewController)app.Top;
             string screen = app.Screen();
             Assert.Contains("Free popcorn", screen);
-            Assert.Contains("Win free films", screen);
+            Assert.DoesNotContain("Win free films", screen);
+            Assert.Equal(0, ActiveDot(home));
 
             app.Tap("BackgroundButton");   // campaign 101: SCREEN
             Assert.IsType<CinemodeViewController>(app.Top);
@@ -64,9 +76,24 @@ namespace Elvator.Tests
             Assert.Contains("Turn cinemode off", app.Screen());
             app.Tap("BackButton");
 
-            GameObject second = Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject).Where(g => g.name == "BackgroundButton").ElementAt(1);
-            UICamera.Notify(second, "OnClick", null);   // campaign 103: SCAN
-            app.Settle();
+            app.Swipe("BackgroundButton", true);
+            screen = app.Screen();
+            Assert.Contains("Win free films", screen);
+            Assert.DoesNotContain("Free popcorn", screen);
+            Assert.Equal(1, ActiveDot(home));
+            app.Tap("BackgroundButton");   // campaign 103: SCAN
+            Assert.IsType<ScanViewController>(app.Top);
+        }
+
+        [Fact]
+        public void TheCarouselRollsOnToTheNextCampaignWhoseCallToActionRuns()
+        {
+            using AppDriver app = Start();
+            var home = (HomeViewController)app.Top;
+            home.period = 2f;   // 30 s on the phone
+            Assert.True(app.RunUntil(() => app.Screen().Contains("Win free films") && !app.Screen().Contains("Free popcorn"), 5f), app.Screen());
+            Assert.Equal(1, ActiveDot(home));
+            app.Tap("BackgroundButton");   // campaign 103: SCAN
             Assert.IsType<ScanViewController>(app.Top);
         }
 

@@ -34,9 +34,10 @@ namespace Elvator.UI.CinemaSelect
         public bool HideNavBarOnShow { get { return false; } }
         #endregion
 
-        protected override void ViewDidLoad()
+        // each time it shows, it starts on the current theme (a choice left with back is dropped)
+        protected override void ViewDidShow()
         {
-            base.ViewDidLoad();
+            base.ViewDidShow();
             _index = Math.Max(0, Array.IndexOf(themeIds, ComRepository.GetAppThemeCOMInstance().GetAppTheme()));
             UpdateLabel();
         }
