@@ -9,7 +9,7 @@ namespace Elvator.Tests
 {
     /// <summary>
     /// Issue 20 through the booted App: the cinema chosen (the app theme) and cinemode reskin the
-    /// app with their palettes; the cinema select opens on the current theme each time.
+    /// app with their palettes, and the theme is worn again at the next start; the cinema select opens on the current theme each time.
     /// </summary>
     [Collection("GameServer")]
     public class ThemeTests
@@ -58,6 +58,9 @@ namespace Elvator.Tests
             Assert.True(UIMasterController.Instance.CinemodeActive);
             Assert.True(Brightness(home.HomeBG.color) < Brightness(night.deepBackground));
             Assert.True(Brightness(cell.FeatureTitle.color) < Brightness(night.primaryCopy));
+
+            app.Restart();   // the theme is kept, cinemode is not
+            Assert.Equal(night.deepBackground, ((HomeViewController)app.Top).HomeBG.color);
         }
 
         [Fact]

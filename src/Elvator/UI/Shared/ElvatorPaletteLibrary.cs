@@ -3,6 +3,7 @@ using UnityEngine;
 
 using JaldaTor.Control;
 using MisaTro.Services;
+using TaldeVex.Backend.Com;
 using Elvator.Services;
 using Elvator.UI.Master;
 
@@ -22,7 +23,8 @@ namespace Elvator.UI.Shared
 
         public UIPaletteController Controller { get; private set; }
 
-        public UIPalette DefaultPalette { get { return defaultPalette; } }
+        // the app starts in the theme kept from the last launch
+        public UIPalette DefaultPalette { get { return GetPalette(ComRepository.GetAppThemeCOMInstance().GetAppTheme()); } }
 
         public void InitWithController(UIPaletteController controller)
         {
