@@ -1,4 +1,4 @@
-// Stand-in for NGUI's touch and input components: UICamera (Notify only: the host's taps), UIButtonColor, UIButton,
+// Stand-in for NGUI's touch and input components: UICamera (Notify and Swipe: the host's taps and swipes), UIButtonColor, UIButton,
 // UIEventListener, UIForwardEvents, UIInput, UIPopupList and UIToggle.
 // Headless: a tap is UICamera.Notify(go, "OnClick", null), a swipe UICamera.Swipe; typing sets UIInput.value, Submit() ends the entry.
 using System.Collections.Generic;
