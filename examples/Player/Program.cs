@@ -1,5 +1,5 @@
 // The host's part: the phone. Instantiates the App prefab, runs the engine's frame loop, prints the visible
-// screen as text after each command and reads commands (tap, type, touch, tilt, gps, back, wait, cue, scan, quit) from stdin.
+// screen as text after each command and reads commands (tap, type, swipe, touch, tilt, gps, back, wait, cue, scan, quit) from stdin.
 // Over the app it prints what the phone shows on top: a shown web view (with its page's links) and a mail composer opened by the last command,
 // and each share that reached the Facebook, Twitter or WeChat stand-in since the last print.
 // Usage: Player [DATA_DIR] [--server HOST:PORT] [--push CUE_ID]   (DATA_DIR: the app's persistent data, default ./playerdata;
@@ -20,7 +20,7 @@ using Vuforia;
 
 public static class Program
 {
-	const string Usage = "commands: tap NAME | type NAME TEXT | touch | tilt DEGREES | tilt flat | gps LAT LON | gps off | back | wait SECONDS | cue ID | scan NAME | quit";
+	const string Usage = "commands: tap NAME | type NAME TEXT | swipe NAME left|right | touch | tilt DEGREES | tilt flat | gps LAT LON | gps off | back | wait SECONDS | cue ID | scan NAME | quit";
 
 	public static int Main(string[] args)
 	{
@@ -109,7 +109,7 @@ public static class Program
 		if (server == null) return;
 		string home = ConfigServer(Resources.Load<TextAsset>("Core/config").text.Split('\n'));
 		var palettes = app.GetComponent<Elvator.UI.Shared.ElvatorPaletteLibrary>();
-		foreach (var palette in new[] { palettes.defaultPalette, palettes.cinemodePalette })
+		foreach (var palette in new[] { palettes.defaultPalette, palettes.cinemodePalette }.Concat(palettes.themePalettes))
 			if (palette.visitSiteURL != null) palette.visitSiteURL = palette.visitSiteURL.Replace(home, server);
 	}
 
@@ -140,6 +140,15 @@ public static class Program
 				if (field == null) { Console.WriteLine("no visible input " + p[0]); return true; }
 				field.value = p.Length > 1 ? p[1] : "";
 				field.Submit();
+				break;
+			}
+			case "swipe":
+			{
+				// the finger moves across six tenths of the screen's width, starting on NAME
+				string[] p = arg.Split(' ');
+				GameObject go = Visible().FirstOrDefault(g => g.name == p[0]);
+				if (go == null || p.Length < 2 || (p[1] != "left" && p[1] != "right")) { Console.WriteLine(go == null ? "no visible " + p[0] : "swipe NAME left|right"); return true; }
+				UICamera.Swipe(go, new Vector2((p[1] == "left" ? -0.6f : 0.6f) * Screen.width, 0f));
 				break;
 			}
 			case "touch":

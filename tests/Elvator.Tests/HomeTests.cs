@@ -7,7 +7,9 @@ using Elvator.UI.Goodies;
 using Elvator.UI.Home;
 using Elvator.UI.Master;
 using Elvator.UI.Scan;
+using Elvator.UI.Shared;
 using Elvator.UI.Social.CouponEntry;
+using JaldaTor.Control;
 using UnityEngine;
 using Xunit;
 
@@ -50,13 +52,23 @@ namespace Elvator.Tests
             Assert.True(app.RunUntil(() => app.Screen().Contains(text)), app.Screen());
         }
 
+        // The carousel's page dots: one a campaign, the one of the centred cell in the palette's key hue.
+        static int ActiveDot(HomeViewController home)
+        {
+            Assert.Equal(2, home.pageDotSprites.Length);
+            Color key = ((ElvatorPalette)UIPaletteController.CurrentPalette).keyHue;
+            return System.Array.FindIndex(home.pageDotSprites, d => d.color.Equals(key));
+        }
+
         [Fact]
-        public void HomeShowsTheFeaturedCampaignsAndACellTapRunsItsCallToAction()
+        public void HomeShowsOneCampaignAtATimeAndASwipeBringsTheNextWhoseCallToActionRuns()
         {
             using AppDriver app = Start();
+            var home = (HomeViewController)app.Top;
             string screen = app.Screen();
             Assert.Contains("Free popcorn", screen);
-            Assert.Contains("Win free films", screen);
+            Assert.DoesNotContain("Win free films", screen);
+            Assert.Equal(0, ActiveDot(home));
 
             app.Tap("BackgroundButton");   // campaign 101: SCREEN
             Assert.IsType<CinemodeViewController>(app.Top);
@@ -65,9 +77,24 @@ namespace Elvator.Tests
             Assert.Contains("Turn cinemode off", app.Screen());
             app.Tap("BackButton");
 
-            GameObject second = Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject).Where(g => g.name == "BackgroundButton").ElementAt(1);
-            UICamera.Notify(second, "OnClick", null);   // campaign 103: SCAN
-            app.Settle();
+            app.Swipe("BackgroundButton", true);
+            screen = app.Screen();
+            Assert.Contains("Win free films", screen);
+            Assert.DoesNotContain("Free popcorn", screen);
+            Assert.Equal(1, ActiveDot(home));
+            app.Tap("BackgroundButton");   // campaign 103: SCAN
+            Assert.IsType<ScanViewController>(app.Top);
+        }
+
+        [Fact]
+        public void TheCarouselRollsOnToTheNextCampaignWhoseCallToActionRuns()
+        {
+            using AppDriver app = Start();
+            var home = (HomeViewController)app.Top;
+            home.period = 2f;   // 30 s on the phone
+            Assert.True(app.RunUntil(() => app.Screen().Contains("Win free films") && !app.Screen().Contains("Free popcorn"), 5f), app.Screen());
+            Assert.Equal(1, ActiveDot(home));
+            app.Tap("BackgroundButton");   // campaign 103: SCAN
             Assert.IsType<ScanViewController>(app.Top);
         }
 
@@ -88,6 +115,27 @@ namespace Elvator.Tests
             Assert.Contains("Enter with your e-mail address.", app.Screen());
             app.Tap("BackButton");
             Assert.Contains("Win a year of films\nAvailable", app.Screen());
+        }
+
+        [Fact]
+        public void AGoodieSwipedLeftIsDeletedAndStaysGoneAfterASecondStart()
+        {
+            using AppDriver app = Start();
+            Unlock(app, "4711", "Free popcorn");
+            app.Tap("DoubleButtonRight");
+            app.Tap("Goodies_CloneButton");
+            // the shared server's basket may hold other items too: the cell of this one
+            int Cells() => Object.FindObjectsOfType<GoodiesCellViewController>().Count(c => c.IsViewLoaded && c.TitleLabel.text == "Free popcorn");
+            int before = Cells();
+            GoodiesCellViewController cell = Object.FindObjectsOfType<GoodiesCellViewController>().First(c => c.IsViewLoaded && c.TitleLabel.text == "Free popcorn");
+            UICamera.Swipe(cell.SlideContainer.gameObject, new Vector2(-300f, 0f));
+            app.Settle();
+            app.Tap("DeleteButton");
+            Assert.Equal(before - 1, Cells());
+
+            app.Restart();
+            app.Tap("Goodies_CloneButton");
+            Assert.Equal(before - 1, Cells());
         }
 
         [Fact]
