@@ -126,6 +126,18 @@ namespace Elvator.Tests
         }
 
         [Fact]
+        public void DateOfBirthAndGenderFromSettingsReturnToSettingsOnConfirm()
+        {
+            using AppDriver app = OpenSettings(fixture);
+            app.Tap("DateOfBirthButton");
+            app.Tap("ConfirmButton");
+            Assert.True(app.Top is Elvator.UI.Settings.SettingsViewController && app.Visible("GenderButton"), app.Screen());
+            app.Tap("GenderButton");
+            app.Tap("MaleButton");
+            Assert.True(app.Top is Elvator.UI.Settings.SettingsViewController && app.Visible("GenderButton"), app.Screen());
+        }
+
+        [Fact]
         public void SoundTurnedOffStaysOffAfterARestart()
         {
             using AppDriver app = OpenSettings(fixture);

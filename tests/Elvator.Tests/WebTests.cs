@@ -127,5 +127,17 @@ namespace Elvator.Tests
             shown.Tap("LocateButton");
             Assert.True(shown.Visible("SearchField"), shown.Screen());
         }
+
+        [Fact]
+        public void LocationFromTheMenuReturnsHomeOnceACityIsPicked()
+        {
+            using var app = new AppDriver(fixture, config: "CoreController.ShowLocateMenu=true\nCityPicker.LocationSelection.Enabled=true");
+            AccountTests.PastFirstLaunch(app);
+            app.Tap("BurgerButton");
+            app.Tap("LocateButton");
+            app.Tap("ManualEntryButton");
+            app.Tap("TopCity2");
+            Assert.True(app.RunUntil(() => app.Top is Elvator.UI.Home.HomeViewController && !app.Visible("LocateMeButton")), app.Screen());
+        }
     }
 }

@@ -93,10 +93,10 @@ namespace Elvator.UI.Settings
 
         #region Account actions
         [UIAction("DateOfBirthPressed")]
-        public void DateOfBirthPressed() { UIMasterController.Instance.GoToDateOfBirth(null); }
+        public void DateOfBirthPressed() { UIMasterController.Instance.GoToDateOfBirth(NavController.Pop); }
 
         [UIAction("GenderPressed")]
-        public void GenderPressed() { UIMasterController.Instance.GoToGender(null); }
+        public void GenderPressed() { UIMasterController.Instance.GoToGender(NavController.Pop); }
 
         [UIAction("SignInPressed")]
         public void SignInPressed() { NavController.Push((INavBarStackable)UIControllerLibrary.Instance.SignIn.Controller); }
