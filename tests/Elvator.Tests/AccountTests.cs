@@ -82,7 +82,7 @@ namespace Elvator.Tests
             CreateAccount(email, "secret1").Dispose();
             using AppDriver app = OpenSettings(fixture);
             app.Tap("SignInButton");
-            Submit(app, email, "wrong99", "Account not created");
+            Submit(app, email, "wrong99", "Not signed in");
             Submit(app, email, "secret1", "Signed in");
             Assert.True(Shows(app, "Change password"), app.Screen());
         }

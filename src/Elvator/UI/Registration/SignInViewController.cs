@@ -76,7 +76,7 @@ namespace Elvator.UI.Registration
             {
                 case "INVALID_EMAIL_ADDRESS": key = "#PopupCreateAccountInvalidInputEmail"; break;
                 case "INVALID_LOGIN_DETAILS":
-                case "PLAYER_NOT_FOUND": key = "#PopupCreateAccountInvalidLoginDetails"; break;
+                case "PLAYER_NOT_FOUND": key = "#PopupSignInInvalidLoginDetails"; break;
                 case "NOT_INITIALIZED":
                 case "LOGIC_FAILURE":
                 case "REQUEST_ERROR":
