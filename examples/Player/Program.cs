@@ -1,6 +1,7 @@
 // The host's part: the phone. Instantiates the App prefab, runs the engine's frame loop, prints the visible
 // screen as text after each command and reads commands (tap, type, touch, tilt, back, wait, cue, scan, quit) from stdin.
-// Over the app it prints what the phone shows on top: a shown web view and a mail composer opened by the last command.
+// Over the app it prints what the phone shows on top: a shown web view and a mail composer opened by the last command,
+// and [vibrate] when the last command made the phone vibrate.
 // Usage: Player [DATA_DIR] [--server HOST:PORT]   (DATA_DIR: the app's persistent data, default ./playerdata)
 using System;
 using System.Collections.Concurrent;
@@ -88,11 +89,12 @@ public static class Program
 		File.WriteAllLines(file, kept);
 	}
 
-	static int mailShown;
+	static int mailShown, vibrationsShown;
 
 	static bool Run(string command, string arg)
 	{
 		lock (EmailComposer.Opened) mailShown = EmailComposer.Opened.Count;
+		vibrationsShown = EngineHost.VibrateCount;
 		switch (command)
 		{
 			case "quit":
@@ -190,6 +192,7 @@ public static class Program
 			string[] m = mail.Substring(5).Split(", ", 3);
 			sb.AppendLine("[mail " + m[0] + ": " + (m.Length > 1 ? m[1] : "") + "]");
 		}
+		if (EngineHost.VibrateCount > vibrationsShown) sb.AppendLine("[vibrate]");
 		return sb.ToString();
 	}
 

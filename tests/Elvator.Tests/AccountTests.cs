@@ -138,6 +138,23 @@ namespace Elvator.Tests
         }
 
         [Fact]
+        public void AnUnlockVibratesOnlyWhileVibrateIsOn()
+        {
+            using AppDriver app = new AppDriver(fixture);
+            PastFirstLaunch(app);
+            int vibrations = UnityEngine.EngineHost.VibrateCount;
+            Assert.True(app.Cue("4711") && Shows(app, "Show this coupon at the counter."), app.Screen());
+            Assert.Equal(vibrations + 1, UnityEngine.EngineHost.VibrateCount);
+            app.Tap("DoubleButtonRight");
+            app.Tap("BurgerButton");
+            app.Tap("SettingsButton");
+            app.Tap("VibrateButton");
+            app.Back();
+            Assert.True(app.Cue("4711") && Shows(app, "Show this coupon at the counter."), app.Screen());
+            Assert.Equal(vibrations + 1, UnityEngine.EngineHost.VibrateCount);
+        }
+
+        [Fact]
         public void SoundTurnedOffStaysOffAfterARestart()
         {
             using AppDriver app = OpenSettings(fixture);

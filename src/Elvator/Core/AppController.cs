@@ -152,9 +152,12 @@ namespace Elvator.Core
             return _networkMonitor != null && _networkMonitor.IsInternetConnected();
         }
 
+        /// <summary>Vibrates the phone when config enables vibration and the player's settings have it on.</summary>
         public void Vibrate()
         {
-            Handheld.Vibrate();
+            SettingsCom settings = ComRepository.GetSettingsCOMInstance();
+            if (settings.VibrateEnabled && settings.VibrateOn)
+                Handheld.Vibrate();
         }
 
         /// <summary>Version, device and player id, appended to feedback e-mails.</summary>

@@ -6,6 +6,7 @@ using System.Text;
 using UnityEngine;
 
 using Elvator.Business.Domain.Model.PathFollowingGame;
+using Elvator.Core;
 
 namespace Elvator.UI.Games.PathFollowing
 {
@@ -147,7 +148,7 @@ namespace Elvator.UI.Games.PathFollowing
 		/// The error is 0 within PlayMinError degrees of the track and grows to 1 at PlayMaxError;
 		/// a tick scores PlayScoreFactor * (1 - error) / TICKS_PER_SECOND, so a perfect second is
 		/// worth PlayScoreFactor. An invalid tilt scores nothing. Going past PlayVibrationThreshold
-		/// vibrates the phone once.
+		/// vibrates the phone once (AppController.Vibrate: if the settings let it).
 		/// </summary>
 		void PlayTick(float angle, bool isInvalidTilt)
 		{
@@ -161,7 +162,7 @@ namespace Elvator.UI.Games.PathFollowing
 				bool over = !isInvalidTilt && deviation > gameDefinition.PlayVibrationThreshold;
 				if (over && !overVibrationThreshold)
 				{
-					Handheld.Vibrate();
+					AppController.Instance.Vibrate();
 				}
 				overVibrationThreshold = over;
 			}
