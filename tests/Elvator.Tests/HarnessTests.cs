@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using Elvator.Business.Tests.Integration;
 using GameServer;
 using MisaTro.Tests.Integration;
@@ -71,7 +73,9 @@ namespace Elvator.Tests
         public void WebAndCampaignsJsonTestsPassAgainstTheGameServer()
         {
             WebAdapterTest.testUrl = host + "/game-engine/region/getRegion";
-            GetCampaignsJsonTest.testUrl = campaignsUrl.Replace("http://devtest.example", host);
+            // the application id of a device the server knows, in place of the placeholder
+            string appId = (string)JsonNode.Parse(new HttpClient().GetStringAsync(host + "/game-engine/player/getApplicationId?udid=harness").Result)["ApplicationId"];
+            GetCampaignsJsonTest.testUrl = campaignsUrl.Replace("http://devtest.example", host).Replace("YOUR_APPLICATION_ID", appId);
 
             Assert.True(RunTest<WebAdapterTest>().IsSuccess);
             Assert.True(RunTest<GetCampaignsJsonTest>().IsSuccess);
@@ -88,6 +92,17 @@ namespace Elvator.Tests
             WebAdapterTest.testUrl = prefix;
 
             UnityTest.TestResult result = RunTest<WebAdapterTest>();
+            Assert.NotNull(result);
+            Assert.False(result.IsSuccess);
+        }
+
+        [Fact]
+        public void CampaignsJsonTestFailsWhenNoCampaignComesBack()
+        {
+            // an application id the server does not know: the reply is an error, with no campaign
+            GetCampaignsJsonTest.testUrl = campaignsUrl.Replace("http://devtest.example", host);
+
+            UnityTest.TestResult result = RunTest<GetCampaignsJsonTest>();
             Assert.NotNull(result);
             Assert.False(result.IsSuccess);
         }

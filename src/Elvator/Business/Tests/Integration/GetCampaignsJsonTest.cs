@@ -62,6 +62,10 @@ namespace Elvator.Business.Tests.Integration
   		    		   
 		   // Verify that the right type was created
 		   Assert.That(response is GetCampaignsUpdateResponse);
+
+		   // Verify that campaigns came back (an error reply has none)
+		   var update = ((GetCampaignsUpdateResponse)response).CampaignsUpdate;
+		   Assert.That(update != null && update.CampaignInfo != null && update.CampaignInfo.Count > 0);
       }
       #endregion
    }
