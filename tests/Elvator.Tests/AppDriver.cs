@@ -75,8 +75,8 @@ namespace Elvator.Tests
         /// <summary>
         /// What a new process would have: the engine emptied (EngineHost.Reset), and the app's static
         /// singletons dropped, to be made again on first use: every static field of ControllerRepository
-        /// and ComRepository, each static `instance` field whose type is its own class (NotificationCenter
-        /// with its observers, the native managers, the UI roots), and the native listeners' object names.
+        /// and ComRepository, each static field whose type is its own class or an array of it (NotificationCenter
+        /// with its observers, the native managers, the UI roots), the native listeners' object names, and Umeng's init flag.
         /// </summary>
         public static void ResetApp()
         {
@@ -90,8 +90,9 @@ namespace Elvator.Tests
             foreach (Type type in typeof(Elvator.Core.AppController).Assembly.GetTypes())
                 foreach (FieldInfo field in type.GetFields(Statics))
                     if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.IsValueType && field.FieldType != typeof(object)
-                        && (repositories.Contains(type) || field.FieldType.IsAssignableFrom(type) || field.Name == "listenerCallbackRefName"))
+                        && (repositories.Contains(type) || field.FieldType.IsAssignableFrom(type) || field.FieldType == type.MakeArrayType() || field.Name == "listenerCallbackRefName"))
                         field.SetValue(null, null);
+            typeof(UmengServiceManager).GetField("inited", Statics).SetValue(null, false);
         }
 
         #region Commands

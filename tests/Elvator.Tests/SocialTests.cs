@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using AndroidPlugins;
 using Elvator.Business.Com;
 using StandIns;
 using TaldeVex.Backend.Com;
@@ -133,6 +134,28 @@ namespace Elvator.Tests
             AtHome(app);
             app.Tap("BackgroundButton");
             Assert.Contains("view(UA-00000000-1, FeatureItem/Free popcorn/0/SCREEN)", EasyAnalytics.Sent.Skip(google));
+        }
+
+        [Fact]
+        public void EachScreenShownSendsItsPageName()
+        {
+            int google = EasyAnalytics.Sent.Count;
+            using var app = new AppDriver(fixture);
+            AtHome(app);
+            Assert.Contains("view(UA-00000000-1, OnboardingWelcome)", EasyAnalytics.Sent.Skip(google));
+            Assert.Contains("view(UA-00000000-1, Home)", EasyAnalytics.Sent.Skip(google));
+        }
+
+        [Fact]
+        public void UmengStartsWithTheConfigsKeysOnlyWhereConfigEnablesIt()
+        {
+            int umeng = UmengNativePlugin.Calls.Count;
+            using (new AppDriver(fixture, config: "AnalyticsController.Services=GOOGLE"))
+                Assert.DoesNotContain(UmengNativePlugin.Calls.Skip(umeng), c => c.StartsWith("initUmengServices"));
+            using var app = new AppDriver(fixture);
+            AtHome(app);
+            Assert.Contains("initUmengServices(000000000000000000000000, ELVATOR)", UmengNativePlugin.Calls.Skip(umeng));
+            Assert.Contains("analyticsOnPageStart(Home)", UmengNativePlugin.Calls.Skip(umeng));
         }
     }
 }

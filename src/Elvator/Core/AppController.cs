@@ -60,6 +60,7 @@ namespace Elvator.Core
             coreController.Initialize();
             ControllerRepository.RegisterCoreController(coreController);
             localization.ChangeLocalization(ControllerRepository.GetConfigControllerInstance().languageName);
+            InitUmeng(ControllerRepository.GetConfigControllerInstance());
 
             NotificationCenter.AddObserver(OnAppUpdateAvailable, typeof(ElvatorNotification.AppUpdateAvailable));
 
@@ -68,6 +69,7 @@ namespace Elvator.Core
             coreController.InitBasketSynch();
             ControllerRepository.GetSoundCueControllerInstance();
             ComRepository.GetContentUnlockedCOMInstance();
+            ComRepository.GetAnalyticsCOMInstance();
             ControllerRepository.GetPushNotificationControllerInstance().RegisterForPush();
 
             UIMasterController master = GetComponent<UIMasterController>() ?? FindObjectOfType<UIMasterController>();
@@ -89,6 +91,14 @@ namespace Elvator.Core
                     master.GoFirstPage();
                 });
             });
+        }
+
+        /// <summary>Starts Umeng where config enables it, as an analytics or a push service, with its keys from config.</summary>
+        static void InitUmeng(ConfigController config)
+        {
+            string services = config.GetConfigValueText("AnalyticsController.Services") + "," + config.GetConfigValueText("PushNotificationController.Notification.Android.Server");
+            if (services.ToUpperInvariant().Contains("UMENG"))
+                UmengServiceManager.initUmengServices(config.GetConfigValueText("Umeng.AppKey"), config.GetConfigValueText("Umeng.MessageSecret"), config.GetConfigValueText("Umeng.Channel"));
         }
 
         T Adapter<T>() where T : Component

@@ -1,4 +1,5 @@
-// Stands in for the EasyAnalytics (Google Analytics) plug-in: every hit the app sends is kept, in order, in EasyAnalytics.Sent.
+// Stands in for the EasyAnalytics (Google Analytics) plug-in: every hit the app sends is kept, in order, in EasyAnalytics.Sent,
+// and written to the app's log as "[analytics] view(TRACKING_ID, PAGE)" and the like.
 using System.Collections.Generic;
 using StandIns;
 
@@ -9,9 +10,9 @@ public class EasyAnalytics
     string trackingId;
 
     public void trackerWithTrackingId(string trackingId) => this.trackingId = trackingId;
-    public void sendEventWith(string category, string action, string label, long value) => TestUser.Record(Sent, "event", trackingId, category, action, label, value);
-    public void setCustomDimension(int index, string value) => TestUser.Record(Sent, "dimension", trackingId, index, value);
-    public void sendView(string screen) => TestUser.Record(Sent, "view", trackingId, screen);
-    public void setStartSession(bool start) => TestUser.Record(Sent, "session", trackingId, start ? "start" : "end");
-    public void sendException(string description, bool fatal) => TestUser.Record(Sent, "exception", trackingId, description, fatal);
+    public void sendEventWith(string category, string action, string label, long value) => TestUser.Hit(Sent, "analytics", "event", trackingId, category, action, label, value);
+    public void setCustomDimension(int index, string value) => TestUser.Hit(Sent, "analytics", "dimension", trackingId, index, value);
+    public void sendView(string screen) => TestUser.Hit(Sent, "analytics", "view", trackingId, screen);
+    public void setStartSession(bool start) => TestUser.Hit(Sent, "analytics", "session", trackingId, start ? "start" : "end");
+    public void sendException(string description, bool fatal) => TestUser.Hit(Sent, "analytics", "exception", trackingId, description, fatal);
 }

@@ -1,6 +1,7 @@
 // Stands in for the push-notification Java plug-ins (com.jalnomex...PushNotificationListener for GCM,
 // com.obdatec...UmengNativePlugin for Umeng push, analytics and Weibo): registration answers the device's push token through
-// UnitySendMessage as "SUCCESS|<token>", unregistration as "SUCCESS"; Umeng analytics calls and shares are kept in UmengNativePlugin.Calls.
+// UnitySendMessage as "SUCCESS|<token>", unregistration as "SUCCESS"; Umeng analytics calls and shares are kept in UmengNativePlugin.Calls,
+// and each analytics call is written to the app's log as "[umeng] analyticsOnPageStart(PAGE)" and the like.
 using System.Collections.Generic;
 using StandIns;
 using UnityEngine;
@@ -50,15 +51,15 @@ namespace AndroidPlugins
             PushToken.Drop();
             EngineHost.SendMessage(objectName, callbackMethod, "SUCCESS");
         }
-        public static void analyticsOnResume() => TestUser.Record(Calls, "analyticsOnResume");
-        public static void analyticsOnPause() => TestUser.Record(Calls, "analyticsOnPause");
-        public static void analyticsOnPageStart(string page) => TestUser.Record(Calls, "analyticsOnPageStart", page);
-        public static void analyticsOnPageEnd(string page) => TestUser.Record(Calls, "analyticsOnPageEnd", page);
-        public static void analyticsOnEvent(string eventId) => TestUser.Record(Calls, "analyticsOnEvent", eventId);
-        public static void analyticsOnEventWithAttributes(string eventId, string attributesJson) => TestUser.Record(Calls, "analyticsOnEventWithAttributes", eventId, attributesJson);
-        public static void analyticsOnEventWithAttributesAndValue(string eventId, string attributesJson, long value) => TestUser.Record(Calls, "analyticsOnEventWithAttributesAndValue", eventId, attributesJson, value);
-        public static void analyticsOnError(string error) => TestUser.Record(Calls, "analyticsOnError", error);
-        public static void analyticsOnEventWithValue(string eventId, long value) => TestUser.Record(Calls, "analyticsOnEventWithValue", eventId, value);
+        public static void analyticsOnResume() => TestUser.Hit(Calls, "umeng", "analyticsOnResume");
+        public static void analyticsOnPause() => TestUser.Hit(Calls, "umeng", "analyticsOnPause");
+        public static void analyticsOnPageStart(string page) => TestUser.Hit(Calls, "umeng", "analyticsOnPageStart", page);
+        public static void analyticsOnPageEnd(string page) => TestUser.Hit(Calls, "umeng", "analyticsOnPageEnd", page);
+        public static void analyticsOnEvent(string eventId) => TestUser.Hit(Calls, "umeng", "analyticsOnEvent", eventId);
+        public static void analyticsOnEventWithAttributes(string eventId, string attributesJson) => TestUser.Hit(Calls, "umeng", "analyticsOnEventWithAttributes", eventId, attributesJson);
+        public static void analyticsOnEventWithAttributesAndValue(string eventId, string attributesJson, long value) => TestUser.Hit(Calls, "umeng", "analyticsOnEventWithAttributesAndValue", eventId, attributesJson, value);
+        public static void analyticsOnError(string error) => TestUser.Hit(Calls, "umeng", "analyticsOnError", error);
+        public static void analyticsOnEventWithValue(string eventId, long value) => TestUser.Hit(Calls, "umeng", "analyticsOnEventWithValue", eventId, value);
         public static void shareToWeibo(string text, string imageUrl, string objectName) => TestUser.Record(Calls, "shareToWeibo", text, imageUrl);
         public static void linkWithWeibo(bool isWeiboLinked, string objectName) => TestUser.Record(Calls, "linkWithWeibo", isWeiboLinked);
     }

@@ -18,5 +18,12 @@ namespace StandIns
         {
             lock (log) log.Add(call + "(" + string.Join(", ", args) + ")");
         }
+
+        /// <summary>Records a hit an analytics stand-in was sent, and writes it to the app's log as "[service] call(args)".</summary>
+        internal static void Hit(List<string> log, string service, string call, params object[] args)
+        {
+            Record(log, call, args);
+            UnityEngine.Debug.Log("[" + service + "] " + call + "(" + string.Join(", ", args) + ")");
+        }
     }
 }

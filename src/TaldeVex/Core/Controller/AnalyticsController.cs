@@ -18,6 +18,7 @@ namespace TaldeVex.Core.Controller
     {
         private const string CONFIG_KEY_SERVICES = "AnalyticsController.Services";
         private const string CONFIG_KEY_TRACKING_ID = "AnalyticsController.TrackingId";
+        private const string CONFIG_KEY_PAGE_NAMES = "AnalyticsController.PageNames";
 
         private IAnalyticsManager manager;
         private bool managerBuilt;
@@ -26,7 +27,8 @@ namespace TaldeVex.Core.Controller
         private static bool sending;
 
         /// <summary>
-        /// View identifiers (JalnomexNotification.AnalyticsEventOccured) to page names.
+        /// View identifiers (JalnomexNotification.AnalyticsEventOccured) to page names, from the
+        /// config's AnalyticsController.PageNames (Class:Page,...), filled when the manager is built.
         /// </summary>
         public Dictionary<string, string> mappingValues = new Dictionary<string, string>();
 
@@ -59,6 +61,12 @@ namespace TaldeVex.Core.Controller
                         AnalyticsService service;
                         if (Enum.TryParse(name, true, out service))
                             services.Add(service);
+                    }
+                    foreach (string pair in (config.GetConfigValueText(CONFIG_KEY_PAGE_NAMES) ?? string.Empty).Split(','))
+                    {
+                        string[] names = pair.Split(':');
+                        if (names.Length == 2)
+                            mappingValues[names[0].Trim()] = names[1].Trim();
                     }
                     string deviceId = ControllerRepository.GetDeviceControllerInstance().GetUniqueDeviceId();
                     manager = AnalyticsManager.GetInstance(config.GetConfigValueText(CONFIG_KEY_TRACKING_ID), deviceId, null, services);
