@@ -45,6 +45,25 @@ namespace Elvator.Tests
         }
 
         [Fact]
+        public void AnUpdateOfferedAtTheFirstLaunchWaitsForTheFirstPage()
+        {
+            using var app = new AppDriver(fixture);
+            // what PlayerController posts when the client sync offers an update
+            MisaTro.Services.NotificationCenter.PostNotification(new Elvator.Services.ElvatorNotification.AppUpdateAvailable
+            {
+                sender = this, state = TaldeVex.Domain.Model.ClientUpdateState.UPDATE, message = "A new version is out.",
+                url = "http://127.0.0.1:" + fixture.Port + "/site/index.html"
+            });
+            app.Settle();
+            Assert.DoesNotContain("A new version is out.", app.Screen());
+            app.PastFirstLaunch();
+            AssertAtHome(app);
+            Assert.True(app.RunUntil(() => app.Screen().Contains("A new version is out.")), app.Screen());
+            app.Tap("DoubleButtonLeft");
+            Assert.True(app.RunUntil(() => UniWebView.Live.Any(w => w.Showing && w.url.EndsWith("/site/index.html"))), app.Screen());
+        }
+
+        [Fact]
         public void AppStartsWithoutTheServer()
         {
             using var app = new AppDriver(fixture, online: false);

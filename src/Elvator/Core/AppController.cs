@@ -35,6 +35,8 @@ namespace Elvator.Core
 
         bool _firstLaunch;
         NetworkMonitor _networkMonitor;
+        bool _firstPageReached;
+        Action _updatePopup;
 
         #region Start
         void Awake()
@@ -89,6 +91,8 @@ namespace Elvator.Core
                     master.ShowNavBar();
                     master.ShowTabMenu(true);
                     master.GoFirstPage();
+                    _firstPageReached = true;
+                    ShowUpdatePopup();
                 });
             });
         }
@@ -118,11 +122,23 @@ namespace Elvator.Core
             var note = (ElvatorNotification.AppUpdateAvailable)notification;
             ThreadMarshaller.Instance.CallMethodOnUIThread(new MarshallableAction("AppController.OnAppUpdateAvailable", () =>
             {
-                if (note.state == ClientUpdateState.FORCE_UPDATE)
-                    UIMasterController.Instance.ShowForcedUpdatePopup(note.message, note.url);
-                else if (note.state == ClientUpdateState.UPDATE)
-                    UIMasterController.Instance.ShowUpdatePopup(note.message, note.url);
+                _updatePopup = () =>
+                {
+                    if (note.state == ClientUpdateState.FORCE_UPDATE)
+                        UIMasterController.Instance.ShowForcedUpdatePopup(note.message, note.url);
+                    else if (note.state == ClientUpdateState.UPDATE)
+                        UIMasterController.Instance.ShowUpdatePopup(note.message, note.url);
+                };
+                if (_firstPageReached) ShowUpdatePopup();
             }), false);
+        }
+
+        // The popup, and the page behind its OK, need the nav bar: they wait for the first page.
+        void ShowUpdatePopup()
+        {
+            Action show = _updatePopup;
+            _updatePopup = null;
+            if (show != null) show();
         }
         #endregion
 
