@@ -1,7 +1,7 @@
 // The host's part: the phone. Instantiates the App prefab, runs the engine's frame loop, prints the visible
 // screen as text after each command and reads commands (tap, type, swipe, touch, tilt, gps, back, wait, cue, scan, quit) from stdin.
 // Over the app it prints what the phone shows on top: a shown web view (with its page's links) and a mail composer opened by the last command,
-// and each share that reached the Facebook, Twitter or WeChat stand-in since the last print.
+// and each share that reached the Facebook, Twitter or WeChat stand-in since the last print, and [vibrate] when the last command made the phone vibrate.
 // Usage: Player [DATA_DIR] [--server HOST:PORT] [--push CUE_ID]   (DATA_DIR: the app's persistent data, default ./playerdata;
 // --push: the app opened from a tapped push notification carrying trigger cue CUE_ID)
 using System;
@@ -113,11 +113,12 @@ public static class Program
 			if (palette.visitSiteURL != null) palette.visitSiteURL = palette.visitSiteURL.Replace(home, server);
 	}
 
-	static int mailShown;
+	static int mailShown, vibrationsShown;
 
 	static bool Run(string command, string arg)
 	{
 		lock (EmailComposer.Opened) mailShown = EmailComposer.Opened.Count;
+		vibrationsShown = EngineHost.VibrateCount;
 		switch (command)
 		{
 			case "quit":
@@ -260,6 +261,7 @@ public static class Program
 			sb.AppendLine("[mail " + m[0] + ": " + (m.Length > 1 ? m[1] : "") + "]");
 		}
 		AppendShares(sb);
+		if (EngineHost.VibrateCount > vibrationsShown) sb.AppendLine("[vibrate]");
 		return sb.ToString();
 	}
 

@@ -82,7 +82,7 @@ namespace Elvator.Tests
             CreateAccount(email, "secret1").Dispose();
             using AppDriver app = OpenSettings(fixture);
             app.Tap("SignInButton");
-            Submit(app, email, "wrong99", "Account not created");
+            Submit(app, email, "wrong99", "Not signed in");
             Submit(app, email, "secret1", "Signed in");
             Assert.True(Shows(app, "Change password"), app.Screen());
         }
@@ -123,6 +123,35 @@ namespace Elvator.Tests
             app.Type("EmailInput", email);
             app.Tap("SubmitButton");
             Assert.True(Shows(app, "E-mail sent"), app.Screen());
+        }
+
+        [Fact]
+        public void DateOfBirthAndGenderFromSettingsReturnToSettingsOnConfirm()
+        {
+            using AppDriver app = OpenSettings(fixture);
+            app.Tap("DateOfBirthButton");
+            app.Tap("ConfirmButton");
+            Assert.True(app.Top is Elvator.UI.Settings.SettingsViewController && app.Visible("GenderButton"), app.Screen());
+            app.Tap("GenderButton");
+            app.Tap("MaleButton");
+            Assert.True(app.Top is Elvator.UI.Settings.SettingsViewController && app.Visible("GenderButton"), app.Screen());
+        }
+
+        [Fact]
+        public void AnUnlockVibratesOnlyWhileVibrateIsOn()
+        {
+            using AppDriver app = new AppDriver(fixture);
+            PastFirstLaunch(app);
+            int vibrations = UnityEngine.EngineHost.VibrateCount;
+            Assert.True(app.Cue("4711") && Shows(app, "Show this coupon at the counter."), app.Screen());
+            Assert.Equal(vibrations + 1, UnityEngine.EngineHost.VibrateCount);
+            app.Tap("DoubleButtonRight");
+            app.Tap("BurgerButton");
+            app.Tap("SettingsButton");
+            app.Tap("VibrateButton");
+            app.Back();
+            Assert.True(app.Cue("4711") && Shows(app, "Show this coupon at the counter."), app.Screen());
+            Assert.Equal(vibrations + 1, UnityEngine.EngineHost.VibrateCount);
         }
 
         [Fact]

@@ -76,7 +76,7 @@ namespace Elvator.Tests
         }
 
         [Fact]
-        public void ADataFileNamingANewerClientVersionBringsUpTheUpdatePopup()
+        public void ADataFileNamingANewerClientVersionOffersTheUpdateOnceTheFirstPageIsReached()
         {
             // the example data, naming a client version above the config's 1.4
             string data = Path.Combine(Path.GetTempPath(), "elvator-update-" + Guid.NewGuid().ToString("N") + ".json");
@@ -86,11 +86,22 @@ namespace Elvator.Tests
             fixture.Detach();
             using var server = new GameServerFixture(data);
             using var app = new AppDriver(server);
+            const string offer = "A new version of Elvator is out.";
+            string site = "http://127.0.0.1:" + server.Port + "/site/index.html";
+            // the first launch: not over the onboarding, but once home is reached
+            app.Wait(1f);
+            app.Settle();
+            Assert.DoesNotContain(offer, app.Screen());
             app.PastFirstLaunch();
-            app.Restart();
-            Assert.True(app.RunUntil(() => app.Screen().Contains("A new version of Elvator is out.")), app.Screen());
+            AssertAtHome(app);
+            Assert.True(app.RunUntil(() => app.Screen().Contains(offer)), app.Screen());
             app.Tap("DoubleButtonLeft");
-            Assert.True(app.RunUntil(() => UniWebView.Live.Any(w => w.Showing && w.url == "http://127.0.0.1:" + server.Port + "/site/index.html")), app.Screen());
+            Assert.True(app.RunUntil(() => UniWebView.Live.Any(w => w.Showing && w.url == site)), app.Screen());
+            // a second start: at once
+            app.Restart();
+            Assert.True(app.RunUntil(() => app.Screen().Contains(offer)), app.Screen());
+            app.Tap("DoubleButtonLeft");
+            Assert.True(app.RunUntil(() => UniWebView.Live.Any(w => w.Showing && w.url == site)), app.Screen());
         }
     }
 }

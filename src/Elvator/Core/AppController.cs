@@ -35,6 +35,8 @@ namespace Elvator.Core
 
         bool _firstLaunch;
         NetworkMonitor _networkMonitor;
+        bool _firstPageReached;
+        Action _updatePopup;
 
         #region Start
         void Awake()
@@ -60,6 +62,7 @@ namespace Elvator.Core
             coreController.Initialize();
             ControllerRepository.RegisterCoreController(coreController);
             localization.ChangeLocalization(ControllerRepository.GetConfigControllerInstance().languageName);
+            InitUmeng(ControllerRepository.GetConfigControllerInstance());
 
             NotificationCenter.AddObserver(OnAppUpdateAvailable, typeof(ElvatorNotification.AppUpdateAvailable));
 
@@ -68,6 +71,7 @@ namespace Elvator.Core
             coreController.InitBasketSynch();
             ControllerRepository.GetSoundCueControllerInstance();
             ComRepository.GetContentUnlockedCOMInstance();
+            ComRepository.GetAnalyticsCOMInstance();
             ControllerRepository.GetPushNotificationControllerInstance().RegisterForPush();
 
             UIMasterController master = GetComponent<UIMasterController>() ?? FindObjectOfType<UIMasterController>();
@@ -87,8 +91,18 @@ namespace Elvator.Core
                     master.ShowNavBar();
                     master.ShowTabMenu(true);
                     master.GoFirstPage();
+                    _firstPageReached = true;
+                    ShowUpdatePopup();
                 });
             });
+        }
+
+        /// <summary>Starts Umeng where config enables it, as an analytics or a push service, with its keys from config.</summary>
+        static void InitUmeng(ConfigController config)
+        {
+            string services = config.GetConfigValueText("AnalyticsController.Services") + "," + config.GetConfigValueText("PushNotificationController.Notification.Android.Server");
+            if (services.ToUpperInvariant().Contains("UMENG"))
+                UmengServiceManager.initUmengServices(config.GetConfigValueText("Umeng.AppKey"), config.GetConfigValueText("Umeng.MessageSecret"), config.GetConfigValueText("Umeng.Channel"));
         }
 
         T Adapter<T>() where T : Component
@@ -108,11 +122,23 @@ namespace Elvator.Core
             var note = (ElvatorNotification.AppUpdateAvailable)notification;
             ThreadMarshaller.Instance.CallMethodOnUIThread(new MarshallableAction("AppController.OnAppUpdateAvailable", () =>
             {
-                if (note.state == ClientUpdateState.FORCE_UPDATE)
-                    UIMasterController.Instance.ShowForcedUpdatePopup(note.message, note.url);
-                else if (note.state == ClientUpdateState.UPDATE)
-                    UIMasterController.Instance.ShowUpdatePopup(note.message, note.url);
+                _updatePopup = () =>
+                {
+                    if (note.state == ClientUpdateState.FORCE_UPDATE)
+                        UIMasterController.Instance.ShowForcedUpdatePopup(note.message, note.url);
+                    else if (note.state == ClientUpdateState.UPDATE)
+                        UIMasterController.Instance.ShowUpdatePopup(note.message, note.url);
+                };
+                if (_firstPageReached) ShowUpdatePopup();
             }), false);
+        }
+
+        // The popup, and the page behind its OK, need the nav bar: they wait for the first page.
+        void ShowUpdatePopup()
+        {
+            Action show = _updatePopup;
+            _updatePopup = null;
+            if (show != null) show();
         }
         #endregion
 
@@ -152,9 +178,12 @@ namespace Elvator.Core
             return _networkMonitor != null && _networkMonitor.IsInternetConnected();
         }
 
+        /// <summary>Vibrates the phone when config enables vibration and the player's settings have it on.</summary>
         public void Vibrate()
         {
-            Handheld.Vibrate();
+            SettingsCom settings = ComRepository.GetSettingsCOMInstance();
+            if (settings.VibrateEnabled && settings.VibrateOn)
+                Handheld.Vibrate();
         }
 
         /// <summary>Version, device and player id, appended to feedback e-mails.</summary>
