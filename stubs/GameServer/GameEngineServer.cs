@@ -8,7 +8,7 @@
 // 1x1 image; /assets/path.txt?ticks=N: a path-following track, one "tick,angle" line per tick);
 // "http://{server}" in the data file stands for this server's own address. The data file's "client" names the latest client
 // version with ClientSyncDetails' update fields ({"Version": "1.5", "Update": "UPDATE" or "FORCE_UPDATE", "UpdateUrl": ..., "UpdateMessage": ...}):
-// getClientSync offers it to an older clientVersion. Each request is told to RequestLogged as "METHOD PATH -> STATUS[ RETURN_CODE]".
+// getClientSync offers it to an older clientVersion. Each request is told to RequestLogged as "METHOD PATH[ SENT_JSON] -> STATUS[ RETURN_CODE]".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -220,7 +220,7 @@ namespace GameServer
                 context.Response.StatusCode = reply == null ? 404 : 200;
                 context.Response.ContentType = "application/json";
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                Logged(context, (string)reply?["Status"]?["ReturnCode"]);
+                Logged(context, (string)reply?["Status"]?["ReturnCode"], args);
             }
             catch (Exception e)
             {
@@ -236,12 +236,13 @@ namespace GameServer
             finally { try { context.Response.Close(); } catch (Exception) { } }
         }
 
-        /// <summary>The request's line: method, path (without the caller's application id) and reply status.</summary>
-        private void Logged(HttpListenerContext context, string returnCode)
+        /// <summary>The request's line: method, path (without the caller's application id), what the app sent, and reply status.</summary>
+        private void Logged(HttpListenerContext context, string returnCode, JsonObject args = null)
         {
             string path = context.Request.Url.AbsolutePath;
             int appId = path.IndexOf("/applicationId=", StringComparison.Ordinal);
-            RequestLogged?.Invoke(context.Request.HttpMethod + " " + (appId < 0 ? path : path.Substring(0, appId)) + " -> "
+            RequestLogged?.Invoke(context.Request.HttpMethod + " " + (appId < 0 ? path : path.Substring(0, appId))
+                + (args == null || args.Count == 0 ? "" : " " + args.ToJsonString()) + " -> "
                 + context.Response.StatusCode + (returnCode == null ? "" : " " + returnCode));
         }
 
