@@ -107,7 +107,7 @@ namespace Elvator.Tests
             app.Tap("Goodies_CloneButton");
             Assert.Contains("Win a year of films\nNew", app.Screen());
 
-            // the shared server's basket may hold other items too: the cell of this one
+            // the cell of this goodie
             GoodiesCellViewController cell = Object.FindObjectsOfType<GoodiesCellViewController>().First(c => c.TitleLabel.text == "Win a year of films");
             UICamera.Notify(cell.SlideContainer.gameObject, "OnClick", null);
             app.Settle();
@@ -124,7 +124,7 @@ namespace Elvator.Tests
             Unlock(app, "4711", "Free popcorn");
             app.Tap("DoubleButtonRight");
             app.Tap("Goodies_CloneButton");
-            // the shared server's basket may hold other items too: the cell of this one
+            // the cells of this goodie
             int Cells() => Object.FindObjectsOfType<GoodiesCellViewController>().Count(c => c.IsViewLoaded && c.TitleLabel.text == "Free popcorn");
             int before = Cells();
             GoodiesCellViewController cell = Object.FindObjectsOfType<GoodiesCellViewController>().First(c => c.IsViewLoaded && c.TitleLabel.text == "Free popcorn");
