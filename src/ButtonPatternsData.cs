@@ -115,7 +115,7 @@ public class ButtonPatternsData
 
 		bool skipGoDown = false;
 
-		if(refPatternIndex == 0 && data[1].midTime > refTime)
+		if(refPatternIndex == 0 && (data.Count == 1 || data[1].midTime > refTime))
 		{
 			skipGoDown = true;
 		}
@@ -137,7 +137,7 @@ public class ButtonPatternsData
 			}
 		}
 
-		if (AbsDiff(refPatternIndex, refTime) < AbsDiff(refPatternIndex+1, refTime))
+		if ((refPatternIndex + 1) >= data.Count || AbsDiff(refPatternIndex, refTime) < AbsDiff(refPatternIndex+1, refTime))
 		{
 			return refPatternIndex;
 		}
