@@ -45,6 +45,7 @@ public class CameraSnapShot : MonoBehaviour
 
       tempTexture = new Texture2D(textureSize,textureSize,TextureFormat.RGB24, false);
       tempTexture.SetPixels(colors);
+      tempTexture.Apply();
       
 		HideSnapShot();
 	}
