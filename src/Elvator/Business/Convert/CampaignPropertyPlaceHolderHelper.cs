@@ -56,7 +56,7 @@ namespace Elvator.Business.Convert
 
             Debug.LogInfo("Triming placeholder keys in text [" + text + "]");
 
-            string[] arrayPrefix = text.Split(new string[] { PLACE_HOLDER_PREFIX }, StringSplitOptions.RemoveEmptyEntries);
+            string[] arrayPrefix = text.Split(new string[] { PLACE_HOLDER_PREFIX }, StringSplitOptions.None);
 
             string result = arrayPrefix[0];
             for (var i = 1; i < arrayPrefix.Length; i++)
@@ -256,7 +256,7 @@ namespace Elvator.Business.Convert
             foreach (KeyValuePair<string, object> entry in metadata)
             {
                 placeHolderText = prefix + "." + entry.Key;
-                input = Regex.Replace(input, Regex.Escape(PLACE_HOLDER_PREFIX) + @"\s*" + Regex.Escape(placeHolderText) + @"\s*" + Regex.Escape(PLACE_HOLDER_POSTFIX), ((string)entry.Value).Replace("$", "$$"), RegexOptions.IgnoreCase);
+                input = Regex.Replace(input, Regex.Escape(PLACE_HOLDER_PREFIX) + @"\s*" + Regex.Escape(placeHolderText) + @"\s*" + Regex.Escape(PLACE_HOLDER_POSTFIX), System.Convert.ToString(entry.Value).Replace("$", "$$"), RegexOptions.IgnoreCase);
             }
 
             return input;
