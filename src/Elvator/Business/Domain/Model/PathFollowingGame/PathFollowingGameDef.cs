@@ -19,7 +19,7 @@ namespace Elvator.Business.Domain.Model.PathFollowingGame
 			int binarySerializationVersion;
 			try
 			{
-				binarySerializationVersion = (int)info.GetValue("binarySerializationVersion", typeof(int));
+				binarySerializationVersion = (int)info.GetValue("BinarySerializationVersion", typeof(int));
 			}
 			catch
 			{
