@@ -17,6 +17,9 @@ namespace Elvator.Business.Domain.Response
 		{
 			System.Text.StringBuilder sb = new  System.Text.StringBuilder ();
 
+			if (CampaignInfo == null) {
+				return sb.ToString();
+			}
 			foreach (CampaignInfo commonWrapper in CampaignInfo) {
 				sb.Append (commonWrapper);
 			}
