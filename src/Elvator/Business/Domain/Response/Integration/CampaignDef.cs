@@ -75,7 +75,7 @@ namespace Elvator.Business.Domain.Response.Integration
 					contentsBuilder.Append(c);	
 				}
 			}
-			return string.Format("[Campaign: Triggers={0}, Contents={1}, CampaignId={2}, Details={3}, GameFormatting={4}]", triggersBuilder.ToString(), contentsBuilder.ToString(),campaignId, details == null?string.Empty: details.ToString(), gameFormatting == null?string.Empty:gameFormatting.ToString(), pathFollowingGameDef == null?string.Empty:pathFollowingGameDef.ToString()); 
+			return string.Format("[Campaign: Triggers={0}, Contents={1}, CampaignId={2}, Details={3}, GameFormatting={4}, PathFollowingGameDef={5}]", triggersBuilder.ToString(), contentsBuilder.ToString(),campaignId, details == null?string.Empty: details.ToString(), gameFormatting == null?string.Empty:gameFormatting.ToString(), pathFollowingGameDef == null?string.Empty:pathFollowingGameDef.ToString()); 
 		} 
 	}
 }
