@@ -17,8 +17,10 @@ namespace Elvator.Business.Domain.Response.Integration
 		{
 			System.Text.StringBuilder sb = new  System.Text.StringBuilder ();
 			
-			foreach (QuestionDef commonWrapper in Question) {
-				sb.Append (commonWrapper);
+			if (Question != null) {
+				foreach (QuestionDef commonWrapper in Question) {
+					sb.Append (commonWrapper);
+				}
 			}
 			
 			return sb.ToString();
