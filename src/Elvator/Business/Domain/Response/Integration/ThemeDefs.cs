@@ -22,7 +22,7 @@ namespace Elvator.Business.Domain.Response.Integration
 		{
 			System.Text.StringBuilder sb = new  System.Text.StringBuilder ();
 			
-			foreach (ThemeDef commonWrapper in Theme) {
+			foreach (ThemeDef commonWrapper in Theme ?? new List<ThemeDef> ()) {
 				sb.Append (commonWrapper);
 			}
 			
