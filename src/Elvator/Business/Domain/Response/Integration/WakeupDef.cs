@@ -77,8 +77,10 @@ namespace Elvator.Business.Domain.Response.Integration
 		{
 			System.Text.StringBuilder sb = new  System.Text.StringBuilder ();
 			
-			foreach (TriggerDef commonWrapper in Trigger) {
-				sb.Append (commonWrapper);
+			if (Trigger != null) {
+				foreach (TriggerDef commonWrapper in Trigger) {
+					sb.Append (commonWrapper);
+				}
 			}
 			return string.Format ("[WakeupDef: WakeupType={0}, MessageTitle={1}, MessageShortDescription={2}, MessageLongDescription={3}" +
 				",ClickUrl={4}, ClickUrlLabel={5}, ImageUrlHighRes={6}, ImageUrlMidRes={7}, ImageUrlLowRes={8}, Triggers={9}," +
