@@ -17,6 +17,7 @@ namespace Elvator.Business.Domain.Response.Integration
 		{
 			System.Text.StringBuilder sb = new  System.Text.StringBuilder ();
 			
+			if (Wakeup != null)
 			foreach (WakeupDef commonWrapper in Wakeup) {
 				sb.Append (commonWrapper);
 			}
