@@ -284,7 +284,9 @@ namespace Elvator.UI.ChangePassword
         void ResetScreen()
         {
             passwordShown = false;
-            SecureEntryToggleLabel.text = LocalizationCenter.Localize("#ChangePasswordScreenHide");
+            SecureEntryToggleLabel.text = LocalizationCenter.LocalizeNormalized("#ChangePasswordScreenShow",
+                                                                                "#ChangePasswordScreenShow",
+                                                                                "#ChangePasswordScreenHide");
             CurrentPasswordInput.inputType = UIInput.InputType.Password;
             NewPasswordInput.inputType = UIInput.InputType.Password;
             CurrentPasswordInput.label.text = string.Empty;
