@@ -274,7 +274,7 @@ namespace Elvator.UI.CityPicker.CN
         List<string> GetCityNameList(List<CityInfo> cities)
         {
             if (cities == null || cities.Count == 0)
-                return null;
+                return new List<string>();
 
             List<string> cityNames = new List<string>();
 
@@ -297,12 +297,12 @@ namespace Elvator.UI.CityPicker.CN
         
             filteredCities = allCities;
 
-            TopCity1.text = topCities[0];
-            TopCity2.text = topCities[1];
-            TopCity3.text = topCities[2];
-            TopCity4.text = topCities[3];
-            TopCity5.text = topCities[4];
-            TopCity6.text = topCities[5];
+            TopCity1.text = GetTopCityNameAtIndex(0);
+            TopCity2.text = GetTopCityNameAtIndex(1);
+            TopCity3.text = GetTopCityNameAtIndex(2);
+            TopCity4.text = GetTopCityNameAtIndex(3);
+            TopCity5.text = GetTopCityNameAtIndex(4);
+            TopCity6.text = GetTopCityNameAtIndex(5);
 
             base.ViewDidLoad();
         }
