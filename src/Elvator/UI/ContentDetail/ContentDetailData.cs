@@ -33,7 +33,14 @@ namespace Elvator.UI.ContentDetail
             Content = bCom.GetContent(itemId);
 
             if(Content == null)
+            {
                 UnityEngine.Debug.Log("ContentDetailData : Contructor : Content is null");
+                MisaTro.Services.NotificationCenter.RemoveObserver(OnContentImageChanged, typeof(Elvator.Services.ElvatorNotification.ContentImageChanged));
+                MisaTro.Services.NotificationCenter.RemoveObserver(OnContentDataChanged, typeof(Elvator.Services.ElvatorNotification.ContentDataChanged));
+                ContentImage = null;
+                BasketItemId = itemId;
+                return;
+            }
             
             if (AssetConverter.IsConvertibleToTexture2D(Content.ContentImage))
             {
