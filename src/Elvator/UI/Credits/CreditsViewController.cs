@@ -163,6 +163,10 @@ namespace Elvator.UI.Credits
                         {
                             localeCreditsImage = ControllerRepository.GetAssetConfigControllerInstance().GetCreditsTextureAsset().LoadTexture();
                         }
+                        else
+                        {
+                            localeCreditsImage = ControllerRepository.GetAssetConfigControllerInstance().GetCreditsTextureAsset().Texture;
+                        }
                         
                         if (CreditsLogo && CreditsLogo.mainTexture)
                         {
