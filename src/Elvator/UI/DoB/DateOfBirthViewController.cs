@@ -611,6 +611,13 @@ namespace Elvator.UI.DoB
 					int age = GetAge();
 					
 					sprites[0].color = highlighted[0];
+					if (sprites[4] != null) {
+						if (age >= ageLimit[1] && age >= ageLimit[2] && age >= ageLimit[3] && age >= ageLimit[4]) {
+							sprites[4].color = highlighted[4];
+						} else {
+							sprites[4].color = darkened[4];
+						}
+					}
 					// choose by this
 					if (age >= ageLimit[1]) {
 						
