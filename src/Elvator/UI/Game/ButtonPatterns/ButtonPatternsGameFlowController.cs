@@ -395,6 +395,7 @@ namespace Elvator.UI.Game.ButtonPatterns
 		void StartRecording()
 		{
 			patternData.Clear();
+			patternRecordingData.Clear();
 
 			scoreTotal = 0;
 
