@@ -220,6 +220,12 @@ namespace Elvator.UI.Games.PathFollowing
 
 		void LaunchGameWithDiskDefinition()
 		{
+			if ( !File.Exists( FlowController.DiskSaveFileDirectory + "/" + Disk_FileChooser.value ) )
+			{
+				Debug.LogError("LaunchGameWithDiskDefinition: selected file does not exist.", Debug.LogTag.Untagged);
+				return;
+			}
+
 			HideView();
 
 			try
@@ -242,7 +248,6 @@ namespace Elvator.UI.Games.PathFollowing
 
 		void LaunchGameToRecord()
 		{
-			HideView();
 
 			try
 			{
@@ -260,6 +265,8 @@ namespace Elvator.UI.Games.PathFollowing
 					gameDefinition = FlowController.GetDefaultGameDefinition(),
 					mode = GameMode.RECORD
 				});
+
+				HideView();
 			}
 			catch (Exception e)
 			{
