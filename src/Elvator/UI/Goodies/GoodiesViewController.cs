@@ -266,6 +266,8 @@ namespace Elvator.UI.Goodies
             NotificationCenter.RemoveObserver(OnBasketItemStatusChanged, typeof(ElvatorNotification.BasketItemDataChanged));
 
             NotificationCenter.RemoveObserver(OnGoodieBagImageChanged, typeof(ElvatorNotification.GoodieBagImageChanged));
+
+            DestroyUnityObjects();
         }
 
         #endregion
