@@ -409,10 +409,10 @@ namespace Elvator.UI.Master
 					Instance.ShowPopup("#PopupGoToContentVideoErrorTitle", "#PopupGoToContentVideoErrorBodyNoInternet", null, "#PopupGenericOkButton");
 					break;
 				case ResourceAvailability.RESOURCE_NOT_FOUND:
-					Instance.ShowPopup("#PopupGoToContentVideoErrorTitle", "##PopupGoToContentVideoErrorBodyNoResource", null, "#PopupGenericOkButton");
+					Instance.ShowPopup("#PopupGoToContentVideoErrorTitle", "#PopupGoToContentVideoErrorBodyNoResource", null, "#PopupGenericOkButton");
 					break;
 				case ResourceAvailability.UNSUPPORTED_RESOURCE_TYPE:
-					Instance.ShowPopup("#PopupGoToContentVideoErrorTitle", "##PopupGoToContentVideoErrorBodyBadResourceType", null, "#PopupGenericOkButton");
+					Instance.ShowPopup("#PopupGoToContentVideoErrorTitle", "#PopupGoToContentVideoErrorBodyBadResourceType", null, "#PopupGenericOkButton");
 					break;
 				default:
 					throw new System.NotImplementedException("Did not understand Resource Availability = " + availability);
