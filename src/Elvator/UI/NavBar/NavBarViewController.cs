@@ -338,6 +338,7 @@ namespace Elvator.UI.NavBar
 					Title.gameObject.SetActive(false);
 					LogoSymbolChina.gameObject.SetActive(true);
 					HollowLogoAnimatorChina.gameObject.SetActive(true);
+					HollowLogoAnimatorChina.ShowAnimationObjects(true);
 					Title.text = string.Empty;
 				}
 				else // anchor is behind the title
