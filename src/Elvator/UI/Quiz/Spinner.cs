@@ -25,7 +25,7 @@ namespace Elvator.UI.Quiz
                 _timer = 0.0f;
             }
 
-            float newEulerAngle = transform.localEulerAngles.z + _eulerAnglePerPeriod;
+            float newEulerAngle = transform.localEulerAngles.z + _eulerAnglePerPeriod * (Time.deltaTime / _period);
             if(newEulerAngle > 360f)
             {
                 newEulerAngle -= 360f;
