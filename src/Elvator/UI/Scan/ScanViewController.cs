@@ -79,6 +79,7 @@ namespace Elvator.UI.Scan
 		{
 			NotificationCenter.RemoveObserver(OnGameWasTriggeredByARScan,typeof(ElvatorNotification.GameWasTriggeredByARScan));
 			NotificationCenter.RemoveObserver(OnAREventWasTriggered,typeof(ElvatorNotification.AREventWasTriggered));
+			NotificationCenter.RemoveObserver(OnRequestCameraPermissionsDone,typeof(ElvatorNotification.RequestCameraPermissionsDone));
 			base.OnDestroy();
 		}
 
