@@ -91,7 +91,7 @@ namespace Elvator.UI.Social.CouponEntry
         [UIAction("ActionButtonPressed")]
         public void ActionButtonPressed()
         {
-            SubmitCouponRedeemRequest(_data._itemId, CouponEntryText.text);
+            SubmitCouponRedeemRequest(_data._itemId, CouponEntryInput.value);
         }
 
         #endregion
