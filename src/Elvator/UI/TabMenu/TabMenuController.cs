@@ -268,6 +268,7 @@ namespace Elvator.UI.TabMenu
 
         protected override void OnDestroy()
         {
+            NotificationCenter.RemoveObserver(OnConfigValuesChanged, typeof(Elvator.Services.ElvatorNotification.OnConfigValuesChanged));
             Destroy(ARPermissionCamera);
             base.OnDestroy();
         }
@@ -388,7 +389,6 @@ namespace Elvator.UI.TabMenu
 
             string webLink = ComRepository.GetPlayerComInstance().GetMovieContentUrl();
             INavBarStackable controllerMovie = UIMasterController.Instance.GoToWebView(webLink, true);
-            ((UIViewController)controllerMovie).OnChangedViewState += OnChangedViewStatedHandler;
 
             StoreCurrentElement(
                                     controllerMovie,
