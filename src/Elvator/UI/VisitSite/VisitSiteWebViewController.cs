@@ -153,10 +153,11 @@ namespace Elvator.UI.VisitSite {
         public void UpdateWebViewTarget(string newURL)
         {
             Debug.Log("UpdateWebViewTarget");
+            string previousTarget = target;
             target = newURL;
 
 
-            if (target != target && _webView != null)
+            if (previousTarget != target && _webView != null)
             {
                 _webView.Hide();
             }
@@ -440,6 +441,7 @@ namespace Elvator.UI.VisitSite {
                     LocalizationCenter.Localize("#PopupGenericOkButton"));
 
                 Debug.Log("Something wrong in webview loading: " + errorMessage);
+                return;
             }
 
             
