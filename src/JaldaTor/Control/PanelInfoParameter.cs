@@ -144,6 +144,8 @@ namespace JaldaTor.Control
 			clone.tabBarRegion = (PanelElementRegion) this.tabBarRegion.Clone();
 			clone.ScreenWidth = ScreenWidth;
 			clone.ScreenHeight = ScreenHeight;
+			clone.AbsoluteHeightMult = AbsoluteHeightMult;
+			clone.ScreenConversionMult = ScreenConversionMult;
 			return clone;
 		}
 	}
