@@ -105,7 +105,8 @@ namespace JaldaTor.Control
 					if (attribute is UIActionAttribute)
 					{
 						var actionAttribute = (UIActionAttribute)attribute;
-						methodsMap.Add( actionAttribute.GetName() , method );
+						if (!methodsMap.ContainsKey(actionAttribute.GetName()))
+							methodsMap.Add( actionAttribute.GetName() , method );
 						break;
 					}
 				}
