@@ -370,7 +370,6 @@ namespace JaldaTor.Control
             controller.Index = CellViewControllers.Count;
             controller.Parent = this;
             CellViewControllers.Add(controller);
-            controller.Init();
 
             var requiredCells = new BitArray(_requiredCells.Length + 1, false);
             for (int i = 0; i < _requiredCells.Length; ++i)
