@@ -72,7 +72,11 @@ namespace JaldaTor.Control {
 					if ( attribute is UIOutletAttribute ) {
 						UIOutletAttribute outletAttr = (UIOutletAttribute) attribute;
 						
-						outletProperties.Add(outletAttr.GetName(), property);
+						string outletName = outletAttr.GetName();
+						if ( string.IsNullOrEmpty(outletName) && outletProperties.ContainsKey(outletName) ) {
+							outletName = property.Name;
+						}
+						outletProperties.Add(outletName, property);
 						break;
 					}
 				}
