@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Globalization;
 using UnityEngine;
 
 using JaldaTor.Control;
@@ -247,7 +248,7 @@ namespace JaldaTor.Control {
 
 
 		public bool LoadView() {
-			if ( ViewInstafab.View != null ) {
+			if ( ViewInstafab != null && ViewInstafab.View != null ) {
 				return false;
 			}
             if (ViewInstafab == null)
@@ -519,9 +520,9 @@ namespace JaldaTor.Control {
 				
 				if ( typeof(System.Object).IsAssignableFrom(outletValueProp.PropertyType) ) {
 				if (outletValueProp.PropertyType == typeof(float)) {
-					outletValueProp.SetValue(this, Convert.ToSingle(outletValue.value), null);
+					outletValueProp.SetValue(this, Convert.ToSingle(outletValue.value, CultureInfo.InvariantCulture), null);
 				} else if (outletValueProp.PropertyType == typeof(double)) {
-					outletValueProp.SetValue(this, Convert.ToDouble(outletValue.value), null);
+					outletValueProp.SetValue(this, Convert.ToDouble(outletValue.value, CultureInfo.InvariantCulture), null);
 				} else if (outletValueProp.PropertyType == typeof(decimal)) {
 					outletValueProp.SetValue(this, Convert.ToDecimal(outletValue.value), null);
 				} else if (outletValueProp.PropertyType == typeof(short)) {
