@@ -43,12 +43,13 @@ public class NGUIViewPixelPerfect : UIView {
 		
 		UIPanel[] _panels = this.GetComponentsInChildren<UIPanel>();
 
-		if(_panels == null) {
+		if((_panels == null) || (_panels.Length == 0)) {
+			this.Deactivate();
 			return;
 		}
 		
-		// A new dictionary is made on every Hide, so Show restores only the depths from the latest
-		// Hide.
+		// A new dictionary is made on every Hide that finds panels, so Show restores only the depths
+		// from the latest such Hide.
 		panelDepths = new Dictionary<UIPanel, int>();
 		
 		for( int i = 0; i < _panels.Length; i++ ) {
