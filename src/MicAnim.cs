@@ -226,6 +226,15 @@ public class MicAnim : MonoBehaviour
 		}
 	}
 
+	void OnDisable()
+	{
+		if( micBuffer != null )
+		{
+			Microphone.End( Microphone.devices[ 0 ] );
+			micBuffer = null;
+		}
+	}
+
 	float GetMicValue( int average, bool positive, float boost )
 	{
 		if( micBuffer == null )
