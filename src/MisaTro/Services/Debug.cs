@@ -235,7 +235,7 @@ namespace MisaTro.Services
 		/// </summary>
 		private static string ReportError(string message, int traceExpand, LogTag tag, Type typeOverride = null)
 		{
-			if( string.IsNullOrEmpty( message ) )
+			if( Adapter == null || string.IsNullOrEmpty( message ) )
 			{
 				return string.Empty;
 			}
@@ -322,7 +322,7 @@ namespace MisaTro.Services
 			foreach (Object obj in collection)
 			{
 				str.Append("\n    ");
-				str.Append(obj.ToString());	
+				str.Append(obj == null ? "null" : obj.ToString());	
 			}
 			
 			return str.ToString();
