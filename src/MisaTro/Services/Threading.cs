@@ -238,6 +238,7 @@ namespace MisaTro.Services
 
 			CallMethodOnUIThread (wrapper, strict);
 			mre.WaitOne ();
+			mre.Close ();
 		}
 
 		/// <summary>
