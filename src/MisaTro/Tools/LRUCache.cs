@@ -127,6 +127,7 @@ namespace MisaTro.Tools
 				_SaveItemFunction(key, itemValue);
 				
 				keyStoreMap.AddOrReplace(cacheKey, key);
+				lruList.Remove(cacheKey);
 				lruList.Add(cacheKey);	
 			}
 		}
