@@ -89,17 +89,23 @@ namespace MisaTro.Tools
             executionsCount++;
             Debug.LogDebug(this, "Task [" + name + "]: Execute (" + executionsCount + ") start");
             DateTime start = DateTime.Now;
-            lastExecutionSuccess = task.Execute();
-            DateTime end = DateTime.Now;
-            Debug.LogDebug(this, "Task [" + name + "]: Execute (" + executionsCount + ") finished (success=" + lastExecutionSuccess + ") in " + (long) (end - start).TotalMilliseconds + "ms");
-            running = false;
-            if (!runOnce)
+            try
             {
-                // The next time is measured from when the run ends, not from when it started: with
-                // a 5000 ms period and a run ending at 12:00:00, the task is next due at 12:00:05,
-                // so run time adds to the interval.
-                nextExecutionTime = DateTime.Now.AddMilliseconds(period);
-                Debug.LogDebug(this, "Task [" + name + "]: Next execution at " + StringUtils.GetDateTimeTag(nextExecutionTime));
+                lastExecutionSuccess = task.Execute();
+                DateTime end = DateTime.Now;
+                Debug.LogDebug(this, "Task [" + name + "]: Execute (" + executionsCount + ") finished (success=" + lastExecutionSuccess + ") in " + (long) (end - start).TotalMilliseconds + "ms");
+            }
+            finally
+            {
+                running = false;
+                if (!runOnce)
+                {
+                    // The next time is measured from when the run ends, not from when it started: with
+                    // a 5000 ms period and a run ending at 12:00:00, the task is next due at 12:00:05,
+                    // so run time adds to the interval.
+                    nextExecutionTime = DateTime.Now.AddMilliseconds(period);
+                    Debug.LogDebug(this, "Task [" + name + "]: Next execution at " + StringUtils.GetDateTimeTag(nextExecutionTime));
+                }
             }
             // Casting to bool never fails here, because the field was just set from the wrapped
             // task's result.
