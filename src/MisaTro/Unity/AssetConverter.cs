@@ -46,7 +46,12 @@ namespace MisaTro.Unity {
       // The 4x4 size is only a starting size, since LoadImage resizes the texture to the decoded
       // image; Compress(true) then compresses it at high quality.
       Texture2D tex2d = new Texture2D(4, 4, TextureFormat.ARGB32, false);
-      tex2d.LoadImage(asset.Data);
+      if (!tex2d.LoadImage(asset.Data))
+      {
+        Debug.LogWarning("ToTexture2D: failed, asset.Data could not be decoded for asset.Name = " + asset.Name, Debug.LogTag.Untagged);
+        UnityEngine.Object.Destroy(tex2d);
+        return null;
+      }
       tex2d.wrapMode = TextureWrapMode.Repeat;
       tex2d.Compress(true);
       return tex2d;
