@@ -32,6 +32,7 @@ namespace MisaTro.Unity
             var mre = new System.Threading.ManualResetEvent(false);
             PerformRequestAsync(url, retries, (resultUrl, resultData) => { data = resultData; mre.Set(); }, null);
             mre.WaitOne();
+            mre.Close();
             return data;
         }
 
@@ -85,6 +86,7 @@ namespace MisaTro.Unity
                 Elvator.Core.AppController.Instance.debugInfo.AddErrorWWWRequest( req.url );
             }
             CompleteRequest(req, retries, onDone, onProgress);
+            req.Dispose();
         }
 
         private IEnumerator PerformRequestAsync_MainThread(string url, int retries, byte[] postData, Dictionary<string, string> headers, Action<string, byte[]> onDone, Action<float, float> onProgress)
@@ -113,6 +115,7 @@ namespace MisaTro.Unity
                 Elvator.Core.AppController.Instance.debugInfo.AddErrorWWWRequest( req.url );
             }
             CompleteRequest(req, retries, postData, headers, onDone, onProgress);
+            req.Dispose();
         }
 
         void CompleteRequest(WWW req, int retries, Action<string, byte[]> onDone, Action<float> onProgress)
