@@ -26,7 +26,7 @@ namespace MisaTro.Utilities
                 {
                     value = value.Substring(1, value.Length - 2);
                 }
-                dictionary.Add(key, value);
+                dictionary[key] = value;
             }
             return dictionary;
         }
@@ -73,11 +73,12 @@ namespace MisaTro.Utilities
             }
 
             Dictionary<string, object> d = new Dictionary<string, object>();
-            string[] items = s.Split(new char[] { '-', '|' }, System.StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < items.Length; i += 2)
+            string[] items = s.Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < items.Length; i++)
             {
-                string key = items[i];
-                object val = items[i + 1];
+                string[] parts = items[i].Split(new char[] { '-' }, 2);
+                string key = parts[0];
+                object val = parts.Length > 1 ? parts[1] : string.Empty;
                 d[key] = val;
             }
             return d;
