@@ -108,7 +108,15 @@ namespace MisaTro.Utilities
 
             FileStream myStream = new FileStream(tempZIPpath, FileMode.Create);
 
-            myStream.Write(zipData, 0, zipData.Length);
+            try
+            {
+                myStream.Write(zipData, 0, zipData.Length);
+            }
+            catch
+            {
+                myStream.Dispose();
+                throw;
+            }
 
             bool largeFile = false;
 
