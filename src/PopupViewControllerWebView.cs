@@ -267,8 +267,10 @@ public class PopupViewControllerWebView : PopupViewController
 						{
 							
 							System.Action action = currentAction.Actions[ index ];
+							currentAction = null;
 							
 							action();
+							return;
 						}
 					}
 
