@@ -57,7 +57,13 @@ public class SevenZIPTest : MonoBehaviour
       yield return www;
       // If failed something went wrong
       if (www.error !=  null)
+      {
          Debug.Log("WWW Error: " + www.error);
+         www.Dispose();
+         www = null;
+         this.isDone = true;
+         yield break;
+      }
       
       Debug.Log(">>>>>>>>>>>>> Start Create 7ZIP Temp file");
       FileStream fs = new FileStream(path + ".7z", FileMode.Create);
