@@ -39,8 +39,9 @@ namespace TaldeVex.Backend.Com
 			switch (analyticsEvent.eventType) {
 				case JalnomexNotification.EventType.VIEW:
 					string mappedVal;
-					analyticsController.mappingValues.TryGetValue(analyticsEvent.sourceIdentifier, out mappedVal);
-					SendDefaultOpenPage (mappedVal);
+					if (analyticsController.mappingValues.TryGetValue(analyticsEvent.sourceIdentifier, out mappedVal)) {
+						SendDefaultOpenPage (mappedVal);
+					}
 					break;
 				case JalnomexNotification.EventType.ACTION:
 					SendDefaultOpenPage (analyticsEvent.sourceIdentifier);
@@ -187,9 +188,13 @@ namespace TaldeVex.Backend.Com
 			if (analyticsEnabled)
 			{
 				Campaign campaign = campaignController.GetCampaignById(campaignId);
-				Content content;
-				campaign.Contents.TryGetValue(contentId, out content);
-				analyticsController.SendPlayVideoEvent(buttonLabel, string.Empty, contentId, url, content.Title, campaignId, campaign.Title, campaign.ArticleId, campaign.Version);
+				Content content = null;
+				if (campaign != null) {
+					campaign.Contents.TryGetValue(contentId, out content);
+					analyticsController.SendPlayVideoEvent(buttonLabel, string.Empty, contentId, url, content != null ? content.Title : string.Empty, campaignId, campaign.Title, campaign.ArticleId, campaign.Version);
+				} else {
+					analyticsController.SendPlayVideoEvent(buttonLabel, string.Empty, contentId, url, string.Empty, 0, string.Empty, 0, string.Empty);
+				}
 			}
         }
 
@@ -237,7 +242,7 @@ namespace TaldeVex.Backend.Com
 				Content content = null;
 				if(campaign != null){
 					campaign.Contents.TryGetValue(contentId, out content);
-					analyticsController.SendOpenLinkEvent(buttonLabel, string.Empty, contentId, url, content.Title, campaign.CampaignId, campaign.Title, campaign.ArticleId, campaign.Version);
+					analyticsController.SendOpenLinkEvent(buttonLabel, string.Empty, contentId, url, content != null ? content.Title : string.Empty, campaign.CampaignId, campaign.Title, campaign.ArticleId, campaign.Version);
 				} else {
 					analyticsController.SendOpenLinkEvent(buttonLabel, string.Empty, contentId, url, string.Empty, 0, string.Empty, 0, string.Empty); 
 				}
