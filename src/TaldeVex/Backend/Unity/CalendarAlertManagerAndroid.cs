@@ -25,7 +25,7 @@ namespace TaldeVex.Backend.Unity
 			// how far from now is the date?
 			DateTime currentDate = DateTime.Now;
 			
-			TimeSpan ts = eventStart-currentDate;
+			TimeSpan ts = eventStart-currentDate-TimeSpan.FromMinutes(alertBeforeEventInMins);
 			
 			long secondsFromNow = Convert.ToInt64(ts.TotalSeconds);
 			
