@@ -29,7 +29,7 @@ namespace TaldeVex.Backend.Unity
 			this._deviceModel 		= SystemInfo.deviceModel;
 
 			// native call to get the locale as it does not work on unity
-			this._deviceLocale = GetLocaleFromDevice();
+			this._deviceLocale = Application.platform == RuntimePlatform.Android ? GetLocaleFromDevice() : null;
 			
 			this._initialized = true;
 		}
@@ -81,23 +81,24 @@ namespace TaldeVex.Backend.Unity
 			string locale = null;
 
 			// get the current activity
-			AndroidJavaClass jc 			= new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject jo 			= jc.GetStatic<AndroidJavaObject>("currentActivity");
+			using (AndroidJavaClass jc 			= new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			using (AndroidJavaObject jo 			= jc.GetStatic<AndroidJavaObject>("currentActivity"))
 			
 			// call getApplicationContext()
-			AndroidJavaObject jo2 			= jo.Call<AndroidJavaObject>("getApplicationContext");
+			using (AndroidJavaObject jo2 			= jo.Call<AndroidJavaObject>("getApplicationContext"))
 			
 			// call getResources()
-			AndroidJavaObject jo3 			= jo2.Call<AndroidJavaObject>("getResources");
+			using (AndroidJavaObject jo3 			= jo2.Call<AndroidJavaObject>("getResources"))
 			
 			// call getConfiguration()
-			AndroidJavaObject jo4 			= jo3.Call<AndroidJavaObject>("getConfiguration");
+			using (AndroidJavaObject jo4 			= jo3.Call<AndroidJavaObject>("getConfiguration"))
 			
 			// call locale
-			AndroidJavaObject jo5			= jo4.Get<AndroidJavaObject>("locale");
-			
-			// get the actual locale as a string, ex "en_US"
-			locale = jo5.Call<string>("toString");
+			using (AndroidJavaObject jo5			= jo4.Get<AndroidJavaObject>("locale"))
+			{
+				// get the actual locale as a string, ex "en_US"
+				locale = jo5.Call<string>("toString");
+			}
 			Debug.Log("Android locale: " + locale);
 			return locale;
 		}
