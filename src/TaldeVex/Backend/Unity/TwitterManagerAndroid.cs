@@ -57,12 +57,14 @@ namespace TaldeVex.Backend.Unity
 		public override string GetAccessToken() {
 			return (string) ThreadMarshaller.Instance.CallMethodOnUIThreadAndBlockTillReturn(
 				new MarshallableFunc("TwitterGetAccessToken", () => {
-					AndroidJavaClass jc 			= new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-					AndroidJavaObject jo 			= jc.GetStatic<AndroidJavaObject>("currentActivity");
-					AndroidJavaObject twitterPrefs 	= jo.Call<AndroidJavaObject>("getSharedPreferences", "Twitter_Preferences", 0);
-					string accessToken 				= twitterPrefs.Call<string>("getString", "auth_key", null);
-					string accessTokenSecret		= twitterPrefs.Call<string>("getString", "auth_secret_key", null);
-					return accessToken;
+					using (AndroidJavaClass jc 			= new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+					using (AndroidJavaObject jo 			= jc.GetStatic<AndroidJavaObject>("currentActivity"))
+					using (AndroidJavaObject twitterPrefs 	= jo.Call<AndroidJavaObject>("getSharedPreferences", "Twitter_Preferences", 0))
+					{
+						string accessToken 				= twitterPrefs.Call<string>("getString", "auth_key", null);
+						string accessTokenSecret		= twitterPrefs.Call<string>("getString", "auth_secret_key", null);
+						return accessToken;
+					}
 			    } 
 			), false);
 		}
