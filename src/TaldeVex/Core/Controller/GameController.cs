@@ -523,7 +523,8 @@ namespace TaldeVex.Core.Controller
 				JoinGame (gameInstance);
 			}
 			else {
-				gameInstance.GameStartTime = DateTime.Now.AddMilliseconds(SYMMETRIC_GAME_START_OFFSET);
+				long? serverOffset = ControllerRepository.GetPlayerControllerInstance().GetServerOffset();
+				gameInstance.GameStartTime = DateTime.Now.AddMilliseconds(SYMMETRIC_GAME_START_OFFSET + serverOffset.GetValueOrDefault());
 			}
 			
 			if (gameInstance.Symmetric) {
