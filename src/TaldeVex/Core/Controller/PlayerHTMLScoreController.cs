@@ -27,6 +27,7 @@ namespace TaldeVex.Core.Controller
 		//Synchronized variables
 
 		private object _padLock = new object ();
+		private object _scoresLock = new object ();
 		#endregion
 		#region IBaseController implementation
 		public void Initialize ()
@@ -52,9 +53,11 @@ namespace TaldeVex.Core.Controller
 			ps.CampaignVersion = campaignVersion;
 			ps.Score = score;
 			ps.ScoreFormat = scoreFormat.ToString ();
-			_playerScores.Add (ps);
-			PersistPlayerScore ();
-			DebugPlayerHTMLScore ();
+			lock (_scoresLock) {
+				_playerScores.Add (ps);
+				PersistPlayerScore ();
+				DebugPlayerHTMLScore ();
+			}
 		}
 		private void DebugPlayerHTMLScore ()
 		{
@@ -82,18 +85,20 @@ namespace TaldeVex.Core.Controller
 				bool sync = false;
 				try {
 					if (_playerScores != null && _playerScores.Count > 0) {
-						new System.Threading.Thread(
-			
-							new ThreadStart(() => {
 						Debug.LogWarning ("PlayerHTMLScoreController SyncPlayerScores: HTMLPLAYERSCORES NETWORK UPDATE: START: " + _playerScores.Count, Debug.LogTag.Untagged);
 
 						notUpdatedScores = new SerializableList<PlayerHTMLScore> ();
-						for (int i=0; i < _playerScores.Count; i++) {
-							PlayerHTMLScore ps = _playerScores [i];
+						SerializableList<PlayerHTMLScore> pendingScores = new SerializableList<PlayerHTMLScore> ();
+						lock (_scoresLock) {
+							foreach (PlayerHTMLScore p in _playerScores)
+								pendingScores.Add (p);
+						}
+						for (int i=0; i < pendingScores.Count; i++) {
+							PlayerHTMLScore ps = pendingScores [i];
 							Debug.LogDebug ("PlayerHTMLScoreController UPLOAD: " + ps.ToString (), Debug.LogTag.Untagged);
 							ServerResponse response = ControllerRepository.GetDataControllerInstance ()
 							.SendHTMLGameScore (ps.ApplicationId, ps.CampaignId, ps.CampaignVersion, ps.Score, ps.ScoreFormat);
-							if (!"SUCCESS".Equals (response.ToString ())) {
+							if (response == null || !"SUCCESS".Equals (response.ToString ())) {
 								Debug.LogDebug ("PlayerHTMLScoreController UPLOAD FAIL " + ps.ToString (), Debug.LogTag.Untagged);
 								notUpdatedScores.Add (ps);
 							} else {
@@ -101,17 +106,18 @@ namespace TaldeVex.Core.Controller
 							}
 						}
 						//At the end. We will have here the list with not updated playerScores
-						_playerScores = notUpdatedScores;
-						//Persist the notSynched playerScores. 
-						PersistPlayerScore ();
+						lock (_scoresLock) {
+							for (int i=pendingScores.Count; i < _playerScores.Count; i++)
+								notUpdatedScores.Add (_playerScores [i]);
+							_playerScores = notUpdatedScores;
+							//Persist the notSynched playerScores. 
+							PersistPlayerScore ();
+						}
 
 						Debug.LogWarning ("PlayerHTMLScoreController SyncPlayerScores: HTMLPLAYERSCORES NETWORK UPDATE: FINISH", Debug.LogTag.Untagged);
 						sync = true;
-
-							}
-							)).Start();
-}
-				} catch (ApplicationException ae) {
+					}
+				} catch (Exception ae) {
 					UnityEngine.Debug.LogError ("ERROR >>>>>>> PlayerHTMLScoreController: SyncPlayerScores: There is an error synchronizing the campaigns. Exception is [" + ae + "]");
 					return false;
 				}
