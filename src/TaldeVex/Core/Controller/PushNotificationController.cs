@@ -110,6 +110,7 @@ namespace TaldeVex.Core.Controller
 			if (returnCode == ReturnCode.SUCCESS && !string.IsNullOrEmpty(deviceToken))
 			{
 				// Persist deviceToken to Storage
+				this.deviceToken = deviceToken;
 				persistanceController.SetValue(DEVICE_TOKEN_STORAGE_KEY, deviceToken);
 				persistanceController.SetValue(DEVICE_TOKEN_SENT_STORAGE_KEY, false);
 				
@@ -128,6 +129,7 @@ namespace TaldeVex.Core.Controller
 			ReturnCode returnCode = ParseReturnCode(returnCodeText);
 			if (returnCode == ReturnCode.SUCCESS) {
 				persistanceController.RemoveValue(DEVICE_TOKEN_STORAGE_KEY);
+				deviceToken = null;
 			}
 		}
 
@@ -176,6 +178,9 @@ namespace TaldeVex.Core.Controller
 		}
 		private void OnCampaignCommandReceived (MisaTro.Services.Notification notification) {
 			campaignSynched = true; // the CampaignCommandReceived is only sent when the campaigns are empty or synched, so we can start the scan
+			if (canShowUI){
+				ProcessPushTrigger (); // Trigger it
+			}
 		}
 
 
