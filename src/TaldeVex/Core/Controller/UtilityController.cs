@@ -94,7 +94,7 @@ namespace TaldeVex.Core.Controller
 
             url = GetShortenURIForBuild (url);
 
-            utilityManager.ShowInLineWebView(url, x, y, 400, 800);
+            utilityManager.ShowInLineWebView(url, x, y, width, height);
 		}
 		
 		public void InlineWebViewClose()
