@@ -65,6 +65,17 @@ namespace TaldeVex.Core.Model
             if(this._playerScores == null)
                 this._playerScores = new SerializableList<PlayerHTMLScore>();
 
+            foreach (PlayerHTMLScore existingScore in this._playerScores)
+            {
+                if (existingScore.ApplicationId == applicationId && existingScore.CampaignId == campaignId)
+                {
+                    existingScore.CampaignVersion = campaignVersion;
+                    existingScore.Score = score;
+                    existingScore.ScoreFormat = scoreFormat;
+                    return;
+                }
+            }
+
             PlayerHTMLScore playerScore = new PlayerHTMLScore();
             playerScore.ApplicationId = applicationId;
             playerScore.CampaignId = campaignId;
