@@ -277,7 +277,20 @@ namespace TaldeVex.Core.Native.AR
                 while (true)
                 {
                     List<string> datasetsToload = aRController.VuforiaDataSets;
-                    if (datasetsToload != null && datasetsToload.Count > 0 && datasetsToload.Count != vuforiaDataSetsLoaded.Count)
+                    bool pending = false;
+                    if (datasetsToload != null)
+                    {
+                        foreach (string dsUrl in datasetsToload)
+                        {
+                            if (!string.IsNullOrEmpty(dsUrl) && !vuforiaDataSetsLoaded.Contains(dsUrl)
+                                && DataSet.Exists(storageController.GetStoragePath(dsUrl), QCARUnity.StorageType.STORAGE_ABSOLUTE))
+                            {
+                                pending = true;
+                                break;
+                            }
+                        }
+                    }
+                    if (pending)
                     {
                         _imageTracker.Stop();
                         this.loadNextDatasets = true;
