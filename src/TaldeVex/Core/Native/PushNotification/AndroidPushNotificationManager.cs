@@ -58,20 +58,20 @@ namespace TaldeVex.Core.Native.PushNotification
             try
             {
                 string triggerCueId = null;
-                AndroidJavaClass unityContextClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                using (AndroidJavaClass unityContextClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
                 if (unityContextClass != null)
                 {
-                    AndroidJavaObject unityActivity = unityContextClass.GetStatic<AndroidJavaObject>("currentActivity");
+                    using (AndroidJavaObject unityActivity = unityContextClass.GetStatic<AndroidJavaObject>("currentActivity"))
                     if (unityActivity != null)
                     {
-                        AndroidJavaObject intent = unityActivity.Call<AndroidJavaObject>("getIntent");
+                        using (AndroidJavaObject intent = unityActivity.Call<AndroidJavaObject>("getIntent"))
 
                         if (intent != null)
                         {
-                            AndroidJavaObject extras = intent.Call<AndroidJavaObject>("getExtras");
+                            using (AndroidJavaObject extras = intent.Call<AndroidJavaObject>("getExtras"))
                             if (extras != null)
                             {
-                                AndroidJavaObject keySet = extras.Call<AndroidJavaObject>("keySet");
+                                using (AndroidJavaObject keySet = extras.Call<AndroidJavaObject>("keySet"))
                                 if (keySet != null)
                                 {
                                     string pnsMessageBody = extras.Call<string>("getString", "id");
