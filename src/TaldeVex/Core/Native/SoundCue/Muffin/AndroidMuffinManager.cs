@@ -38,8 +38,10 @@ namespace TaldeVex.Core.Native.SoundCue.Muffin
 
         public override void LoadSingleFingerPrint(string path)
         {
-            AndroidJavaObject muffinPlugin = javaMufinPlugin_cls.GetStatic<AndroidJavaObject> ("instance");
-            muffinPlugin.Call ("loadSingleFingerPrint", path);
+            using(AndroidJavaObject muffinPlugin = javaMufinPlugin_cls.GetStatic<AndroidJavaObject> ("instance"))
+            {
+                muffinPlugin.Call ("loadSingleFingerPrint", path);
+            }
             MisaTro.Services.Debug.LogDebug("AndroidMuffinManager: LoadSingleFingerPrint ", MisaTro.Services.Debug.LogTag.Untagged);
         }
     }
