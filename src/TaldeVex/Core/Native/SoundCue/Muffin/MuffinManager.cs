@@ -131,7 +131,12 @@ namespace TaldeVex.Core.Native.SoundCue.Muffin
 			key.TriggerCueId = mufinEvent.EventId;
 			
 			TriggerMetaEnvolope triggerEnvelop;
-			if (triggers.TryGetValue(key, out triggerEnvelop)) 
+			bool found;
+			lock (_padLock)
+			{
+				found = triggers.TryGetValue(key, out triggerEnvelop);
+			}
+			if (found) 
 			{
 				if (triggerEnvelop.LastTriggerTime.AddMilliseconds(triggerEnvelop.Trigger.BlackOutPeriod) < DateTime.Now && mufinEvent.ConfidenceLevel > triggerEnvelop.Trigger.RequiredConfidenceLevel) 
 				{
