@@ -141,8 +141,10 @@ namespace TaldeVex.Core.Native.Utils
 		public override void ShowEmailComposer(string toAddress, string subject, string text, bool isHTML)
 		{
 			// The last argument is always an empty string; isHTML is forwarded as given.
-			AndroidJavaClass cls = new AndroidJavaClass("com.jalnomex.android.common.utils.EmailComposer");
-			cls.CallStatic("showEmailComposer", toAddress, subject, text, isHTML, string.Empty);
+			using (AndroidJavaClass cls = new AndroidJavaClass("com.jalnomex.android.common.utils.EmailComposer"))
+			{
+				cls.CallStatic("showEmailComposer", toAddress, subject, text, isHTML, string.Empty);
+			}
 		}
 
         #region Push Notifications
@@ -156,12 +158,14 @@ namespace TaldeVex.Core.Native.Utils
         /// <param name="actionText">Button text. It will be ignored on Android. Only Apple Notificaions needs it.</param>
         public override int ScheduleNotification(long secondsFromNow, string title, string desc, string actionText)
         {
-            AndroidJavaClass cls = new AndroidJavaClass("com.jalnomex.android.common.utils.LocalNotificationsManager");
-            // The narrowing cast keeps only the low 32 bits, so values up to int.MaxValue pass
-            // through unchanged and larger ones wrap.
-            int intSecondsFromNow = (int)secondsFromNow;
-            UnityEngine.Debug.Log("AndroidUtilityManager : ScheduleNotification : intSecondsFromNow : " + intSecondsFromNow);
-            cls.CallStatic("createNotification", title, desc, intSecondsFromNow, string.Empty);
+            using (AndroidJavaClass cls = new AndroidJavaClass("com.jalnomex.android.common.utils.LocalNotificationsManager"))
+            {
+                // The narrowing cast keeps only the low 32 bits, so values up to int.MaxValue pass
+                // through unchanged and larger ones wrap.
+                int intSecondsFromNow = (int)secondsFromNow;
+                UnityEngine.Debug.Log("AndroidUtilityManager : ScheduleNotification : intSecondsFromNow : " + intSecondsFromNow);
+                cls.CallStatic("createNotification", title, desc, intSecondsFromNow, string.Empty);
+            }
             // Always 0, since the Java call returns no id; CancelNotification below ignores its
             // argument anyway.
             return 0;
