@@ -19,6 +19,11 @@ namespace TaldeVex.Domain.Model {
 
 		public AppTheme(SerializationInfo info, StreamingContext context) {
 			themeId = (string)info.GetValue("themeId", typeof(string));
+			foreach (SerializationEntry entry in info) {
+				if (entry.Name == "assetsValues" && entry.Value != null) {
+					assetsValues = (Dictionary<String, String>)entry.Value;
+				}
+			}
 		}
 
 		public String ThemeId {
@@ -37,6 +42,7 @@ namespace TaldeVex.Domain.Model {
 
 		public void GetObjectData(SerializationInfo info, StreamingContext context) {
 			info.AddValue("themeId", themeId, typeof(string));
+			info.AddValue("assetsValues", assetsValues, typeof(Dictionary<String, String>));
 		}
 
 		public override string ToString() {
