@@ -34,7 +34,7 @@ namespace TaldeVex.Domain.Model {
 		}
 
 		public override string ToString() {
-			return string.Format("[CarouselItem: Description={0}, Asset={1}]", Description, Asset.Name);
+			return string.Format("[CarouselItem: Description={0}, Asset={1}]", Description, Asset != null ? Asset.Name : null);
 		}
 	}
 }
