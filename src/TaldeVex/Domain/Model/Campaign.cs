@@ -241,7 +241,7 @@ namespace TaldeVex.Domain.Model
 
 		public override int GetHashCode ()
 		{
-			return (int)campaignId^(int)articleId;
+			return campaignId.GetHashCode();
 		}
 
 		public SerializableList<CampaignTrigger> Triggers
