@@ -237,7 +237,9 @@ namespace TaldeVex.Domain.Model
 		
 		public override int GetHashCode ()
 		{
-			return triggerType.GetHashCode() ^ ((triggerCueId != null) ? triggerCueId.GetHashCode() : 0);
+			// Equals matches on either a nonzero triggerId or on cue id and type, so no field
+			// is shared by every pair of equal triggers; a constant keeps equal triggers in one bucket.
+			return 0;
 		}
 
 		[System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.LinkDemand, Flags = System.Security.Permissions.SecurityPermissionFlag.SerializationFormatter)]
