@@ -275,7 +275,7 @@ namespace TaldeVex.Domain.Model {
         }
 
         public int GetQuestionsCount() {
-            return this.questions.Length;
+            return this.questions != null ? this.questions.Length : 0;
         }
 
         public long? OndemandGameId {
