@@ -106,6 +106,9 @@ namespace TaldeVex.Domain.Model
                 // Next, find the highest priority state in the goodie bag's item list, and declare it as the goodie bag's status
                 BasketItemStatus status = BasketItemStatus.NEW;
                 Read = true;
+                UnlockTime = DateTime.MinValue;
+                UnblockTime = DateTime.MinValue;
+                ExpireTime = DateTime.MinValue;
                 foreach (BasketItem item in Items.Values)
                 {
                     if (GetPriorityForStatus(item.BasketItemStatus) > GetPriorityForStatus(status))
