@@ -115,7 +115,7 @@ namespace TaldeVex.Domain.Model
         {
             return "PlayerHTMLScore [applicationId=" + this.applicationId + ", campaignId=" 
 				+ this.campaignId + ", campaignVersion=" + this.campaignVersion + ", score="
-				+ this.score + ", scoreFormat=" + this.scoreFormat.ToString() + "]";
+				+ this.score + ", scoreFormat=" + this.scoreFormat + "]";
         }
 
         #endregion
