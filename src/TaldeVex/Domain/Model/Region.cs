@@ -36,6 +36,7 @@ namespace TaldeVex.Domain.Model
 			set 
 			{
                 cities = value;
+                CitiesMap = null;
 
                 if (cities != null && cities.Count > 0)
                 {
@@ -48,7 +49,7 @@ namespace TaldeVex.Domain.Model
                         }
                         CitiesMap = cityMap;
                     }
-                    catch (ApplicationException e)
+                    catch (System.Exception e)
                     {
                         Debug.LogWarning("Failed to convert city data to city map with exception [" + e.Message + "]", Debug.LogTag.Untagged);
                     }
