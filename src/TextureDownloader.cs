@@ -20,6 +20,7 @@ public class TextureDownloader : MonoBehaviour {
 	}
 
 	private IEnumerator DownloadTextureAsync() {
+		Material mat = this.Mat;
 		WWW www = new WWW(this.URL);
 		Elvator.Core.AppController.Instance.debugInfo.AddWWWRequest(this.URL);
 		yield return www;
@@ -31,8 +32,9 @@ public class TextureDownloader : MonoBehaviour {
 		}
 		else {
 			Elvator.Core.AppController.Instance.debugInfo.RemoveWWWRequest(www.url);
-			www.LoadImageIntoTexture((Texture2D) this.Mat.mainTexture);
+			www.LoadImageIntoTexture((Texture2D) mat.mainTexture);
 		}
+		www.Dispose();
 
 	}
 	
