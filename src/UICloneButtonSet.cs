@@ -50,6 +50,12 @@ public class UICloneButtonSet : MonoBehaviour
             this.image = srcData.image;
             this.label = srcData.label;
             this.selectionImageEffect = srcData.selectionImageEffect;
+            this.useRectForAtlas = srcData.useRectForAtlas;
+            this.rectForAtlas = srcData.rectForAtlas;
+            this.useRectForAtlasSelectionEffect = srcData.useRectForAtlasSelectionEffect;
+            this.rectForAtlasSelectionEffect = srcData.rectForAtlasSelectionEffect;
+            this.rectCoordinatesForAtlas = srcData.rectCoordinatesForAtlas;
+            this.rectCoordinatesForAtlasSelectionEffect = srcData.rectCoordinatesForAtlasSelectionEffect;
             this.imageActiveTint = srcData.imageActiveTint;
             this.imageDisabledTint = srcData.imageDisabledTint;
             this.imageSelectedTint = srcData.imageSelectedTint;
