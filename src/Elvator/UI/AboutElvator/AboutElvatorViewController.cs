@@ -258,6 +258,12 @@ namespace Elvator.UI.AboutElvator
             base.Init();
         }
 
+        protected override void OnDestroy()
+        {
+            NotificationCenter.RemoveObserver(this.OnConfigValuesChanged, typeof(OnConfigValuesChanged));
+            base.OnDestroy();
+        }
+
         #endregion
 
         #region LifeCycle

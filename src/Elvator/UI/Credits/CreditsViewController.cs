@@ -150,6 +150,12 @@ namespace Elvator.UI.Credits
 			base.Init ();
 		}
 
+		protected override void OnDestroy ()
+		{
+			NotificationCenter.RemoveObserver (OnConfigAssetsLoaded, typeof(ElvatorNotification.OnConfigAssetsLoaded));
+			base.OnDestroy ();
+		}
+
         public void OnConfigAssetsLoaded(Notification notification)
         {
             

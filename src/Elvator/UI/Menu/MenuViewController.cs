@@ -730,6 +730,7 @@ namespace Elvator.UI.Menu
 		
 		protected override void OnDestroy()
 		{
+		    NotificationCenter.RemoveObserver (OnConfigValuesChanged, typeof(Elvator.Services.ElvatorNotification.OnConfigValuesChanged));
 		    base.OnDestroy();
 		}
 		#endregion
