@@ -94,6 +94,7 @@ namespace Elvator.Tests
             using (AppDriver first = CreateAccount(email, "secret1"))
             {
                 first.Tap("ChangePasswordButton");
+                Assert.True(Shows(first, "Show"), first.Screen());   // the passwords are hidden
                 first.Type("CurrentPasswordInput", "wrong99");
                 first.Type("NewPasswordInput", "newpass1");
                 first.Tap("SubmitButton");

@@ -151,6 +151,9 @@ namespace Elvator.Tests
             app.Tap("DoubleButtonLeft");   // OK: add it
             Assert.Equal(scheduled + 1, AndroidPlugins.LocalNotificationsManager.Scheduled.Count);
             Assert.Contains("Night Train premiere at Elvator Cinemas", AndroidPlugins.LocalNotificationsManager.Scheduled.Last());
+            // the alert comes five minutes before the premiere (1 June 2040, 19:30)
+            DateTime alert = DateTime.Parse(AndroidPlugins.LocalNotificationsManager.Scheduled.Last().Split(", ").Last().TrimEnd(')'));
+            Assert.InRange(alert, new DateTime(2040, 6, 1, 19, 24, 55), new DateTime(2040, 6, 1, 19, 25, 5));
             app.Tap("ReminderButton");
             Assert.Contains("You already have a reminder for this.", app.Screen());
             Assert.Equal(scheduled + 1, AndroidPlugins.LocalNotificationsManager.Scheduled.Count);

@@ -150,6 +150,19 @@ namespace Elvator.Tests
         }
 
         [Fact]
+        public void WithoutAConnectionManualEntryStillOpensTheCityPicker()
+        {
+            using var app = new AppDriver(fixture, online: false, config: "Startup.OnboardingFlow=BETA\nCityPicker.LocationSelection.Enabled=true");
+            app.Tap("ButtonImage");
+            app.Tap("ButtonImage");
+            app.Tap("ManualEntryButton");
+            app.Type("SearchField", "Lon");
+            Assert.Contains("No cities found", app.Screen());
+            app.Back();
+            Assert.True(app.Visible("LocateMeButton"), app.Screen());
+        }
+
+        [Fact]
         public void ManualEntryOpensTheCityPicker()
         {
             using var app = StartBeta(fixture, "\nCityPicker.LocationSelection.Enabled=true");
