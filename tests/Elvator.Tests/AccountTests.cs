@@ -4,7 +4,7 @@ using Xunit;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 9 tapped through the booted App against the game server stand-in: the menu's settings,
+    /// Tapped through the booted App against the game server stand-in: the menu's settings,
     /// create account, sign in, change and forgotten password, and a setting kept over a restart.
     /// </summary>
     [Collection("GameServer")]

@@ -18,7 +18,7 @@ using Assert = Xunit.Assert;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 11: the games, played on the booted app (AppDriver) against the game server stand-in.
+    /// The games, played on the booted app (AppDriver) against the game server stand-in.
     /// </summary>
     [Collection("GameServer")]
     public class GameTests

@@ -16,7 +16,7 @@ using Xunit;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 8 through the booted App against the game server stand-in: the home carousel and its
+    /// Through the booted App against the game server stand-in: the home carousel and its
     /// calls to action, cinemode, an audio cue unlocking content into the goodies, the content
     /// detail, a coupon redeemed with its till code, a competition entered with an e-mail.
     /// </summary>

@@ -3,7 +3,7 @@ using Xunit;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 13 on the booted app: the Scan tab asks the camera permission (the Android code grants it)
+    /// On the booted app: the Scan tab asks the camera permission (the Android code grants it)
     /// and shows AR/ARController, whose camera (the Vuforia stand-in) sees a poster: the competition's
     /// AR target (campaign 103, poster_films) unlocks its content, a target of no campaign nothing.
     /// </summary>

@@ -13,7 +13,7 @@ using static Elvator.Services.ElvatorNotification;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 12 on the booted app against the game server stand-in: link and unlink Facebook in the
+    /// On the booted app against the game server stand-in: link and unlink Facebook in the
     /// settings, a cancelled login, sharing an unlocked coupon to Facebook and Twitter (SocialCom), push
     /// registration and a push's trigger, a campaign reminder, and the analytics the stand-ins record.
     /// </summary>

@@ -10,7 +10,7 @@ using Xunit;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 6: the App prefab booted on the frame loop, as the phone starts it, against the game
+    /// The App prefab booted on the frame loop, as the phone starts it, against the game
     /// server stand-in; a second start over the same data; a start with no server.
     /// </summary>
     [Collection("GameServer")]

@@ -14,7 +14,7 @@ using Assert = Xunit.Assert;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// The startup flows of issue 7, tapped through the booted App against the game server stand-in.
+    /// The startup flows, tapped through the booted App against the game server stand-in.
     /// </summary>
     [Collection("GameServer")]
     public class StartupFlowTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 20 through the booted App: the cinema chosen (the app theme) and cinemode reskin the
+    /// Through the booted App: the cinema chosen (the app theme) and cinemode reskin the
     /// app with their palettes, and the theme is worn again at the next start; the cinema select opens on the current theme each time.
     /// </summary>
     [Collection("GameServer")]

@@ -9,7 +9,7 @@ using Xunit;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 10 tapped through the booted App against the game server stand-in: About and its four
+    /// Tapped through the booted App against the game server stand-in: About and its four
     /// screens, visit site (a served page and a failing one), an HTML game campaign and its score,
     /// feedback through the e-mail composer, the movies page, and the locate item config shows.
     /// </summary>
