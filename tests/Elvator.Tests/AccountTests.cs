@@ -4,7 +4,7 @@ using Xunit;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// Issue 9 tapped through the booted App against the game server stand-in: the menu's settings,
+    /// Tapped through the booted App against the game server stand-in: the menu's settings,
     /// create account, sign in, change and forgotten password, and a setting kept over a restart.
     /// </summary>
     [Collection("GameServer")]
@@ -94,6 +94,7 @@ namespace Elvator.Tests
             using (AppDriver first = CreateAccount(email, "secret1"))
             {
                 first.Tap("ChangePasswordButton");
+                Assert.True(Shows(first, "Show"), first.Screen());   // the passwords are hidden
                 first.Type("CurrentPasswordInput", "wrong99");
                 first.Type("NewPasswordInput", "newpass1");
                 first.Tap("SubmitButton");

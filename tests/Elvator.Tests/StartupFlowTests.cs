@@ -14,7 +14,7 @@ using Assert = Xunit.Assert;
 namespace Elvator.Tests
 {
     /// <summary>
-    /// The startup flows of issue 7, tapped through the booted App against the game server stand-in.
+    /// The startup flows, tapped through the booted App against the game server stand-in.
     /// </summary>
     [Collection("GameServer")]
     public class StartupFlowTests
@@ -147,6 +147,19 @@ namespace Elvator.Tests
             app.Tap("SingleButton");
             app.Tap("TopCity2");
             AssertCity(app, "GLASGOW");
+        }
+
+        [Fact]
+        public void WithoutAConnectionManualEntryStillOpensTheCityPicker()
+        {
+            using var app = new AppDriver(fixture, online: false, config: "Startup.OnboardingFlow=BETA\nCityPicker.LocationSelection.Enabled=true");
+            app.Tap("ButtonImage");
+            app.Tap("ButtonImage");
+            app.Tap("ManualEntryButton");
+            app.Type("SearchField", "Lon");
+            Assert.Contains("No cities found", app.Screen());
+            app.Back();
+            Assert.True(app.Visible("LocateMeButton"), app.Screen());
         }
 
         [Fact]

@@ -150,6 +150,12 @@ namespace Elvator.UI.Credits
 			base.Init ();
 		}
 
+		protected override void OnDestroy ()
+		{
+			NotificationCenter.RemoveObserver (OnConfigAssetsLoaded, typeof(ElvatorNotification.OnConfigAssetsLoaded));
+			base.OnDestroy ();
+		}
+
         public void OnConfigAssetsLoaded(Notification notification)
         {
             
@@ -162,6 +168,10 @@ namespace Elvator.UI.Credits
                         if(ControllerRepository.GetAssetConfigControllerInstance().GetCreditsTextureAsset().Texture == null)
                         {
                             localeCreditsImage = ControllerRepository.GetAssetConfigControllerInstance().GetCreditsTextureAsset().LoadTexture();
+                        }
+                        else
+                        {
+                            localeCreditsImage = ControllerRepository.GetAssetConfigControllerInstance().GetCreditsTextureAsset().Texture;
                         }
                         
                         if (CreditsLogo && CreditsLogo.mainTexture)
