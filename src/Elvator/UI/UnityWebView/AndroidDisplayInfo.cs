@@ -73,7 +73,7 @@ namespace Elvator.UI.UnityWebView
 		{
 			AndroidJavaClass UnityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 			AndroidJavaClass JDisplayMetrics = new AndroidJavaClass ("android.util.DisplayMetrics");
-            AndroidJavaObject currentDisplayMetrics = new AndroidJavaObject("android.util.DisplayMetrics", new object[0]); ;
+            AndroidJavaObject currentDisplayMetrics = new AndroidJavaObject("android.util.DisplayMetrics", new object[0]);
 
 			AndroidJavaObject activity = UnityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
 			AndroidJavaObject windowManager = activity.Call<AndroidJavaObject> ("getWindowManager");

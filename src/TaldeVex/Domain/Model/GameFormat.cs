@@ -53,8 +53,8 @@ namespace TaldeVex.Domain.Model {
         }
 
         public GameFormat(SerializationInfo info, StreamingContext context) {
-            this.gameType = (GameType) (int) info.GetValue("gameType", typeof(int));;
-            this.gameMode = (GameMode) (int) info.GetValue("gameMode", typeof(int));;
+            this.gameType = (GameType) (int) info.GetValue("gameType", typeof(int));
+            this.gameMode = (GameMode) (int) info.GetValue("gameMode", typeof(int));
             object category = info.GetValue("gameCategory", typeof(object));
             this.gameCategory = category == null ? (GameCategory?) null : (GameCategory) Convert.ToInt32(category);
         }
