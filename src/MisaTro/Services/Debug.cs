@@ -230,8 +230,8 @@ namespace MisaTro.Services
 		private static string lastError = string.Empty;
 		
 		/// <summary>
-		/// Returns the generated id, or an empty string when the message was empty or identical to
-		/// the previous one. In those two cases nothing is sent to the adapter or to analytics.
+		/// Returns the generated id, or an empty string when no adapter is set yet or the message was
+		/// empty or identical to the previous one. In those cases nothing is sent to the adapter or to analytics.
 		/// </summary>
 		private static string ReportError(string message, int traceExpand, LogTag tag, Type typeOverride = null)
 		{
