@@ -25,22 +25,19 @@ namespace Elvator.UI.ContentDetail
         {
             UnityEngine.Debug.Log("ContentDetailData : Contructor ");
             
-            // Add observers
-            MisaTro.Services.NotificationCenter.AddObserver(OnContentImageChanged, typeof(Elvator.Services.ElvatorNotification.ContentImageChanged));
-            MisaTro.Services.NotificationCenter.AddObserver(OnContentDataChanged, typeof(Elvator.Services.ElvatorNotification.ContentDataChanged));
-
             bCom = ComRepository.GetBasketCOMInstance();            
             Content = bCom.GetContent(itemId);
+            BasketItemId = itemId;
 
             if(Content == null)
             {
                 UnityEngine.Debug.Log("ContentDetailData : Contructor : Content is null");
-                MisaTro.Services.NotificationCenter.RemoveObserver(OnContentImageChanged, typeof(Elvator.Services.ElvatorNotification.ContentImageChanged));
-                MisaTro.Services.NotificationCenter.RemoveObserver(OnContentDataChanged, typeof(Elvator.Services.ElvatorNotification.ContentDataChanged));
-                ContentImage = null;
-                BasketItemId = itemId;
                 return;
             }
+
+            // Add observers
+            MisaTro.Services.NotificationCenter.AddObserver(OnContentImageChanged, typeof(Elvator.Services.ElvatorNotification.ContentImageChanged));
+            MisaTro.Services.NotificationCenter.AddObserver(OnContentDataChanged, typeof(Elvator.Services.ElvatorNotification.ContentDataChanged));
             
             if (AssetConverter.IsConvertibleToTexture2D(Content.ContentImage))
             {
@@ -50,7 +47,6 @@ namespace Elvator.UI.ContentDetail
             {
                 ContentImage = null;
             }
-            BasketItemId = itemId;
         }
 
         public Texture2D ContentImage { get; private set; }

@@ -88,10 +88,9 @@ namespace TaldeVex.Core.Controller
 						Debug.LogWarning ("PlayerHTMLScoreController SyncPlayerScores: HTMLPLAYERSCORES NETWORK UPDATE: START: " + _playerScores.Count, Debug.LogTag.Untagged);
 
 						notUpdatedScores = new SerializableList<PlayerHTMLScore> ();
-						SerializableList<PlayerHTMLScore> pendingScores = new SerializableList<PlayerHTMLScore> ();
+						SerializableList<PlayerHTMLScore> pendingScores;
 						lock (_scoresLock) {
-							foreach (PlayerHTMLScore p in _playerScores)
-								pendingScores.Add (p);
+							pendingScores = new SerializableList<PlayerHTMLScore> (_playerScores);
 						}
 						for (int i=0; i < pendingScores.Count; i++) {
 							PlayerHTMLScore ps = pendingScores [i];
