@@ -208,32 +208,37 @@ namespace TaldeVex.Core.Controller
 
 			AnswerKey key;
 			List<TaldeVex.Domain.Model.Answer> list;
-			// Copies the values first because the loop removes entries from PlayerAnswers while
-			// going through them.
-			List<TaldeVex.Domain.Model.Answer> ansList = new List<TaldeVex.Domain.Model.Answer>(player.PlayerAnswers.Values);
-			
-			foreach (TaldeVex.Domain.Model.Answer answer in ansList)
+			// Under persistAnswerLock, so no answer is persisted while the values are copied and
+			// the dropped ones removed.
+			lock (persistAnswerLock)
 			{
-				if (!gameController.IsPracticeGame(answer.GameInstanceId) && !answer.Posted)
+				// Copies the values first because the loop removes entries from PlayerAnswers while
+				// going through them.
+				List<TaldeVex.Domain.Model.Answer> ansList = new List<TaldeVex.Domain.Model.Answer>(player.PlayerAnswers.Values);
+			
+				foreach (TaldeVex.Domain.Model.Answer answer in ansList)
 				{
-					key = new AnswerKey();
-					key.GameInstanceId = answer.GameInstanceId;
-					key.GameStartTime = answer.GameStartTime;
-					
-					if (!answersMap.TryGetValue(key, out list))
+					if (!gameController.IsPracticeGame(answer.GameInstanceId) && !answer.Posted)
 					{
-						list = new List<TaldeVex.Domain.Model.Answer>();
-						answersMap.Add(key, list);
-					}
+						key = new AnswerKey();
+						key.GameInstanceId = answer.GameInstanceId;
+						key.GameStartTime = answer.GameStartTime;
 					
-					list.Add(answer);
-				}
-				else
-				{
-					// Rebuilds the key the answer was stored under by PersistPlayerAnswer, from
-					// the same id, sequence number and start time.
-					string answerKey = CreateAnswerKey(answer.GameInstanceId, answer.QuestionSequenceNumber, answer.GameStartTime);
-					player.PlayerAnswers.Remove(answerKey);
+						if (!answersMap.TryGetValue(key, out list))
+						{
+							list = new List<TaldeVex.Domain.Model.Answer>();
+							answersMap.Add(key, list);
+						}
+					
+						list.Add(answer);
+					}
+					else
+					{
+						// Rebuilds the key the answer was stored under by PersistPlayerAnswer, from
+						// the same id, sequence number and start time.
+						string answerKey = CreateAnswerKey(answer.GameInstanceId, answer.QuestionSequenceNumber, answer.GameStartTime);
+						player.PlayerAnswers.Remove(answerKey);
+					}
 				}
 			}
 			
@@ -253,14 +258,21 @@ namespace TaldeVex.Core.Controller
 				if (success)
 				{
 					// only remove answers if successfull
-					foreach (TaldeVex.Domain.Model.Answer answer in answers)
+					lock (persistAnswerLock)
 					{
-							string answerKey = CreateAnswerKey(answer.GameInstanceId, answer.QuestionSequenceNumber, answer.GameStartTime);
-							player.PlayerAnswers.Remove(answerKey);
+						foreach (TaldeVex.Domain.Model.Answer answer in answers)
+						{
+								string answerKey = CreateAnswerKey(answer.GameInstanceId, answer.QuestionSequenceNumber, answer.GameStartTime);
+								// An answer that replaced a posted one while the post ran was not
+								// posted itself, so it stays.
+								TaldeVex.Domain.Model.Answer storedAnswer;
+								if (player.PlayerAnswers.TryGetValue(answerKey, out storedAnswer) && storedAnswer == answer)
+									player.PlayerAnswers.Remove(answerKey);
+						}
+						// Persisted after each successful group, so a failure in a later group does
+						// not bring back answers that were already posted.
+						PersistPlayer(player);
 					}
-					// Persisted after each successful group, so a failure in a later group does
-					// not bring back answers that were already posted.
-					PersistPlayer(player);
 				}
 			}
 		}
