@@ -84,6 +84,12 @@ namespace Elvator.Tests
             Assert.Equal(1, ActiveDot(home));
             app.Tap("BackgroundButton");   // campaign 103: SCAN
             Assert.IsType<ScanViewController>(app.Top);
+
+            // The phone turned on another tab: the hidden home page stays hidden.
+            app.Tap("Goodies_CloneButton");
+            MisaTro.Services.NotificationCenter.PostNotification(new MisaTro.Services.JalnomexNotification.DeviceOrientationChanged());
+            app.Wait(2);
+            Assert.False(app.Visible("BackgroundButton"), app.Screen());
         }
 
         [Fact]

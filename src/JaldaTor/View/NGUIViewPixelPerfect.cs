@@ -18,9 +18,9 @@ public class NGUIViewPixelPerfect : UIView {
 			if( _panel == null ) {
 				return false;
 			}
-			// Showing depends only on the panel's enabled flag, not on whether the GameObject is
-			// active.
-			return _panel.enabled;
+			// Showing needs both the panel enabled and the GameObject active, as Hide deactivates
+			// it.
+			return _panel.enabled && this.IsActivated();
 		}
 	}
 	
