@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Threading;
 using Elvator.Business.Convert;
 using Elvator.Business.Domain.Response;
@@ -40,6 +42,28 @@ namespace Elvator.Tests
             Assert.Equal("en_GB", config.DefaultLocale);
             Assert.Equal("English (UK)", config.languageName);
             Assert.StartsWith("http://127.0.0.1:", config.GameEngineFullPath);
+
+            // On a phone whose culture writes a decimal comma, customisation campaign 1.5 and then 2 both apply.
+            StorageController storage = ControllerRepository.GetStorageControllerInstance();
+            string file = storage.ApplicationPersistancePath + "/" + storage.GetStorageDirectory() + "/config_file_app_customisation.txt";
+            string saved = File.ReadAllText(file);
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                foreach (string version in new[] { "1.5", "2" })
+                {
+                    var setting = new CampaignConfiguration { key = "Test.CampaignVersion", value = version };
+                    config.UpdateConfigFileFromAppCustomisationCampaign(new Campaign { Version = version, CampaignConfigurations = new SerializableList<CampaignConfiguration> { setting } });
+                }
+                config.ReadAppCustomisedConfigFile(true);
+                Assert.Equal("2", config.GetConfigValueText("Test.CampaignVersion"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                File.WriteAllText(file, saved);
+            }
         }
 
         [Fact]

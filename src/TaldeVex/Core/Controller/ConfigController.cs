@@ -536,8 +536,9 @@ namespace TaldeVex.Core.Controller
 		{
 			// Saves the campaign only when its version is higher than the one held in memory. With
 			// "1.5" held, a campaign version "2" is saved, and "1.5" is skipped. An empty held
-			// version counts as 0.
-			float campaignVersion = float.Parse (campaign.Version);
+			// version counts as 0. The campaign's version is read with a dot whatever the device's
+			// culture.
+			float campaignVersion = float.Parse (campaign.Version, System.Globalization.CultureInfo.InvariantCulture);
 			float currentVersionOnFile = 0f;
 
 			if (!String.IsNullOrEmpty(appCustomisationVersion))
