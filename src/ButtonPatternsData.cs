@@ -222,7 +222,7 @@ public class ButtonPatternsData
 		{
 			if(element.IsHeld())
 			{
-				perfectScore += (int)((element.endTime - element.startTime) / 2) * heldScorePerSecond;
+				perfectScore += (element.endTime - element.startTime) * heldScorePerSecond;
 			}
 			else
 			{

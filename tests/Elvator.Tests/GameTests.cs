@@ -161,6 +161,13 @@ namespace Elvator.Tests
             Assert.Equal(float.Parse(result[1]) * 100f / 1400f, float.Parse(result[2].TrimEnd('%')), 1);
             app.Tap("ContinueButton");
             Assert.False(app.Visible("ContinueButton"));
+
+            // A held note of 1.5 s is worth 1.5 s of the held score (10 a second) in the perfect score.
+            var held = new ButtonPatternsData(0.05f, 0.3f, 10f, 10f, 0f);
+            held.Add(1f, 2.5f);
+            held.Add(4f);
+            held.CalculateScores();
+            Assert.Equal(25f, held.perfectScore, 3);
         }
     }
 }
