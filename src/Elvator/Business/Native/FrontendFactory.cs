@@ -30,19 +30,29 @@ namespace Elvator.Business.Native
 
       public ITwitterManager ConstructTwitterManager()
       {
-         return new TwitterManagerAndroid();
+         if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
+            return new TwitterManagerAndroid();
+         if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer)
+            return new TwitterManagerIOS();
+         return new TwitterManagerEditor();
       }
 
       public IWechatManager ConstructWechatManager()
       {
-         return new WechatManagerAndroid();
+         if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
+            return new WechatManagerAndroid();
+         return new WechatManagerDefault();
       }
       
       public ICalendarAlertManager ConstructAlertManager()
       {
          ICalendarAlertManager nm = null;
-         // Pointless Native Coupling for now...
-         nm = new CalendarAlertManagerAndroid();
+         if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
+            nm = new CalendarAlertManagerAndroid();
+         else if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer)
+            nm = new CalendarAlertManagerIOS();
+         else
+            nm = new CalendarAlertManagerDefault();
          return nm;
       }
    }

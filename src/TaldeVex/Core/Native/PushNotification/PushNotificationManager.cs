@@ -44,7 +44,12 @@ namespace TaldeVex.Core.Native.PushNotification
 
         private static PushNotificationManager _getInstance()
         {
-            return new AndroidPushNotificationManager ();
+            if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
+            {
+                return new AndroidPushNotificationManager ();
+            }
+
+            return new DefaultPushNotificationManager ();
         }
 
         public void RemoteRegistrationSucceeded(string msg)

@@ -34,7 +34,7 @@ namespace TaldeVex.Core.Native.Utils
         {
             GameObject go = new GameObject("_UtilityManager");
             DontDestroyOnLoad(go);
-            UtilityManager utilityManager = go.AddComponent<AndroidUtilityManager>();
+            UtilityManager utilityManager = Application.platform == RuntimePlatform.Android ? (UtilityManager)go.AddComponent<AndroidUtilityManager>() : go.AddComponent<DefaultUtilityManager>();
             utilityManager.Listener = go.AddComponent<UtilityEventListener>();
             return utilityManager;
         }

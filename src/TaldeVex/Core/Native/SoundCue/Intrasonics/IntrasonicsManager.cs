@@ -35,7 +35,12 @@ namespace TaldeVex.Core.Native.SoundCue.Intrasonics
         private static IntrasonicsManager _getInstance()
         {
             IntrasonicsManager intrasonicsManager = null;
+            if (Application.platform == RuntimePlatform.Android)
                         intrasonicsManager = new AndroidIntrasonicsManager();
+            else if (Application.platform == RuntimePlatform.IPhonePlayer)
+                        intrasonicsManager = new IOSIntrasonicsManager();
+            else
+                        intrasonicsManager = new DefaultIntrasonicsManager();
 
             return intrasonicsManager;
         }

@@ -43,7 +43,12 @@ namespace TaldeVex.Core.Native.SoundCue.Muffin
         private static MuffinManager _getInstance()
         {
             MuffinManager muffinManager = null;
+            if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
                         muffinManager = new AndroidMuffinManager();
+            else if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer)
+                        muffinManager = new IOSMuffinManager();
+            else
+                        muffinManager = new DefaultMuffinManager();
 
             return muffinManager;
         }
