@@ -52,12 +52,12 @@ namespace JaldaTor.Control
                     return;
                 }
                 
+                _index = value;
+
                 if (_isRequired)
                 {
                     MoveView();
                 }
-
-                _index = value;
             }
         }
 
